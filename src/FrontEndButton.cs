@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class FrontEndButton : BaseButton
+{
+	
+
+	// Use this for initialization
+	new void Start()
+	{
+		BaseInit();
+
+	}
+	
+	// Update is called once per frame
+	void Update()
+	{
+	
+
+
+
+
+	}
+
+	public override void OnPressRelease()
+	{
+		// Returns to the main menu scene by name.
+		Application.LoadLevel("FrontEnd");
+	}
+}
