@@ -58,7 +58,7 @@ public class LegsBalloonAI : MonoBehaviour
 
 		// In Classic mode the cycle only advances beyond 38 units from the origin and wraps at 1;
 		// other modes let it grow.
-		if (_GravCentre.mode == GravityCentre.GravityCentreMode.Classic) {
+		if (_GravCentre.mode == GravityCentre.GravMode.Point) {
 			if(transform.position.magnitude > 38)
 			{
 				CycleValue += Time.deltaTime * cycleMod;
@@ -145,7 +145,7 @@ public class LegsBalloonAI : MonoBehaviour
 		// Jumping always overrides the close-range slowdown chosen in Update.
 		RunAccuracy = 1.0f;
 
-		if (_GravCentre.mode == GravityCentre.GravityCentreMode.Classic) {
+		if (_GravCentre.mode == GravityCentre.GravMode.Point) {
 			if(transform.position.magnitude < 38)
 			{
 				trueDir = dir;

@@ -66,7 +66,7 @@ public class LevelSelecter : BaseButton {
 		}
 		
 		// Fills indices 0 to 28, needing at least 29 entries.
-		if (_type == GameLevelType.eLevelPopcorn)
+		if (_type == GameLevelType.eLevelMan)
 		{
 			levels[0] = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.LEVELNAME_PM_Tutorial);
 			levels[1] = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.LEVELNAME_PM_First_Moon);

@@ -42,7 +42,7 @@ public class RollingRoad : MonoBehaviour {
 		if (transform.position.z < -32.0f)
 		{
 			FinalLevelLogic logic = FindObjectOfType<FinalLevelLogic>();
-			if (logic.GetState() == FinalLevelLogic.LogicState.eBlocks)
+			if (logic.GetState() == FinalLevelLogic.FinalLevelState.Main)
 			{
 				Vector3 newPos = new Vector3(Random.Range(-50.0f, 50.0f) , 0, 1000.0f);
 				transform.position = newPos;

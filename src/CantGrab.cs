@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker: CharacterController2D will not hang on to a collider whose object carries this.
+/// </summary>
+public class CantGrab : MonoBehaviour {
+}

@@ -1,0 +1,333 @@
+using UnityEngine;
+
+/// <summary>
+/// Localised text by key. Only English ships: _English holds one string per KeyIndexes entry, in
+/// the same order, so a new key needs its text added at the same place in both lists.
+/// </summary>
+public static class LocalisationManager {
+
+	/// <summary>
+	/// Level names run in level order inside each block, so a block can be walked by index.
+	/// </summary>
+	public enum KeyIndexes
+	{
+		// Menus and displays
+		On,
+		Off,
+		Normal,
+		Big,
+		Sec,
+		Game_Pad,
+		Keyboard,
+		AI,
+		Human,
+		A_TO_JOIN,
+		Player,
+		PLAYER_ABRV,
+		Team,
+		Wins,
+		Draw,
+		Time,
+		Lap,
+		Pos,
+		Finished,
+		Balls,
+		Win,
+		Stars,
+		Planets,
+		FireWorks,
+		Strokes,
+		Par,
+		Wood,
+		Iron,
+		Putter,
+
+		// Credits
+		CRED_DESIGN_AR_MUSIC,
+		CRED_ADDITIONAL,
+		CRED_EDIT,
+		CRED_SOUND,
+		CRED_TESTING,
+		CRED_THANKS,
+		CRED_MSG1,
+		CRED_MSG2,
+		CRED_MSG3,
+
+		// Platform levels (eLevelMan), in level order
+		LEVELNAME_PM_Tutorial,
+		LEVELNAME_PM_First_Moon,
+		LEVELNAME_PM_Desert_Island,
+		LEVELNAME_PM_Inside_Outside,
+		LEVELNAME_PM_zig_zag,
+		LEVELNAME_PM_castles_in_the_sky,
+		LEVELNAME_PM_many_moons,
+		LEVELNAME_PM_tick_tock,
+		LEVELNAME_PM_The_Corners,
+		LEVELNAME_PM_the_train_to_nowhere,
+		LEVELNAME_PM_binary_system,
+		LEVELNAME_PM_space_station_1,
+		LEVELNAME_PM_Around_we_go,
+		LEVELNAME_PM_alignment,
+		LEVELNAME_PM_the_room_of_doom,
+		LEVELNAME_PM_Absurd_squashy_things,
+		LEVELNAME_PM_the_discs_of_doom,
+		LEVELNAME_PM_happy_planet,
+		LEVELNAME_PM_water_world,
+		LEVELNAME_PM_swingers,
+		LEVELNAME_PM_the_grinder,
+		LEVELNAME_PM_three_rings,
+		LEVELNAME_PM_spin_and_swing,
+		LEVELNAME_PM_Crossed,
+		LEVELNAME_PM_Massive_saw,
+		LEVELNAME_PM_Lets_Fly,
+		LEVELNAME_PM_rings_of_death,
+		LEVELNAME_PM_Space_station_of_doom,
+		LEVELNAME_PM_The_Finale,
+
+		// Legs levels (eLevelLegs), in level order
+		LEVELNAME_ML_Tutorial,
+		LEVELNAME_ML_Pointless_bridge,
+		LEVELNAME_ML_Walk_in_the_park,
+		LEVELNAME_ML_Strange_cube,
+		LEVELNAME_ML_The_Piano,
+		LEVELNAME_ML_GraveYard,
+		LEVELNAME_ML_Alien_Moons,
+		LEVELNAME_ML_Lifted,
+		LEVELNAME_ML_Playground,
+		LEVELNAME_ML_the_warehouse,
+		LEVELNAME_ML_jumpy_boing_boing,
+		LEVELNAME_ML_Dizzy,
+		LEVELNAME_ML_The_saws,
+		LEVELNAME_ML_Swingy_Circle,
+		LEVELNAME_ML_Pier_pressure,
+		LEVELNAME_ML_Cross_Saw,
+		LEVELNAME_ML_Triangle,
+		LEVELNAME_ML_the_belts,
+		LEVELNAME_ML_Worm_food,
+		LEVELNAME_ML_Water_park,
+		LEVELNAME_ML_sawn,
+		LEVELNAME_ML_Finale,
+
+		// Rocket levels (eLevelRocket), in level order
+		LEVELNAME_SL_Tutorial,
+		LEVELNAME_SL_happy_island,
+		LEVELNAME_SL_little_planet,
+		LEVELNAME_SL_little_system,
+		LEVELNAME_SL_The_Pyramid,
+		LEVELNAME_SL_In_the_loop,
+		LEVELNAME_SL_Asteroid,
+		LEVELNAME_SL_crushing_cubes,
+		LEVELNAME_SL_spinny_system,
+		LEVELNAME_SL_the_darkness,
+		LEVELNAME_SL_The_docks,
+		LEVELNAME_SL_the_cave,
+		LEVELNAME_SL_Ballooney,
+		LEVELNAME_SL_Wind_Machine,
+		LEVELNAME_SL_Piston_Room,
+		LEVELNAME_SL_Disc_of_death,
+		LEVELNAME_SL_Inside_the_machine,
+		LEVELNAME_SL_Metal_Planet,
+		LEVELNAME_SL_The_water_City,
+		LEVELNAME_SL_Sawn_Up,
+		LEVELNAME_SL_Labyrinth,
+		LEVELNAME_SL_Finale,
+
+		// Golf courses, in course order
+		LEVELNAME_GOLF_Course1,
+		LEVELNAME_GOLF_Course2,
+		LEVELNAME_GOLF_Course3,
+		LEVELNAME_GOLF_Course4,
+		LEVELNAME_GOLF_Course5,
+		LEVELNAME_GOLF_Course6,
+		LEVELNAME_GOLF_Course7,
+		LEVELNAME_GOLF_Course8,
+
+		// Party arenas
+		ARENANAME_BP_Ring,
+		ARENANAME_BP_Octogon,
+		ARENANAME_BP_Square,
+		ARENANAME_GD_Arena1,
+		ARENANAME_GD_Arena2,
+		ARENANAME_GD_Arena3,
+		ARENANAME_RR_Track1,
+		ARENANAME_RR_Track2,
+		ARENANAME_RR_Track3,
+		ARENANAME_RR_Track4,
+		ARENANAME_RB_1ON1,
+		ARENANAME_RB_1On1On1,
+		ARENANAME_RB_2On2,
+		ARENANAME_SV_1ON1,
+		ARENANAME_SV_2ON2,
+	}
+	
+	/// <summary>
+	/// Some entries carry their own spacing because callers join them straight to numbers, e.g.
+	/// Time + 12 gives "Time: 12" and Win + 5 + Stars gives "Win 5 Stars".
+	/// </summary>
+	static readonly string[] _English = new string[]
+	{
+		// Menus and displays
+		"On",
+		"Off",
+		"Normal",
+		"Big",
+		"Sec",
+		"Game Pad",
+		"Keyboard",
+		"AI",
+		"Human",
+		"Press A to join",
+		"Player",
+		"P",
+		"Team",
+		"Wins",
+		"Draw",
+		"Time: ",
+		"Lap ",
+		"Pos ",
+		"Finished",
+		"Balls: ",
+		"Win ",
+		" Stars",
+		" Planets",
+		" Fireworks",
+		"Strokes: ",
+		"Par",
+		"Wood",
+		"Iron",
+		"Putter",
+
+		// Credits
+		"Design, Art and Music",
+		"Additional Design",
+		"Editing",
+		"Sound Effects",
+		"Testing",
+		"Special Thanks",
+		"Thank you for playing!",
+		"We hope you had fun.",
+		"Made by",
+
+		// Platform levels (eLevelMan), in level order
+		"Tutorial",
+		"First Moon",
+		"Desert Island",
+		"Inside Outside",
+		"Zig Zag",
+		"Castles in the Sky",
+		"Many Moons",
+		"Tick Tock",
+		"The Corners",
+		"The Train to Nowhere",
+		"Binary System",
+		"Space Station 1",
+		"Around We Go",
+		"Alignment",
+		"The Room of Doom",
+		"Absurd Squashy Things",
+		"The Discs of Doom",
+		"Happy Planet",
+		"Water World",
+		"Swingers",
+		"The Grinder",
+		"Three Rings",
+		"Spin and Swing",
+		"Crossed",
+		"Massive Saw",
+		"Let's Fly",
+		"Rings of Death",
+		"Space Station of Doom",
+		"The Finale",
+
+		// Legs levels (eLevelLegs), in level order
+		"Tutorial",
+		"Pointless Bridge",
+		"Walk in the Park",
+		"Strange Cube",
+		"The Piano",
+		"Graveyard",
+		"Alien Moons",
+		"Lifted",
+		"Playground",
+		"The Warehouse",
+		"Jumpy Boing Boing",
+		"Dizzy",
+		"The Saws",
+		"Swingy Circle",
+		"Pier Pressure",
+		"Cross Saw",
+		"Triangle",
+		"The Belts",
+		"Worm Food",
+		"Water Park",
+		"Sawn",
+		"Finale",
+
+		// Rocket levels (eLevelRocket), in level order
+		"Tutorial",
+		"Happy Island",
+		"Little Planet",
+		"Little System",
+		"The Pyramid",
+		"In the Loop",
+		"Asteroid",
+		"Crushing Cubes",
+		"Spinny System",
+		"The Darkness",
+		"The Docks",
+		"The Cave",
+		"Ballooney",
+		"Wind Machine",
+		"Piston Room",
+		"Disc of Death",
+		"Inside the Machine",
+		"Metal Planet",
+		"The Water City",
+		"Sawn Up",
+		"Labyrinth",
+		"Finale",
+
+		// Golf courses, in course order
+		"Course 1",
+		"Course 2",
+		"Course 3",
+		"Course 4",
+		"Course 5",
+		"Course 6",
+		"Course 7",
+		"Course 8",
+
+		// Party arenas
+		"Ring",
+		"Octagon",
+		"Square",
+		"Arena 1",
+		"Arena 2",
+		"Arena 3",
+		"Track 1",
+		"Track 2",
+		"Track 3",
+		"Track 4",
+		"1 on 1",
+		"1 on 1 on 1",
+		"2 on 2",
+		"1 on 1",
+		"2 on 2",
+	};
+	
+	/// <summary>
+	/// A key with no text (the lists out of step) gives the key's own name, so a gap shows on
+	/// screen instead of throwing.
+	/// </summary>
+	public static string GetLOCString(KeyIndexes key)
+	{
+		int index = (int)key;
+		
+		if (index < 0 || index >= _English.Length)
+		{
+			return key.ToString();
+		}
+		
+		return _English[index];
+	}
+}

@@ -1,0 +1,204 @@
+using UnityEngine;
+using Xunit;
+
+// Balloon pop (job 18): legs pop balloons in a ring arena, labels count, the match ends at
+// NumPopToWin and the post-game screen names the winner.
+public class BalloonPopTests
+{
+	BalloonPopManager manager;
+	LegsBalloon[] balloons;
+	MrLegController[] legs;
+	TextMesh[] labels;
+
+	public BalloonPopTests()
+	{
+		Driver.Reset();
+		MultiPlayerStaticData.Init();
+		MultiPlayerStaticData.ResetConfigData();
+		BalloonPopManager.Reset();
+	}
+
+	static T Make<T>(string name, Vector3 pos) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = pos;
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Child(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
+	// One leg rig as the arena holds it: body, eyes, hips, knees and two feet whose colliders
+	// carry LegsCollisionLink back to the controller.
+	static MrLegController MakeLegs(int playerID, Vector3 pos)
+	{
+		GameObject root = new GameObject("MrLegs" + playerID);
+		root.transform.position = pos;
+		root.SetActive(false);
+		MrLegController c = root.AddComponent<MrLegController>();
+		c.PlayerID = playerID;
+		c.body = Child("body", root.transform);
+		c.lEye = Child("lEye", root.transform);
+		c.rEye = Child("rEye", root.transform);
+		c.lHip = Child("lHip", c.body.transform);
+		c.rHip = Child("rHip", c.body.transform);
+		c.lKnee = Child("lKnee", c.lHip.transform);
+		c.rKnee = Child("rKnee", c.rHip.transform);
+		c.legsRenderer = Child("legs", root.transform).AddComponent<SkinnedMeshRenderer>();
+		c.lFoot = MakeFoot("lFoot", root.transform, c);
+		c.rFoot = MakeFoot("rFoot", root.transform, c);
+		root.SetActive(true);
+		return c;
+	}
+
+	static LeggyPhysical MakeFoot(string name, Transform parent, MrLegController c)
+	{
+		GameObject foot = Child(name, parent);
+		foot.AddComponent<SphereCollider>();
+		foot.AddComponent<Rigidbody>().isKinematic = true;
+		foot.AddComponent<LegsCollisionLink>()._Controller = c;
+		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
+		p.mrLegs = c;
+		return p;
+	}
+
+	// The ring arena with two players, two balloons, two score labels and the winner screen.
+	void BuildArena()
+	{
+		Make<GravityCentre>("Ring", Vector3.zero).mode = GravityCentre.GravMode.PointRepel;
+
+		SoundEffects sounds = Make<SoundEffects>("Sounds", Vector3.zero);
+		sounds.PopSound = Child("pop", sounds.transform).AddComponent<AudioSource>();
+		sounds.WhistleSound = Child("whistle", sounds.transform).AddComponent<AudioSource>();
+		sounds.FootStepSound = Child("step", sounds.transform).AddComponent<AudioSource>();
+		Make<ParticleSystem>("Particles", Vector3.zero).gameObject.AddComponent<ParticleEffect>();
+
+		LevelLogic logic = new GameObject("LevelLogic").AddComponent<LevelLogic>();
+		logic.Multiplayer = true;
+		logic.GameType = LevelLogic.MPGameType.eBalloonPop;
+		logic._levelType = GameLevelType.eBalloonPop;
+		logic.IntroExtraDelay = 0f;
+		logic.StartText = Make<TextMesh>("StartText", Vector3.zero).gameObject;
+		logic.EndText = Make<TextMesh>("EndText", Vector3.zero).gameObject;
+		MeshRenderer fade = Make<MeshRenderer>("FadePlane", Vector3.zero);
+		fade.sharedMaterial = new Material(Shader.Find("Fade"));
+		logic.FadePlane = fade.gameObject;
+
+		legs = new MrLegController[] { MakeLegs(0, new Vector3(-20, -40, 0)), MakeLegs(1, new Vector3(20, -40, 0)) };
+
+		GameObject cam = new GameObject("Camera");
+		cam.transform.position = new Vector3(0, 0, -100);
+		cam.AddComponent<Camera>();
+		FollowCam2D follow = cam.AddComponent<FollowCam2D>();
+		follow.mode = FollowCam2D.CameraTrackMode.Locked;
+		follow.introMode = FollowCam2D.CameraIntroMode.None;
+		follow.DoFixAspect = false;
+		follow.followTarget = legs[0].body.transform;
+
+		balloons = new LegsBalloon[] {
+			Make<SphereCollider>("Balloon", new Vector3(0, 5, 0)).gameObject.AddComponent<LegsBalloon>(),
+			Make<SphereCollider>("Balloon", new Vector3(0, -5, 0)).gameObject.AddComponent<LegsBalloon>() };
+		manager = Make<BalloonPopManager>("BalloonPopManager", Vector3.zero);
+
+		labels = new TextMesh[2];
+		for (int i = 0; i < 2; i++)
+		{
+			labels[i] = Make<TextMesh>("Score" + i, Vector3.zero);
+			labels[i].gameObject.AddComponent<BalloonPopScore>().playerID = i;
+		}
+
+		Driver.SetScene("BalloonPopPostGame", () =>
+		{
+			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eBalloonPop;
+		});
+	}
+
+	// What the physics engine delivers when a foot's collider touches the balloon (only one in play).
+	static void Touch(LegsBalloon balloon, MrLegController player)
+	{
+		Assert.True(balloon.gameObject.activeInHierarchy);
+		Driver.Send(balloon.gameObject, "OnCollisionEnter", new Collision(player.rFoot.GetComponent<Collider>()));
+	}
+
+	static void StepSeconds(float seconds)
+	{
+		Driver.Step(Mathf.CeilToInt(seconds * 60f));
+	}
+
+	static string Label(int player, int pops)
+	{
+		return LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.PLAYER_ABRV) + player + ": " + pops;
+	}
+
+	[Fact]
+	public void PoppingToTheTargetEndsTheMatchAndNamesTheWinner()
+	{
+		MultiPlayerStaticData.NumPopToWin = 3;
+		BuildArena();
+		StepSeconds(4.1f); // the countdown
+
+		Touch(balloons[0], legs[1]);
+		Touch(balloons[1], legs[0]);
+		Driver.Step();
+		Assert.False(balloons[0].gameObject.activeSelf);
+		Assert.Equal(Label(1, 1), labels[0].text);
+		Assert.Equal(Label(2, 1), labels[1].text);
+
+		// Both balloons are popped; player 2's next two pops need them back.
+		StepSeconds(2.1f);
+		Touch(balloons[0], legs[1]);
+		Driver.Step();
+		StepSeconds(2.1f);
+		Touch(balloons[0], legs[1]);
+		Driver.Step();
+		Assert.Equal(Label(2, 3), labels[1].text);
+		Assert.True(manager.GameOver);
+
+		StepSeconds(2.1f); // the results fade
+		Assert.Equal("BalloonPopPostGame", Driver.LoadedScenes[Driver.LoadedScenes.Count - 1]);
+		Driver.Step();
+		string expected = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Player) + " 2 " + LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Wins);
+		Assert.Equal(expected, Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void PoppedBalloonComesBackAtItsStartAndCountsAgain()
+	{
+		BuildArena();
+		StepSeconds(4.1f);
+		Vector3 start = new Vector3(0, 5, 0);
+		Assert.NotEqual(start, balloons[0].transform.position); // it drifts
+
+		Touch(balloons[0], legs[0]);
+		StepSeconds(1.9f);
+		Assert.False(balloons[0].gameObject.activeSelf);
+		StepSeconds(0.2f);
+		Assert.True(balloons[0].gameObject.activeSelf);
+		// Back near its start (it popped about 17 units further out) and drifting again.
+		Assert.True(Vector3.Distance(start, balloons[0].transform.position) < 3f);
+
+		Touch(balloons[0], legs[0]);
+		Driver.Step();
+		Assert.Equal(Label(1, 2), labels[0].text);
+	}
+
+	[Fact]
+	public void PopsAfterTheMatchIsWonDoNotCount()
+	{
+		MultiPlayerStaticData.NumPopToWin = 1;
+		BuildArena();
+		StepSeconds(4.1f);
+
+		Touch(balloons[0], legs[0]);
+		Touch(balloons[1], legs[1]);
+		Driver.Step();
+
+		Assert.Equal(0, BalloonPopManager.GetWinner());
+		Assert.Equal(Label(2, 0), labels[1].text);
+	}
+}

@@ -1,0 +1,190 @@
+using UnityEngine;
+using Xunit;
+
+// Space volley (job 16): a character serves, the ball comes down on one side of x = 0 and the team
+// across the net scores; the round reloads the arena, the match ends at NumPointsToWin and the
+// post-game screen names the winning team.
+public class SpaceVolleyTests
+{
+	const string ArenaScene = "SV 1on1";
+	const float RingRadius = 38f;
+
+	public SpaceVolleyTests()
+	{
+		Driver.Reset();
+		SpaceVolleyManager.Reset();
+		MultiPlayerStaticData.Init();
+		MultiPlayerStaticData.ResetConfigData();
+	}
+
+	static T Make<T>(string name, Vector3 pos) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = pos;
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Child(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
+	static CharacterController2D MakeCharacter(int playerID, int team, Vector3 pos)
+	{
+		Rigidbody body = Make<Rigidbody>("Character" + playerID, pos);
+		body.transform.rotation = Quaternion.LookRotation(Vector3.right, -pos.normalized); // upright on the ring
+		body.useGravity = false; // the gravity centre pulls instead
+		body.gameObject.AddComponent<CapsuleCollider>();
+		CharacterController2D c = body.gameObject.AddComponent<CharacterController2D>();
+		c.PlayerID = playerID;
+		c.TeamID = team;
+		c.EnableTennis = true;
+		c.animController = c.gameObject.AddComponent<CharacterAnimationController>();
+		GameObject model = Child("Model", c.transform);
+		c.animController.AnimSystem = model.AddComponent<Animation>();
+		c.animController.LFoot = Child("LFoot", model.transform).transform;
+		c.animController.RFoot = Child("RFoot", model.transform).transform;
+		c.ragdollRoot = Child("Ragdoll", c.transform);
+		c.ThrowGuide = Child("ThrowGuide", c.transform).transform;
+		return c;
+	}
+
+	// The 1 on 1 arena: a ring (gravity pushes out from the centre), team 0 left of the net,
+	// team 1 just right of it, the ball, the arena collider, the manager and the level logic.
+	static void BuildArena()
+	{
+		Make<GravityCentre>("Ring", Vector3.zero).mode = GravityCentre.GravMode.PointRepel;
+
+		LevelLogic logic = new GameObject("LevelLogic").AddComponent<LevelLogic>();
+		logic.Multiplayer = true;
+		logic.GameType = LevelLogic.MPGameType.eVolleyBall;
+		logic._levelType = GameLevelType.eVolleyBall;
+		logic.Tokens = new HUDToken[0];
+		logic.StartText = Make<TextMesh>("StartText", Vector3.zero).gameObject;
+		logic.EndText = Make<TextMesh>("EndText", Vector3.zero).gameObject;
+		MeshRenderer fade = Make<MeshRenderer>("FadePlane", Vector3.zero);
+		fade.sharedMaterial = new Material(Shader.Find("Fade"));
+		logic.FadePlane = fade.gameObject;
+
+		MakeCharacter(0, 0, new Vector3(-10, -RingRadius, 0));
+		MakeCharacter(1, 1, new Vector3(3, -RingRadius, 0));
+
+		Rigidbody ball = Make<Rigidbody>("Ball", Vector3.zero);
+		ball.useGravity = false;
+		ball.gameObject.AddComponent<SphereCollider>();
+		ball.gameObject.AddComponent<SpaceVolleyBall>();
+		Make<MeshCollider>("Arena", Vector3.zero).gameObject.AddComponent<SpaceVolleyArena>();
+		Make<SpaceVolleyManager>("SpaceVolleyManager", Vector3.zero);
+	}
+
+	static void Load(string scene)
+	{
+		Application.LoadLevel(scene);
+		Driver.Step();
+	}
+
+	static SpaceVolleyManager Manager { get { return Object.FindObjectOfType<SpaceVolleyManager>(); } }
+	static GameObject Ball { get { return Object.FindObjectOfType<SpaceVolleyBall>().gameObject; } }
+	static string IntroText { get { return Object.FindObjectOfType<LevelLogic>().StartText.GetComponent<TextMesh>().text; } }
+
+	// What the physics engine sends on each frame the ball rests on the arena.
+	static void Touch(string message)
+	{
+		Driver.Send(Object.FindObjectOfType<SpaceVolleyArena>().gameObject, message, new Collision(Ball.GetComponent<Collider>()));
+	}
+
+	// The server aims up and across with the right stick and swings; the ball flies until it
+	// comes down on the ring.
+	static void Serve(string prefix, float aimX)
+	{
+		Driver.SetAxis(prefix + "Horizontal2", aimX * 0.7f);
+		Driver.SetAxis(prefix + "Vertical2", 0.7f);
+		Driver.SetButton(prefix + "RBumber", true);
+		for (int i = 0; i < 600 && Ball.transform.position.magnitude < RingRadius; i++)
+			Driver.Step();
+		Driver.SetButton(prefix + "RBumber", false);
+	}
+
+	[Fact]
+	public void ServesComeDownAndTheTeamAcrossScoresUntilTheTarget()
+	{
+		MultiPlayerStaticData.NumPointsToWin = 2;
+		Driver.SetScene(ArenaScene, BuildArena);
+		Driver.SetScene("SpaceVolleyPostGame", () =>
+		{
+			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceVolley;
+		});
+		Load(ArenaScene);
+		Driver.Step();
+		Assert.Equal("0 - 0", IntroText);
+		Driver.Press("Fire1"); // skips the intro
+
+		// Team 0 serves first; the short serve comes down on its own side: a point to team 1.
+		Serve("", 1f);
+		Assert.True(Ball.transform.position.x < 0);
+		Touch("OnCollisionEnter");
+		Driver.Step();
+		Assert.True(Manager.RoundOver());
+		Assert.False(Manager.MatchOver());
+
+		Driver.Step(130); // the round-over fade, then the arena reloads
+		Assert.Equal(new[] { ArenaScene, ArenaScene }, Driver.LoadedScenes);
+		Driver.Step();
+		Assert.Equal("0 - 1", IntroText);
+		Driver.Press("Fire1");
+
+		// Team 1 won the point and serves, over the net onto team 0's side: the second point.
+		Serve("P2", -1f);
+		Assert.True(Ball.transform.position.x < 0);
+		Touch("OnCollisionStay");
+		Driver.Step();
+		Assert.True(Manager.MatchOver());
+
+		Driver.Step(130); // the results fade
+		Assert.Equal("SpaceVolleyPostGame", Driver.LoadedScenes[Driver.LoadedScenes.Count - 1]);
+		Driver.Step();
+		string expected = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Team) + " 2 " + LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Wins);
+		Assert.Equal(expected, Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void OneTouchScoresOnceAndAHeldBallNotAtAll()
+	{
+		Driver.SetScene(ArenaScene, BuildArena);
+		Load(ArenaScene);
+		Driver.Press("Fire1");
+
+		Touch("OnCollisionStay"); // the ball is still held for the serve
+		Driver.Step();
+		Assert.False(Manager.RoundOver());
+
+		Serve("", 1f);
+		Touch("OnCollisionEnter");
+		Touch("OnCollisionStay");
+		Touch("OnCollisionStay");
+		Driver.Step();
+		Assert.Equal("0 - 1", Manager.GetIntroText());
+	}
+
+	[Fact]
+	public void OnlyTheServerCanHitTheHeldBallAndOnlyWithinReach()
+	{
+		Driver.SetScene(ArenaScene, BuildArena);
+		Load(ArenaScene);
+		Driver.Step();
+		CharacterController2D server = null, other = null;
+		foreach (CharacterController2D c in Object.FindObjectsOfType<CharacterController2D>())
+		{
+			if (c.PlayerID == 0) server = c; else other = c;
+		}
+		Vector3 ball = Manager.GetBallPos();
+
+		Assert.True(server.IsServing());
+		Assert.True(Manager.CanHit(ball + Vector3.right * 3f, Vector3.up, server));
+		Assert.False(Manager.CanHit(ball + Vector3.right * 6f, Vector3.up, server));
+		Assert.False(Manager.CanHit(ball, Vector3.up, other));
+	}
+}
