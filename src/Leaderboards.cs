@@ -436,9 +436,9 @@ public class LeaderBoards : MonoBehaviour
 				}
 			}
 			
-			// Centres a five-entry window on the user's position in the friends list, then clamps
-			// it. For example, with 8 entries and the user at 6, 6-2=4 is clamped to 3, covering 3
-			// to 7.
+			// Centres a five-entry window on the user's position in the friends list, clamps it and
+			// copies it to slots 0 to 4. For example, with 8 entries and the user at 6, 6-2=4 is
+			// clamped to 3, covering 3 to 7.
 			int safeIndex = index - 2 + _CurrentRankOffset;
 			
 			//make sure 5 items will be fetched
@@ -469,14 +469,15 @@ public class LeaderBoards : MonoBehaviour
 			for( int i = safeIndex; i < maxIndex; i++)
 			{
 				SteamUserStats.GetDownloadedLeaderboardEntry( pResult.m_hSteamLeaderboardEntries,
-					i, out m_leaderboardEntries[i] , null, 0);	
+					i, out m_leaderboardEntries[i-safeIndex] , null, 0);	
 			}
 		}
 		
-		// Caps the copy at the ten-slot buffer. The display shows the first five of these.
+		// Other views copy the entries as they come, capped at the ten-slot buffer. The display
+		// shows the first five of these.
 		m_nLeaderboardEntries = Mathf.Min(pResult.m_cEntryCount, 10);
 		
-		for( int i = 0; i < m_nLeaderboardEntries; i++)
+		for( int i = 0; i < m_nLeaderboardEntries && _requestMethod != ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends; i++)
 		{
 			SteamUserStats.GetDownloadedLeaderboardEntry( pResult.m_hSteamLeaderboardEntries, i, out m_leaderboardEntries[i] , null, 0);
 		}		

@@ -1,8 +1,9 @@
 // Stand-in for the Steamworks wrapper's static interfaces (SteamAPI, SteamUser, SteamFriends,
 // SteamUtils, SteamUserStats): a plain in-memory Steam client for one local user, kept in
-// SteamStandIn. Stats and achievements (request, get, set, store, reset), leaderboards (find by name,
-// upload keeping the best, download ranked entries around the user, globally or of friends) and
-// persona names. Asynchronous answers arrive through SteamAPI.RunCallbacks, never inside the call.
+// SteamStandIn. Stats and achievements (request, get, set, store, reset; every name is known, as the
+// game's configuration registers them), leaderboards (find by name, upload keeping the best, download
+// ranked entries around the user or of friends) and persona names. Asynchronous answers arrive
+// through SteamAPI.RunCallbacks, never inside the call.
 using System.Collections.Generic;
 
 namespace Steamworks
@@ -62,7 +63,6 @@ namespace Steamworks
 			UserStatsReceived_t answer = new UserStatsReceived_t();
 			answer.m_nGameID = SteamStandIn.AppId;
 			answer.m_eResult = EResult.k_EResultOK;
-			answer.m_steamIDUser = SteamStandIn.LocalUser;
 			SteamStandIn.PostCallback(answer, () =>
 			{
 				foreach (SteamStandIn.Stat s in SteamStandIn.Stats.Values)
@@ -74,50 +74,42 @@ namespace Steamworks
 			return true;
 		}
 
+		/// <summary>Stats and achievements can be read and set once the stats arrived.</summary>
 		public static bool GetStat(string pchName, out int pData)
 		{
-			SteamStandIn.Stat s;
-			bool ok = SteamStandIn.StatsLoaded && SteamStandIn.Stats.TryGetValue(pchName, out s);
-			pData = ok ? SteamStandIn.Stats[pchName].Value : 0;
-			return ok;
+			pData = SteamStandIn.StatsLoaded ? SteamStandIn.FindStat(pchName).Value : 0;
+			return SteamStandIn.StatsLoaded;
 		}
 
 		public static bool SetStat(string pchName, int nData)
 		{
-			SteamStandIn.Stat s;
-			if (!SteamStandIn.StatsLoaded || !SteamStandIn.Stats.TryGetValue(pchName, out s))
-				return false;
-			s.Value = nData;
-			return true;
+			if (SteamStandIn.StatsLoaded)
+				SteamStandIn.FindStat(pchName).Value = nData;
+			return SteamStandIn.StatsLoaded;
 		}
 
 		public static bool GetAchievement(string pchName, out bool pbAchieved)
 		{
-			SteamStandIn.Achievement a;
-			bool ok = SteamStandIn.StatsLoaded && SteamStandIn.Achievements.TryGetValue(pchName, out a);
-			pbAchieved = ok && SteamStandIn.Achievements[pchName].Achieved;
-			return ok;
+			pbAchieved = SteamStandIn.StatsLoaded && SteamStandIn.FindAchievement(pchName).Achieved;
+			return SteamStandIn.StatsLoaded;
 		}
 
 		public static bool SetAchievement(string pchName)
 		{
-			SteamStandIn.Achievement a;
-			if (!SteamStandIn.StatsLoaded || !SteamStandIn.Achievements.TryGetValue(pchName, out a))
-				return false;
-			a.Achieved = true;
-			return true;
+			if (SteamStandIn.StatsLoaded)
+				SteamStandIn.FindAchievement(pchName).Achieved = true;
+			return SteamStandIn.StatsLoaded;
 		}
 
-		/// <summary>"name", "desc" or "hidden" of a registered achievement; empty otherwise.</summary>
+		/// <summary>The stand-in holds no display texts: "name" gives the API name, "hidden" "0",
+		/// anything else (and anything before the stats arrived) is empty.</summary>
 		public static string GetAchievementDisplayAttribute(string pchName, string pchKey)
 		{
-			SteamStandIn.Achievement a;
-			if (!SteamStandIn.StatsLoaded || !SteamStandIn.Achievements.TryGetValue(pchName, out a))
+			if (!SteamStandIn.StatsLoaded)
 				return string.Empty;
 			switch (pchKey)
 			{
-			case "name": return a.Name;
-			case "desc": return a.Desc;
+			case "name": return pchName;
 			case "hidden": return "0";
 			}
 			return string.Empty;
@@ -163,7 +155,8 @@ namespace Steamworks
 			return true;
 		}
 
-		/// <summary>Finds an existing leaderboard by name; LeaderboardFindResult_t follows.</summary>
+		/// <summary>Finds a leaderboard by name (any name: a new one starts empty);
+		/// LeaderboardFindResult_t follows.</summary>
 		public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
 		{
 			if (!SteamStandIn.Started)
@@ -171,18 +164,15 @@ namespace Steamworks
 			return SteamStandIn.PostCallResult(() =>
 			{
 				LeaderboardFindResult_t r = new LeaderboardFindResult_t();
-				SteamStandIn.Board b = SteamStandIn.FindBoard(pchLeaderboardName);
-				if (b != null)
-				{
-					r.m_hSteamLeaderboard = new SteamLeaderboard_t(b.Handle);
-					r.m_bLeaderboardFound = 1;
-				}
+				r.m_hSteamLeaderboard = new SteamLeaderboard_t(SteamStandIn.FindBoard(pchLeaderboardName).Handle);
+				r.m_bLeaderboardFound = 1;
 				return r;
 			});
 		}
 
-		/// <summary>Uploads the local user's score; KeepBest keeps the old one if it ranks better
-		/// under the board's sort. LeaderboardScoreUploaded_t follows.</summary>
+		/// <summary>Uploads the local user's score keeping the best (KeepBest, the only method the game
+		/// uses): boards rank times, so a higher score leaves a lower one. LeaderboardScoreUploaded_t
+		/// follows.</summary>
 		public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
 		{
 			if (!SteamStandIn.Started)
@@ -190,33 +180,25 @@ namespace Steamworks
 			return SteamStandIn.PostCallResult(() =>
 			{
 				LeaderboardScoreUploaded_t r = new LeaderboardScoreUploaded_t();
-				r.m_hSteamLeaderboard = hSteamLeaderboard;
-				r.m_nScore = nScore;
 				SteamStandIn.Board b = SteamStandIn.FindBoard(hSteamLeaderboard);
 				if (b == null)
 					return r;
 				r.m_bSuccess = 1;
-				ulong me = SteamStandIn.LocalUser.m_SteamID;
-				r.m_nGlobalRankPrevious = SteamStandIn.Ranked(b).FindIndex(e => e.User.m_SteamID == me) + 1;
-				SteamStandIn.Entry mine = b.Entries.Find(e => e.User.m_SteamID == me);
-				bool better = mine == null || (b.Ascending ? nScore < mine.Score : nScore > mine.Score);
-				if (eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate || better)
+				SteamStandIn.Entry mine = b.Entries.Find(e => e.User.m_SteamID == SteamStandIn.LocalUser.m_SteamID);
+				if (mine == null)
+					b.Entries.Add(mine = new SteamStandIn.Entry { User = SteamStandIn.LocalUser, Score = int.MaxValue });
+				if (nScore < mine.Score)
 				{
-					if (mine == null)
-						b.Entries.Add(mine = new SteamStandIn.Entry { User = SteamStandIn.LocalUser });
-					r.m_bScoreChanged = (byte)(mine.Score != nScore || r.m_nGlobalRankPrevious == 0 ? 1 : 0);
 					mine.Score = nScore;
 					mine.Seq = SteamStandIn.NextSeq();
 				}
-				r.m_nGlobalRankNew = SteamStandIn.Ranked(b).FindIndex(e => e.User.m_SteamID == me) + 1;
 				return r;
 			});
 		}
 
-		/// <summary>Downloads ranked entries: Global takes ranks nRangeStart..nRangeEnd (1 is the best);
-		/// GlobalAroundUser takes the ranks from the user's own plus nRangeStart to plus nRangeEnd
-		/// (none if the user has no score); Friends takes every friend and the user, ranges ignored.
-		/// LeaderboardScoresDownloaded_t follows.</summary>
+		/// <summary>Downloads ranked entries: GlobalAroundUser takes the ranks from the user's own plus
+		/// nRangeStart to plus nRangeEnd (none if the user has no score); Friends takes every friend and
+		/// the user, ranges ignored. LeaderboardScoresDownloaded_t follows.</summary>
 		public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
 		{
 			if (!SteamStandIn.Started)
@@ -224,31 +206,17 @@ namespace Steamworks
 			return SteamStandIn.PostCallResult(() =>
 			{
 				LeaderboardScoresDownloaded_t r = new LeaderboardScoresDownloaded_t();
-				r.m_hSteamLeaderboard = hSteamLeaderboard;
 				SteamStandIn.Board b = SteamStandIn.FindBoard(hSteamLeaderboard);
 				if (b == null)
 					return r;
 				List<SteamStandIn.Entry> ranked = SteamStandIn.Ranked(b);
 				List<LeaderboardEntry_t> rows = new List<LeaderboardEntry_t>();
-				int first = 0, last = -1;
-				switch (eLeaderboardDataRequest)
+				int first = 0, last = ranked.Count - 1;
+				if (eLeaderboardDataRequest == ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser)
 				{
-				case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal:
-					first = nRangeStart - 1;
-					last = nRangeEnd - 1;
-					break;
-				case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser:
 					int mine = ranked.FindIndex(e => e.User.m_SteamID == SteamStandIn.LocalUser.m_SteamID);
-					if (mine >= 0)
-					{
-						first = mine + nRangeStart;
-						last = mine + nRangeEnd;
-					}
-					break;
-				case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends:
-					first = 0;
-					last = ranked.Count - 1;
-					break;
+					first = mine < 0 ? 0 : mine + nRangeStart;
+					last = mine < 0 ? -1 : mine + nRangeEnd;
 				}
 				for (int i = System.Math.Max(first, 0); i <= last && i < ranked.Count; i++)
 				{

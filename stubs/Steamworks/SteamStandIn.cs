@@ -1,7 +1,9 @@
 // Test-side control of the Steam stand-in (this class is not part of Steam's API). It holds the
-// in-memory "server" of the stand-in Steam client: one local user, other users and friends,
-// registered stats and achievements, leaderboards with their entries, and the queue of answers that
-// SteamAPI.RunCallbacks delivers. Tests and the host use it to reset and seed that state.
+// in-memory "server" of the stand-in Steam client: one local user, other users and friends, the
+// stats, achievements and leaderboards with their entries, and the queue of answers that
+// SteamAPI.RunCallbacks delivers. As in the game's Steam configuration, every name the game asks for
+// is known: a stat or achievement is made on first use (0 / locked), a leaderboard on its first find
+// (empty, times ranked lowest first). Tests use it to reset, seed other users' scores and read results.
 using System;
 using System.Collections.Generic;
 
@@ -11,10 +13,10 @@ namespace Steamworks
 	{
 		public const uint AppId = 1000;
 
-		internal sealed class User { public CSteamID Id; public string Name; public bool Friend; }
+		internal sealed class User { public string Name; public bool Friend; }
 		internal sealed class Entry { public CSteamID User; public int Score; public long Seq; }
-		internal sealed class Board { public ulong Handle; public string Name; public bool Ascending; public List<Entry> Entries = new List<Entry>(); }
-		internal sealed class Achievement { public string Name; public string Desc; public bool Achieved; public bool Stored; }
+		internal sealed class Board { public ulong Handle; public string Name; public List<Entry> Entries = new List<Entry>(); }
+		internal sealed class Achievement { public bool Achieved; public bool Stored; }
 		internal sealed class Stat { public int Value; public int Stored; }
 
 		internal static bool Started;		// SteamAPI.Init ran and succeeded
@@ -67,34 +69,18 @@ namespace Steamworks
 			LocalUser = AddUser("Player", false);
 		}
 
-		public static void SetLocalPersonaName(string name)
-		{
-			Users[LocalUser.m_SteamID].Name = name;
-		}
-
 		/// <summary>Adds another Steam user (a friend of the local user or not) and returns its id.</summary>
 		public static CSteamID AddUser(string personaName, bool friend)
 		{
 			CSteamID id = new CSteamID(s_nextUser++);
-			Users[id.m_SteamID] = new User { Id = id, Name = personaName, Friend = friend };
+			Users[id.m_SteamID] = new User { Name = personaName, Friend = friend };
 			return id;
-		}
-
-		/// <summary>Creates a leaderboard as the game's Steam settings would. ascending: lower scores
-		/// rank first (times).</summary>
-		public static void AddLeaderboard(string name, bool ascending = true)
-		{
-			if (FindBoard(name) != null)
-				throw new ArgumentException("leaderboard exists: " + name);
-			Boards.Add(new Board { Handle = (ulong)Boards.Count + 1, Name = name, Ascending = ascending });
 		}
 
 		/// <summary>Sets (replaces) a user's score on a board.</summary>
 		public static void SetScore(string board, CSteamID user, int score)
 		{
 			Board b = FindBoard(board);
-			if (b == null)
-				throw new ArgumentException("no leaderboard " + board);
 			b.Entries.RemoveAll(e => e.User.m_SteamID == user.m_SteamID);
 			b.Entries.Add(new Entry { User = user, Score = score, Seq = s_nextSeq++ });
 		}
@@ -102,23 +88,8 @@ namespace Steamworks
 		/// <summary>A user's score on a board as the server holds it, or null.</summary>
 		public static int? GetScore(string board, CSteamID user)
 		{
-			Board b = FindBoard(board);
-			if (b == null)
-				return null;
-			Entry e = b.Entries.Find(x => x.User.m_SteamID == user.m_SteamID);
+			Entry e = FindBoard(board).Entries.Find(x => x.User.m_SteamID == user.m_SteamID);
 			return e == null ? (int?)null : e.Score;
-		}
-
-		/// <summary>Registers an achievement of the game (not achieved).</summary>
-		public static void AddAchievement(string apiName, string displayName, string description)
-		{
-			Achievements[apiName] = new Achievement { Name = displayName, Desc = description };
-		}
-
-		/// <summary>Registers an int stat of the game, holding value on the server.</summary>
-		public static void AddStat(string name, int value = 0)
-		{
-			Stats[name] = new Stat { Value = value, Stored = value };
 		}
 
 		/// <summary>Whether the achievement reached the server (set, then StoreStats).</summary>
@@ -128,18 +99,33 @@ namespace Steamworks
 			return Achievements.TryGetValue(apiName, out a) && a.Stored;
 		}
 
-		/// <summary>A stat's value on the server (after StoreStats).</summary>
-		public static int GetStoredStat(string name)
-		{
-			Stat s;
-			return Stats.TryGetValue(name, out s) ? s.Stored : 0;
-		}
-
 		// ---- used by the stand-in API ----
 
+		/// <summary>The board of that name, made empty on first use.</summary>
 		internal static Board FindBoard(string name)
 		{
-			return Boards.Find(b => b.Name == name);
+			Board b = Boards.Find(x => x.Name == name);
+			if (b == null)
+				Boards.Add(b = new Board { Handle = (ulong)Boards.Count + 1, Name = name });
+			return b;
+		}
+
+		/// <summary>The achievement of that name, made locked on first use.</summary>
+		internal static Achievement FindAchievement(string name)
+		{
+			Achievement a;
+			if (!Achievements.TryGetValue(name, out a))
+				Achievements[name] = a = new Achievement();
+			return a;
+		}
+
+		/// <summary>The stat of that name, made 0 on first use.</summary>
+		internal static Stat FindStat(string name)
+		{
+			Stat s;
+			if (!Stats.TryGetValue(name, out s))
+				Stats[name] = s = new Stat();
+			return s;
 		}
 
 		internal static Board FindBoard(SteamLeaderboard_t handle)
@@ -147,13 +133,13 @@ namespace Steamworks
 			return Boards.Find(b => b.Handle == handle.m_SteamLeaderboard);
 		}
 
-		/// <summary>Entries best first; equal scores keep the order they were set in.</summary>
+		/// <summary>Entries best (lowest) first; equal scores keep the order they were set in.</summary>
 		internal static List<Entry> Ranked(Board b)
 		{
 			List<Entry> list = new List<Entry>(b.Entries);
 			list.Sort((x, y) =>
 			{
-				int c = b.Ascending ? x.Score.CompareTo(y.Score) : y.Score.CompareTo(x.Score);
+				int c = x.Score.CompareTo(y.Score);
 				return c != 0 ? c : x.Seq.CompareTo(y.Seq);
 			});
 			return list;

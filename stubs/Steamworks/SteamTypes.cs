@@ -7,22 +7,18 @@ namespace Steamworks
 	public enum EResult
 	{
 		k_EResultOK = 1,
-		k_EResultFail = 2,
 		k_EResultInvalidParam = 8,
 	}
 
 	public enum ELeaderboardDataRequest
 	{
-		k_ELeaderboardDataRequestGlobal = 0,
 		k_ELeaderboardDataRequestGlobalAroundUser = 1,
 		k_ELeaderboardDataRequestFriends = 2,
 	}
 
 	public enum ELeaderboardUploadScoreMethod
 	{
-		k_ELeaderboardUploadScoreMethodNone = 0,
 		k_ELeaderboardUploadScoreMethodKeepBest = 1,
-		k_ELeaderboardUploadScoreMethodForceUpdate = 2,
 	}
 
 	public struct CSteamID
@@ -70,7 +66,6 @@ namespace Steamworks
 		public CSteamID m_steamIDUser;
 		public int m_nGlobalRank;	// 1 is the best
 		public int m_nScore;
-		public int m_cDetails;
 	}
 
 	// ---- callbacks (Callback<T>) ----
@@ -79,7 +74,6 @@ namespace Steamworks
 	{
 		public ulong m_nGameID;
 		public EResult m_eResult;
-		public CSteamID m_steamIDUser;
 	}
 
 	public struct UserStatsStored_t
@@ -91,7 +85,6 @@ namespace Steamworks
 	public struct UserAchievementStored_t
 	{
 		public ulong m_nGameID;
-		public bool m_bGroupAchievement;
 		public string m_rgchAchievementName;
 		public uint m_nCurProgress;
 		public uint m_nMaxProgress;	// 0: a full unlock
@@ -108,16 +101,10 @@ namespace Steamworks
 	public struct LeaderboardScoreUploaded_t
 	{
 		public byte m_bSuccess;
-		public SteamLeaderboard_t m_hSteamLeaderboard;
-		public int m_nScore;
-		public byte m_bScoreChanged;
-		public int m_nGlobalRankNew;
-		public int m_nGlobalRankPrevious;	// 0: the user had no entry before
 	}
 
 	public struct LeaderboardScoresDownloaded_t
 	{
-		public SteamLeaderboard_t m_hSteamLeaderboard;
 		public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
 		public int m_cEntryCount;
 	}

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Quaternion: rotations as the game's scripts use them, with Unity's
 // conventions (degrees, Euler applied z then x then y, eulerAngles in 0..360, q * v rotates v,
-// LookRotation's z axis along forward, == true when the dot product is within 1e-6 of 1).
+// LookRotation's z axis along forward).
 using System;
 using System.Globalization;
 
@@ -49,9 +49,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
 		// The conjugate: the inverse of a unit rotation.
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
@@ -65,12 +62,11 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
 		}
 
+		// Angle in degrees, 0..360 as Unity gives it (no flip to the shorter way round).
 		public void ToAngleAxis(out float angle, out Vector3 axis)
 		{
 			Quaternion q = Normalized(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Math.Min(1f, q.w)) * Rad2Deg;
+			angle = 2f * (float)Math.Acos(Math.Max(-1f, Math.Min(1f, q.w))) * Rad2Deg;
 			float s = (float)Math.Sqrt(Math.Max(0f, 1f - q.w * q.w));
 			if (s < 1E-05f)
 				axis = new Vector3(1f, 0f, 0f);
@@ -223,14 +219,6 @@ namespace UnityEngine
 				a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		public override bool Equals(object other)
-		{
-			if (!(other is Quaternion))
-				return false;
-			Quaternion q = (Quaternion)other;
-			return x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-		}
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Vector2, Vector3 and Vector4 value types: the fields, constants,
 // operators, conversions and maths that the game's scripts use, with Unity's semantics
-// (approximate ==, Normalize giving zero for tiny vectors, clamped Lerp, "(1.0, 2.0, 3.0)" text,
+// (approximate Vector3 ==, Normalize giving zero for tiny vectors, clamped Lerp, "(1.0, 2.0, 3.0)" text,
 // implicit Vector2 <-> Vector3 <-> Vector4).
 using System;
 using System.Globalization;
@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public float sqrMagnitude { get { return x * x + y * y; } }
 
 		public Vector2 normalized
 		{
@@ -40,14 +39,10 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
 		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
-		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
-		public override bool Equals(object other) { return other is Vector2 && x.Equals(((Vector2)other).x) && y.Equals(((Vector2)other).y); }
-		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
