@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Full-screen plane that fades a scene in: its colour's alpha goes from 1 to 0 over FadeTime,
-/// then the component turns itself off and hides the plane. ScreenLoader and TimedScreenLoader
-/// find it and reuse the plane for the fade out, setting the colour themselves.
+/// then the component turns itself off and leaves the plane clear but in place. ScreenLoader and
+/// TimedScreenLoader find it and reuse the plane for the fade out, setting the colour themselves
+/// (TimedScreenLoader never shows it again, so it must stay active).
 /// </summary>
 public class AutoFadePlane : MonoBehaviour {
 
@@ -36,11 +37,10 @@ public class AutoFadePlane : MonoBehaviour {
 		
 		SetAlpha(Mathf.Clamp01(alpha));
 		
-		// Done: switched off first, so a later SetActive(true) by a loader does not restart the fade.
+		// Done: only this component stops, so the loaders' own fade out still shows on the plane.
 		if (_timer >= FadeTime)
 		{
 			enabled = false;
-			gameObject.SetActive(false);
 		}
 	}
 	

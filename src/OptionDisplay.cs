@@ -24,5 +24,8 @@ public class OptionDisplay : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+		float vol = (_Type == OptionType.Music) ? GameOptions.MusicVol : GameOptions.SoundVol;
+		// Shown where it was placed while its volume is on; moved 1000 units away while off.
+		transform.position = (vol > 0.0f) ? OrigPos : OrigPos + new Vector3(0.0f, 0.0f, 1000.0f);
 	}
 }

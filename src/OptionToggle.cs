@@ -19,8 +19,21 @@ public class OptionToggle : BaseButton
 		BaseInit();
 	}
 	
+	/// <summary>
+	/// Switches its own volume between full and off; sound is applied at once, as the sound
+	/// scripts do in Start, and the save keeps both.
+	/// </summary>
 	public override void OnPressRelease()
 	{
+		if (_Type == OptionType.Music)
+		{
+			GameOptions.MusicVol = (GameOptions.MusicVol > 0.0f) ? 0.0f : 1.0f;
+		}
+		else
+		{
+			GameOptions.SoundVol = (GameOptions.SoundVol > 0.0f) ? 0.0f : 1.0f;
+			AudioListener.volume = GameOptions.SoundVol;
+		}
 	}
 	// Update is called once per frame
 	void Update () 

@@ -14,7 +14,6 @@ public class ResolutionToggle : BaseButton {
 	// Use this for initialization
 	void Start () {
         
-        value = 0;
         FullScreen = UnityEngine.Screen.fullScreen;
 
         // Fallback index 0 when the current resolution matches no entry in the list; a later match
@@ -32,6 +31,8 @@ public class ResolutionToggle : BaseButton {
         }
         // Set only after the search, so the first wrap-around in Update uses the real count.
         resOptions = Screen.resolutions.Length;
+        // Stepping starts from the resolution in use, so Fire1 without moving keeps it.
+        value = currentRes;
 	}
 	
 	// Update is called once per frame

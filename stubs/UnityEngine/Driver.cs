@@ -75,11 +75,11 @@ namespace UnityEngine
 			return g;
 		}
 
-		/// <summary>Sends a message (a collision or trigger, as the physics engine would) to every script of
-		/// the object, disabled ones included.</summary>
-		public static void Send(GameObject go, string message, object arg = null)
+		/// <summary>Sends a message (a collision or trigger, as the physics engine would, or a camera's render
+		/// message) to every script of the object, disabled ones included.</summary>
+		public static void Send(GameObject go, string message, params object[] args)
 		{
-			foreach (Behaviour b in go.Behaviours()) if (b is MonoBehaviour) b.Call(message, arg);
+			foreach (Behaviour b in go.Behaviours()) if (b is MonoBehaviour) b.Call(message, args);
 		}
 
 		public static void Step(int frames = 1)

@@ -126,19 +126,19 @@ namespace UnityEngine
 			for (Type c = t; c != null && c != typeof(Behaviour); c = c.BaseType)
 			{
 				foreach (MethodInfo m in c.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (m.Name == message && m.GetParameters().Length <= 1) { found = m; break; }
+					if (m.Name == message) { found = m; break; }
 				if (found != null) break;
 			}
 			methods[(t, message)] = found;
 			return found;
 		}
 		internal bool HasMessage(string message) { return FindMessage(GetType(), message) != null; }
-		internal void Call(string message, object arg = null)
+		internal void Call(string message, params object[] args)
 		{
 			if (destroyed) return;
 			MethodInfo m = FindMessage(GetType(), message);
 			if (m == null) return;
-			try { m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { arg }); }
+			try { m.Invoke(this, m.GetParameters().Length == 0 ? null : args ?? new object[] { null }); }
 			catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		}
 	}
