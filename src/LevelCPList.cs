@@ -7,15 +7,4 @@ using UnityEngine;
 public class LevelCPList : MonoBehaviour {
 
 	public RocketRaceCheckPoint[] AllCheckPoints;
-	
-	/// <summary>
-	/// With no list set, the checkpoints below this object are used, in hierarchy order. Awake runs
-	/// before any Start, so the manager sees the filled list.
-	/// </summary>
-	void Awake () {
-		if (AllCheckPoints == null || AllCheckPoints.Length == 0)
-		{
-			AllCheckPoints = GetComponentsInChildren<RocketRaceCheckPoint>();
-		}
-	}
 }

@@ -1,0 +1,217 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Legs race (job 17): a racing level as its scene holds it (LevelLogic for eRace with its texts and fade
+// plane, the game timer, the planet, sounds, the checkpoints and LegsPlayerConfig holding one camera rig
+// prefab per player count). A rig holds per seat a leg rig (feet with LegsCollisionLink), its camera with
+// the lap and position labels, and the LegsRacingManager holding the legs. Feet entering a checkpoint's
+// trigger are delivered as the physics engine would.
+public class LegsRaceTests
+{
+	static LegsRaceCheckPoint[] cps, rigCps;
+	static LegsRacingManager manager;
+	static MrLegController[] legs;
+	static GameTimer timer;
+
+	static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3))
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = pos;
+		return go;
+	}
+
+	static MrLegController Legs(int id, Transform rig, Vector3 pos)
+	{
+		MrLegController c = Child("MrLegs" + id, rig, pos).AddComponent<MrLegController>();
+		c.PlayerID = id;
+		c.body = Child("body", c.transform);
+		c.lEye = Child("lEye", c.transform);
+		c.rEye = Child("rEye", c.transform);
+		c.lHip = Child("lHip", c.body.transform);
+		c.rHip = Child("rHip", c.body.transform);
+		c.lKnee = Child("lKnee", c.lHip.transform);
+		c.rKnee = Child("rKnee", c.rHip.transform);
+		c.legsRenderer = Child("legs", c.transform).AddComponent<SkinnedMeshRenderer>();
+		c.lFoot = Foot("lFoot", c);
+		c.rFoot = Foot("rFoot", c);
+		return c;
+	}
+
+	static LeggyPhysical Foot(string name, MrLegController c)
+	{
+		GameObject foot = Child(name, c.transform);
+		foot.AddComponent<SphereCollider>();
+		foot.AddComponent<Rigidbody>().isKinematic = true;
+		foot.AddComponent<LegsCollisionLink>()._Controller = c;
+		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
+		p.mrLegs = c;
+		return p;
+	}
+
+	/// <summary>The camera rig prefab for a number of seats: legs, camera and labels per seat, and the
+	/// manager with the legs and the rig's own checkpoints.</summary>
+	static GameObject Rig(int seats, params LegsRaceCheckPoint[] own)
+	{
+		GameObject rig = Driver.Prefab(seats + "PlayerCamConfig");
+		LegsRacingManager m = Child("RaceManager", rig.transform).AddComponent<LegsRacingManager>();
+		m._Players = new MrLegController[seats];
+		m._CheckPoints = own;
+		for (int i = 0; i < seats; i++)
+		{
+			MrLegController l = m._Players[i] = Legs(i, rig.transform, new Vector3(3 * i, 0, 0));
+			GameObject cam = Child("Camera" + i, rig.transform, new Vector3(0, 5, -60));
+			cam.AddComponent<Camera>();
+			FollowCam2D follow = l._Camera = cam.AddComponent<FollowCam2D>();
+			follow.followTarget = l.body.transform;
+			follow.mode = FollowCam2D.CameraTrackMode.Locked;
+			follow.introMode = FollowCam2D.CameraIntroMode.None;
+			follow.DoFixAspect = false;
+			Child("Lap", cam.transform).AddComponent<TextMesh>().gameObject.AddComponent<LegsRaceLapDisplay>().playerID = i;
+			Child("Pos", cam.transform).AddComponent<TextMesh>().gameObject.AddComponent<LegsRacePosDisplay>().playerID = i;
+		}
+		return rig;
+	}
+
+	static LegsRaceCheckPoint CheckPoint(string name, Vector3 pos)
+	{
+		LegsRaceCheckPoint cp = TestGame.Make<BoxCollider>(name).gameObject.AddComponent<LegsRaceCheckPoint>();
+		cp.transform.position = pos;
+		return cp;
+	}
+
+	/// <summary>Builds the level for the joined pads, plays its first frame and skips the intro.</summary>
+	static void StartRace(bool[] joined, int laps = 3, bool sceneCheckPoints = true)
+	{
+		TestGame.Fresh();
+		MultiPlayerStaticData.PlayersJoined = joined;
+		MultiPlayerStaticData.NumLapsToWin = laps;
+		new GameObject("Planet").AddComponent<GravityCentre>().transform.position = new Vector3(0, -100000, 0);
+		SoundEffects sounds = TestGame.Make<SoundEffects>();
+		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
+			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform).AddComponent<AudioSource>());
+		TestGame.Make<ParticleSystem>("Particles").gameObject.AddComponent<ParticleEffect>();
+
+		LevelLogic logic = TestGame.Make<LevelLogic>();
+		logic.Multiplayer = true;
+		logic.GameType = LevelLogic.MPGameType.eRace;
+		logic._levelType = GameLevelType.eRace;
+		logic.StartText = TestGame.Make<TextMesh>("StartText").gameObject;
+		logic.EndText = TestGame.Make<TextMesh>("EndText").gameObject;
+		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
+		fade.sharedMaterial = new Material(Shader.Find("Fade"));
+		logic.FadePlane = fade.gameObject;
+		logic.Tokens = new HUDToken[0];
+		timer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
+
+		// A loop of three checkpoints about 100 apart, the start line first.
+		cps = new[] { CheckPoint("Start", new Vector3(0, 0, 0)), CheckPoint("CP1", new Vector3(100, 0, 0)), CheckPoint("CP2", new Vector3(50, 90, 0)) };
+		LegsRaceCheckPoint[] own = rigCps = new[] { CheckPoint("RigCP0", new Vector3(0, 0, 0)), CheckPoint("RigCP1", new Vector3(0, 100, 0)) };
+
+		GameObject configObject = new GameObject("PlayerConfig");
+		configObject.SetActive(false);
+		LegsPlayerConfig config = configObject.AddComponent<LegsPlayerConfig>();
+		config.singlePlayerCamConfig = Rig(1, own);
+		config.TwoPlayerCamConfig = Rig(2, own);
+		config.ThreePlayerCamConfig = Rig(3, own);
+		config.FourPlayerCamConfig = Rig(4, own);
+		config._checkpoints = sceneCheckPoints ? cps : new LegsRaceCheckPoint[0];
+		configObject.SetActive(true);
+
+		Driver.SetScene("RacingPostGame", () =>
+		{
+			TestGame.Make<TextMesh>("RaceTime").gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRace;
+			TestGame.Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eRacing;
+		});
+
+		manager = Object.FindObjectOfType<LegsRacingManager>();
+		legs = manager._Players;
+		Driver.Step();
+		Driver.Press("Fire1");
+	}
+
+	static void Pass(int player, params int[] checkpoints)
+	{
+		foreach (int i in checkpoints) Enter(cps[i], legs[player].rFoot.GetComponent<Collider>());
+		Driver.Step();
+	}
+
+	static void Enter(LegsRaceCheckPoint cp, Collider c) { Driver.Send(cp.gameObject, "OnTriggerEnter", c); }
+
+	static string Label<T>(int player) where T : MonoBehaviour
+	{
+		foreach (T d in Object.FindObjectsOfType<T>())
+			if ((int)typeof(T).GetField("playerID").GetValue(d) == player) return d.GetComponent<TextMesh>().text;
+		return null;
+	}
+
+	[Fact]
+	public void TwoPlayersRaceTheLapsAndTheLeaderEndsItWithItsTime()
+	{
+		StartRace(new[] { true, true, false, false }, 2);
+		Assert.Single(Object.FindObjectsOfType<LegsRacingManager>());
+		Assert.Equal(2, legs.Length);
+		Assert.Equal("Lap: 0/2", Label<LegsRaceLapDisplay>(0));
+
+		Pass(0, 0);
+		Pass(1, 0);
+		Assert.Equal("Lap: 1/2", Label<LegsRaceLapDisplay>(0));
+		Pass(1, 1, 2, 0);
+		Assert.Equal("Lap: 2/2", Label<LegsRaceLapDisplay>(1));
+		Assert.Equal("Pos: 1/2", Label<LegsRacePosDisplay>(1));
+		Assert.Equal("Pos: 2/2", Label<LegsRacePosDisplay>(0));
+
+		Driver.Step(30);
+		Pass(1, 1, 2);
+		Assert.Equal("Lap: 2/2", Label<LegsRaceLapDisplay>(1));
+		Pass(1, 0);   // the third pass of the start line ends two laps
+		float time = timer.timer;
+		Driver.Step(121);   // the 2 s results fade; the clock has stopped
+		Assert.Equal(time, timer.timer);
+		Assert.Equal("RacingPostGame", Application.loadedLevelName);
+		Driver.Step();
+		Assert.Equal("Player 2 Wins", Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
+		Assert.Equal("Time: 0.58", Object.FindObjectOfType<ShowRaceTime>().GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void OnlyTheNextCheckpointCountsAndOnlyForALeg()
+	{
+		StartRace(new[] { true, false, false, false });
+		Pass(0, 0);
+		Assert.Equal("Lap: 1/3", Label<LegsRaceLapDisplay>(0));
+		Pass(0, 2, 0);   // skipping CP1, or going back over the start line, earns nothing
+		Pass(0, 1, 0);
+		Assert.Equal("Lap: 1/3", Label<LegsRaceLapDisplay>(0));
+		Enter(cps[2], TestGame.Make<SphereCollider>("Rock"));
+		Pass(0, 2, 0);
+		Assert.Equal("Lap: 2/3", Label<LegsRaceLapDisplay>(0));
+		Assert.Equal("Pos: 1/1", Label<LegsRacePosDisplay>(0));
+	}
+
+	[Fact]
+	public void PositionsGoByCheckpointsPassedThenByNearnessToTheNext()
+	{
+		StartRace(new[] { true, true, false, false });
+		Pass(0, 0);
+		Assert.Equal("Pos: 1/2", Label<LegsRacePosDisplay>(0));   // one start-line pass up
+		Pass(1, 0);
+		Assert.Equal("Pos: 1/2", Label<LegsRacePosDisplay>(1));   // level, but 3 nearer CP1
+		Pass(0, 1);
+		Assert.Equal("Pos: 1/2", Label<LegsRacePosDisplay>(0));
+		Assert.Equal("Pos: 2/2", Label<LegsRacePosDisplay>(1));
+	}
+
+	[Fact]
+	public void WithNoSceneCheckpointsTheRigKeepsItsOwn()
+	{
+		StartRace(new[] { true, false, false, false }, 3, false);
+		Assert.Equal(rigCps, manager._CheckPoints);
+		Pass(0, 0);
+		Assert.Equal("Lap: 0/3", Label<LegsRaceLapDisplay>(0));
+		Enter(rigCps[0], legs[0].lFoot.GetComponent<Collider>());
+		Driver.Step();
+		Assert.Equal("Lap: 1/3", Label<LegsRaceLapDisplay>(0));
+	}
+}
