@@ -151,7 +151,7 @@ public class CollisionUtils  {
 		// along rAxis, with PosA on the far side.
 		if(Vector3.Dot(PosA, rAxis) > clamp && Vector3.Dot(PosB, rAxis) < clamp)
 		{
-			ptSegDist = Vector3.Dot(spherePos, newAxis) - Vector3.Dot(PosA, newAxis);
+			ptSegDist = Vector3.Dot(PosA, newAxis) - Vector3.Dot(spherePos, newAxis);
 			if(ptSegDist < 0)
 			{
 				newAxis = -newAxis;

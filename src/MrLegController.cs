@@ -923,6 +923,8 @@ public class MrLegController : GameCharacter
         body.transform.position = BodyPos + zPos;
         lEye.transform.position = IKSystem.m_Particles[7].m_CurrentPos + zPos;
         rEye.transform.position = IKSystem.m_Particles[9].m_CurrentPos + zPos;
+        rFoot.SetFootPos(IKSystem.m_Particles[2].m_CurrentPos + zPos);
+        lFoot.SetFootPos(IKSystem.m_Particles[5].m_CurrentPos + zPos);
 
         Vector3 rHipPos = rHip.transform.position;
         Vector3 lHipPos = lHip.transform.position;

@@ -19,7 +19,7 @@ public class ShowRaceTime : MonoBehaviour
 			// Hundredths of a second: 12.345 gives intTime 12 and pTime 34.
 			int pTime =  Mathf.FloorToInt(time * 100) - (intTime * 100);
         
-			GetComponent<TextMesh>().text = (LocalisationManager.GetLOCString (LocalisationManager.KeyIndexes.Time) + intTime) + "." + pTime;
+			GetComponent<TextMesh>().text = (LocalisationManager.GetLOCString (LocalisationManager.KeyIndexes.Time) + intTime) + "." + pTime.ToString("00");
 		}
 		else
 		{
@@ -27,7 +27,7 @@ public class ShowRaceTime : MonoBehaviour
 			int intTime = Mathf.FloorToInt(time);
 			int pTime =  Mathf.FloorToInt(time * 100) - (intTime * 100);
         
-			GetComponent<TextMesh>().text = (LocalisationManager.GetLOCString (LocalisationManager.KeyIndexes.Time) + intTime) + "." + pTime;
+			GetComponent<TextMesh>().text = (LocalisationManager.GetLOCString (LocalisationManager.KeyIndexes.Time) + intTime) + "." + pTime.ToString("00");
 		}
 	}
 }

@@ -59,12 +59,13 @@ public class SpaceBallManager : MonoBehaviour
 		for (int i = 0; i < MultiPlayerStaticData.PlayersJoined.Length; i++)
 		{
 			// A joined player on a team takes the first free ship of that team; if the team has
-			// none left, thisShip is null and this throws.
+			// none left (PlayerTeams is never set, so all are team 0), the first free ship.
 			if (MultiPlayerStaticData.PlayersJoined[i] && MultiPlayerStaticData.PlayerTeams[i] != -1) // On a team
 			{
 				int Team = MultiPlayerStaticData.PlayerTeams[i];
 
 				SpaceShip thisShip = GetFreeShip(Team);
+				if (thisShip == null) thisShip = GetFreeShip(-10);
 				thisShip.PlayerID = i;
 				unfilledPlayers[i] = false;
 				thisShip.RefreshPlayerID();

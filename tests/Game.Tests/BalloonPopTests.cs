@@ -12,10 +12,7 @@ public class BalloonPopTests
 
 	public BalloonPopTests()
 	{
-		Driver.Reset();
-		MultiPlayerStaticData.Init();
-		MultiPlayerStaticData.ResetConfigData();
-		BalloonPopManager.Reset();
+		TestGame.Fresh();
 	}
 
 	static T Make<T>(string name, Vector3 pos) where T : Component

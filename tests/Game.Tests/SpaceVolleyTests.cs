@@ -11,10 +11,7 @@ public class SpaceVolleyTests
 
 	public SpaceVolleyTests()
 	{
-		Driver.Reset();
-		SpaceVolleyManager.Reset();
-		MultiPlayerStaticData.Init();
-		MultiPlayerStaticData.ResetConfigData();
+		TestGame.Fresh();
 	}
 
 	static T Make<T>(string name, Vector3 pos) where T : Component

@@ -1,0 +1,237 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Legs character (job 11): Mr Legs as a level holds him (body, eyes, hips, knees, two feet with
+// LeggyPhysical), with the gravity centre, the camera, the level logic (a pickup still to get), the
+// sounds and the death particles. Each physics step the sticks place the feet about the hip through
+// the Verlet systems and the feet are written to their objects.
+public class LegsTests
+{
+	internal static LevelLogic logic;
+	internal static SoundEffects sounds;
+	internal static ParticleSystem deathParticles;
+
+	internal static GameObject Child(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		return go;
+	}
+
+	static LeggyPhysical Foot(string name, Transform parent, MrLegController c)
+	{
+		GameObject foot = Child(name, parent);
+		foot.AddComponent<SphereCollider>();
+		foot.AddComponent<Rigidbody>().isKinematic = true;
+		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
+		p.mrLegs = c;
+		return p;
+	}
+
+	internal static MrLegController MakeLegs(Vector3 pos)
+	{
+		GameObject root = new GameObject("MrLegs");
+		root.transform.position = pos;
+		root.SetActive(false);
+		root.AddComponent<ParticleSystem>();
+		MrLegController c = root.AddComponent<MrLegController>();
+		c.body = Child("body", root.transform);
+		c.lEye = Child("lEye", root.transform);
+		c.rEye = Child("rEye", root.transform);
+		c.lHip = Child("lHip", c.body.transform);
+		c.rHip = Child("rHip", c.body.transform);
+		c.lKnee = Child("lKnee", c.lHip.transform);
+		c.rKnee = Child("rKnee", c.rHip.transform);
+		c.legsRenderer = Child("legs", root.transform).AddComponent<SkinnedMeshRenderer>();
+		c.lFoot = Foot("lFoot", root.transform, c);
+		c.rFoot = Foot("rFoot", root.transform, c);
+		root.SetActive(true);
+		return c;
+	}
+
+	/// <summary>A single-player legs level: gravity down, the sounds, the death particles, the level
+	/// logic with a pickup not yet collected (so play goes on), the legs and the camera on them.</summary>
+	internal static MrLegController BuildLevel(Vector3 legsPos, FollowCam2D.CameraTrackMode camMode)
+	{
+		GravityCentre planet = new GameObject("Planet").AddComponent<GravityCentre>();
+		planet.transform.position = new Vector3(0, -100000, 0);
+
+		sounds = TestGame.Make<SoundEffects>();
+		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
+			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform).AddComponent<AudioSource>());
+		deathParticles = TestGame.Make<ParticleSystem>("DeathParticles");
+		deathParticles.gameObject.AddComponent<ParticleEffect>();
+
+		logic = TestGame.Make<LevelLogic>();
+		logic._levelType = GameLevelType.eLevelLegs;
+		logic.StartText = TestGame.Make<TextMesh>("StartText").gameObject;
+		logic.EndText = TestGame.Make<TextMesh>("EndText").gameObject;
+		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
+		fade.sharedMaterial = new Material(Shader.Find("Fade"));
+		logic.FadePlane = fade.gameObject;
+		logic.Tokens = new HUDToken[0];
+		TestGame.Make<SphereCollider>("Leaf").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0, 500, 0);
+
+		MrLegController legs = MakeLegs(legsPos);
+
+		FollowCam2D cam = TestGame.Make<Camera>("Camera").gameObject.AddComponent<FollowCam2D>();
+		cam.transform.position = legsPos + new Vector3(0, 5, -60);
+		cam.mode = camMode;
+		cam.introMode = FollowCam2D.CameraIntroMode.None;
+		cam.DoFixAspect = false;
+		cam.followTarget = legs.body.transform;
+		return legs;
+	}
+
+	static MrLegController StartLevel()
+	{
+		TestGame.Fresh();
+		MrLegController legs = BuildLevel(new Vector3(0, 10, 0), FollowCam2D.CameraTrackMode.Normal);
+		Driver.Step();
+		Driver.Press("Fire1"); // skips the intro
+		Assert.False(logic.IsInputLocked());
+		return legs;
+	}
+
+	static Vector3 RFoot(MrLegController legs) { return legs.rFoot.transform.position - legs.body.transform.position; }
+	static Vector3 LFoot(MrLegController legs) { return legs.lFoot.transform.position - legs.body.transform.position; }
+
+	static void AssertNear(Vector3 expected, Vector3 actual)
+	{
+		Assert.True(Vector3.Distance(expected, actual) < 0.05f, "expected " + expected + ", got " + actual);
+	}
+
+	[Fact]
+	public void TheSticksPlaceEachFootAboutTheHip()
+	{
+		MrLegController legs = StartLevel();
+		Driver.Step(30);
+		AssertNear(new Vector3(-1.5f, -2.4f, 0), RFoot(legs));
+		AssertNear(new Vector3(1.5f, -2.4f, 0), LFoot(legs));
+
+		Driver.SetAxis("Horizontal", -1f); // right stick out to the left
+		Driver.SetAxis("Vertical2", -1f);  // left stick down
+		Driver.Step(30);
+		// The right foot reaches as far as the 5-unit leg allows, the left one drops to the down cap.
+		AssertNear(new Vector3(-5.23f, -2.39f, 0), RFoot(legs));
+		AssertNear(new Vector3(1.5f, -4.38f, 0), LFoot(legs));
+	}
+
+	[Fact]
+	public void TheBumperLetsAFootRiseAboveTheHipUntilTheStickIsLetGo()
+	{
+		MrLegController legs = StartLevel();
+		Driver.SetAxis("Vertical", 1f);
+		Driver.Step(30);
+		AssertNear(new Vector3(-1.5f, -1.15f, 0), RFoot(legs)); // without it the foot stays below the hip
+
+		Driver.SetButton("LBumber", true); // the left bumper works the right foot
+		Driver.Step(30);
+		AssertNear(new Vector3(-1.5f, 5f, 0), RFoot(legs));
+		Driver.SetButton("LBumber", false);
+		Driver.Step(30);
+		AssertNear(new Vector3(-1.5f, 5f, 0), RFoot(legs)); // held up while the stick points up
+
+		Driver.SetAxis("Vertical", 0f);
+		Driver.Step(30);
+		AssertNear(new Vector3(-1.5f, -2.4f, 0), RFoot(legs));
+	}
+
+	[Fact]
+	public void TheFeetRestWhileInputIsLockedOrHeldApart()
+	{
+		TestGame.Fresh();
+		MrLegController legs = BuildLevel(Vector3.zero, FollowCam2D.CameraTrackMode.Normal);
+		Driver.SetAxis("Horizontal", -1f);
+		Driver.Step(30); // the intro locks the sticks
+		AssertNear(new Vector3(-1.5f, -2.4f, 0), RFoot(legs));
+
+		// Held apart (as on the fly board), the sideways sticks and the bumpers do nothing.
+		legs._LockFootX = true;
+		Driver.Press("Fire1");
+		Driver.SetAxis("Vertical", 1f);
+		Driver.SetButton("LBumber", true);
+		Driver.Step(30);
+		AssertNear(new Vector3(-2.25f, -1.15f, 0), RFoot(legs));
+		AssertNear(new Vector3(2.25f, -2.4f, 0), LFoot(legs));
+	}
+
+	[Fact]
+	public void TheFeetBodiesCarryTheVelocityOfTheirMoves()
+	{
+		MrLegController legs = StartLevel();
+		Driver.Step(60); // falling: nothing holds him up
+		Vector3 before = legs.rFoot.transform.position;
+		Driver.Step();
+		Vector3 moved = legs.rFoot.transform.position - before;
+		Assert.True(moved.y < -0.3f);
+		// LeggyPhysical works its velocity as the move since the last frame, at 30 frames a second.
+		AssertNear(moved * 30f, legs.rFoot.GetComponent<Rigidbody>().velocity);
+	}
+
+	static T Shape<T>(Vector3 pos) where T : Collider
+	{
+		T c = TestGame.Make<T>();
+		c.transform.position = pos;
+		return c;
+	}
+
+	[Fact]
+	public void ASphereIsPushedOutOfEachKindOfCollider()
+	{
+		TestGame.Fresh();
+		Vector3 axis;
+		float depth;
+		SphereCollider ball = Shape<SphereCollider>(Vector3.zero);
+		ball.radius = 2f;
+		Assert.True(CollisionUtils.SphereColDetect(ball, new Vector3(2.5f, 0, 0), 1f, out axis, out depth));
+		AssertNear(Vector3.right, axis);
+		Assert.Equal(0.5f, depth, 4);
+
+		BoxCollider box = Shape<BoxCollider>(Vector3.zero);
+		box.transform.localScale = new Vector3(4, 2, 2); // half sizes 2, 1, 1
+		Assert.True(CollisionUtils.SphereColDetect(box, new Vector3(0, 1.25f, 0), 0.5f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.25f, depth, 4);
+		// A centre inside the box goes out through the nearest face, clear of it by the radius.
+		Assert.True(CollisionUtils.SphereColDetect(box, new Vector3(1.75f, 0, 0), 0.5f, out axis, out depth));
+		AssertNear(Vector3.right, axis);
+		Assert.Equal(0.75f, depth, 4);
+		Assert.False(CollisionUtils.SphereColDetect(box, new Vector3(0, 1.6f, 0), 0.5f, out axis, out depth));
+
+		// Inside a hollow sphere the push is back toward its centre.
+		MeshCollider shell = Shape<MeshCollider>(Vector3.zero);
+		shell.gameObject.AddComponent<InverseSphereCollision>().Radius = 10f;
+		Assert.True(CollisionUtils.SphereColDetect(shell, new Vector3(0, -9.8f, 0), 0.5f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.3f, depth, 4);
+		Assert.False(CollisionUtils.SphereColDetect(shell, new Vector3(0, -9f, 0), 0.5f, out axis, out depth));
+	}
+
+	[Fact]
+	public void AKneeCapsuleIsPushedAwayFromBoxesAndSpheres()
+	{
+		TestGame.Fresh();
+		Vector3 axis;
+		float depth;
+		BoxCollider box = Shape<BoxCollider>(Vector3.zero);
+		box.transform.localScale = Vector3.one * 2f;
+		Assert.True(CollisionUtils.CapsuleColDetectBox(box, new Vector3(-0.5f, 1.1f, 0), new Vector3(0.5f, 1.1f, 0), 0.25f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.15f, depth, 4);
+
+		// Lying across the top of a ball, and with an end dipping into its side: out, away from the ball,
+		// by how far the capsule's segment lies inside it.
+		SphereCollider ball = Shape<SphereCollider>(Vector3.zero);
+		ball.radius = 1f;
+		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 0.5f, 0), new Vector3(2, 0.5f, 0), 0.25f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.5f, depth, 4);
+		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(0.9f, 0, 0), new Vector3(4, 0, 0), 0.25f, out axis, out depth));
+		AssertNear(Vector3.right, axis);
+		Assert.Equal(0.1f, depth, 4);
+		Assert.False(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 1.3f, 0), new Vector3(2, 1.3f, 0), 0.25f, out axis, out depth));
+	}
+}
