@@ -23,33 +23,14 @@ public class BaseButton : MonoBehaviour {
 	/// </summary>
 	public int buttonIndex = 0;
 	
-	Vector3 _originalScale = Vector3.one;
-	bool _scaleTaken = false;
-	
 	/// <summary>
-	/// The unpulsed local scale. Taken in Awake and again in BaseInit; a subclass that declares its
-	/// own Awake hides this one, so the first read takes it if neither has run yet.
+	/// The unpulsed local scale, taken in Awake, so also for the buttons that never call BaseInit.
 	/// </summary>
-	public Vector3 OriginalScale
-	{
-		get
-		{
-			if (!_scaleTaken)
-			{
-				TakeOriginalScale();
-			}
-			return _originalScale;
-		}
-	}
+	[HideInInspector]
+	public Vector3 OriginalScale = Vector3.one;
 	
 	void Awake () {
-		TakeOriginalScale();
-	}
-	
-	void TakeOriginalScale()
-	{
-		_originalScale = transform.localScale;
-		_scaleTaken = true;
+		OriginalScale = transform.localScale;
 	}
 	
 	/// <summary>
@@ -58,7 +39,7 @@ public class BaseButton : MonoBehaviour {
 	/// </summary>
 	public void BaseInit()
 	{
-		TakeOriginalScale();
+		OriginalScale = transform.localScale;
 		Selected = false;
 		Triggered = false;
 	}

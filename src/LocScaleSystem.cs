@@ -13,16 +13,9 @@ public class LocScaleSystem : MonoBehaviour {
 	public int ReferenceLength = 10;
 	
 	Vector3 _originalScale = Vector3.one;
-	bool _scaleTaken = false;
 	
 	void Awake () {
-		TakeOriginalScale();
-	}
-	
-	void TakeOriginalScale()
-	{
 		_originalScale = transform.localScale;
-		_scaleTaken = true;
 	}
 	
 	/// <summary>
@@ -30,11 +23,6 @@ public class LocScaleSystem : MonoBehaviour {
 	/// </summary>
 	public void OnTextSet(int length)
 	{
-		if (!_scaleTaken)
-		{
-			TakeOriginalScale();
-		}
-		
 		float scale = 1.0f;
 		
 		if (length > ReferenceLength && ReferenceLength > 0)
