@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Balloon pop (job 18): legs pop balloons in a ring arena, labels count, the match ends at
 // NumPopToWin and the post-game screen names the winner.
@@ -13,55 +14,6 @@ public class BalloonPopTests
 	public BalloonPopTests()
 	{
 		TestGame.Fresh();
-	}
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		return go.AddComponent<T>();
-	}
-
-	static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = Vector3.zero;
-		return go;
-	}
-
-	// One leg rig as the arena holds it: body, eyes, hips, knees and two feet whose colliders
-	// carry LegsCollisionLink back to the controller.
-	static MrLegController MakeLegs(int playerID, Vector3 pos)
-	{
-		GameObject root = new GameObject("MrLegs" + playerID);
-		root.transform.position = pos;
-		root.SetActive(false);
-		MrLegController c = root.AddComponent<MrLegController>();
-		c.PlayerID = playerID;
-		c.body = Child("body", root.transform);
-		c.lEye = Child("lEye", root.transform);
-		c.rEye = Child("rEye", root.transform);
-		c.lHip = Child("lHip", c.body.transform);
-		c.rHip = Child("rHip", c.body.transform);
-		c.lKnee = Child("lKnee", c.lHip.transform);
-		c.rKnee = Child("rKnee", c.rHip.transform);
-		c.legsRenderer = Child("legs", root.transform).AddComponent<SkinnedMeshRenderer>();
-		c.lFoot = MakeFoot("lFoot", root.transform, c);
-		c.rFoot = MakeFoot("rFoot", root.transform, c);
-		root.SetActive(true);
-		return c;
-	}
-
-	static LeggyPhysical MakeFoot(string name, Transform parent, MrLegController c)
-	{
-		GameObject foot = Child(name, parent);
-		foot.AddComponent<SphereCollider>();
-		foot.AddComponent<Rigidbody>().isKinematic = true;
-		foot.AddComponent<LegsCollisionLink>()._Controller = c;
-		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
-		p.mrLegs = c;
-		return p;
 	}
 
 	// The ring arena with two players, two balloons, two score labels and the winner screen.
@@ -86,7 +38,7 @@ public class BalloonPopTests
 		fade.sharedMaterial = new Material(Shader.Find("Fade"));
 		logic.FadePlane = fade.gameObject;
 
-		legs = new MrLegController[] { MakeLegs(0, new Vector3(-20, -40, 0)), MakeLegs(1, new Vector3(20, -40, 0)) };
+		legs = new MrLegController[] { LegRig(0, null, new Vector3(-20, -40, 0)), LegRig(1, null, new Vector3(20, -40, 0)) };
 
 		GameObject cam = new GameObject("Camera");
 		cam.transform.position = new Vector3(0, 0, -100);

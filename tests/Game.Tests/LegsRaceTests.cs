@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Legs race (job 17): a racing level as its scene holds it (LevelLogic for eRace with its texts and fade
 // plane, the game timer, the planet, sounds, the checkpoints and LegsPlayerConfig holding one camera rig
@@ -14,42 +15,6 @@ public class LegsRaceTests
 	static MrLegController[] legs;
 	static GameTimer timer;
 
-	static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3))
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = pos;
-		return go;
-	}
-
-	static MrLegController Legs(int id, Transform rig, Vector3 pos)
-	{
-		MrLegController c = Child("MrLegs" + id, rig, pos).AddComponent<MrLegController>();
-		c.PlayerID = id;
-		c.body = Child("body", c.transform);
-		c.lEye = Child("lEye", c.transform);
-		c.rEye = Child("rEye", c.transform);
-		c.lHip = Child("lHip", c.body.transform);
-		c.rHip = Child("rHip", c.body.transform);
-		c.lKnee = Child("lKnee", c.lHip.transform);
-		c.rKnee = Child("rKnee", c.rHip.transform);
-		c.legsRenderer = Child("legs", c.transform).AddComponent<SkinnedMeshRenderer>();
-		c.lFoot = Foot("lFoot", c);
-		c.rFoot = Foot("rFoot", c);
-		return c;
-	}
-
-	static LeggyPhysical Foot(string name, MrLegController c)
-	{
-		GameObject foot = Child(name, c.transform);
-		foot.AddComponent<SphereCollider>();
-		foot.AddComponent<Rigidbody>().isKinematic = true;
-		foot.AddComponent<LegsCollisionLink>()._Controller = c;
-		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
-		p.mrLegs = c;
-		return p;
-	}
-
 	/// <summary>The camera rig prefab for a number of seats: legs, camera and labels per seat, and the
 	/// manager with the legs and the rig's own checkpoints.</summary>
 	static GameObject Rig(int seats, params LegsRaceCheckPoint[] own)
@@ -60,7 +25,7 @@ public class LegsRaceTests
 		m._CheckPoints = own;
 		for (int i = 0; i < seats; i++)
 		{
-			MrLegController l = m._Players[i] = Legs(i, rig.transform, new Vector3(3 * i, 0, 0));
+			MrLegController l = m._Players[i] = LegRig(i, rig.transform, new Vector3(3 * i, 0, 0));
 			GameObject cam = Child("Camera" + i, rig.transform, new Vector3(0, 5, -60));
 			cam.AddComponent<Camera>();
 			FollowCam2D follow = l._Camera = cam.AddComponent<FollowCam2D>();

@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Legs character (job 11): Mr Legs as a level holds him (body, eyes, hips, knees, two feet with
 // LeggyPhysical), with the gravity centre, the camera, the level logic (a pickup still to get), the
@@ -11,45 +12,6 @@ public class LegsTests
 	internal static LevelLogic logic;
 	internal static SoundEffects sounds;
 	internal static ParticleSystem deathParticles;
-
-	internal static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = Vector3.zero;
-		return go;
-	}
-
-	static LeggyPhysical Foot(string name, Transform parent, MrLegController c)
-	{
-		GameObject foot = Child(name, parent);
-		foot.AddComponent<SphereCollider>();
-		foot.AddComponent<Rigidbody>().isKinematic = true;
-		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
-		p.mrLegs = c;
-		return p;
-	}
-
-	internal static MrLegController MakeLegs(Vector3 pos)
-	{
-		GameObject root = new GameObject("MrLegs");
-		root.transform.position = pos;
-		root.SetActive(false);
-		root.AddComponent<ParticleSystem>();
-		MrLegController c = root.AddComponent<MrLegController>();
-		c.body = Child("body", root.transform);
-		c.lEye = Child("lEye", root.transform);
-		c.rEye = Child("rEye", root.transform);
-		c.lHip = Child("lHip", c.body.transform);
-		c.rHip = Child("rHip", c.body.transform);
-		c.lKnee = Child("lKnee", c.lHip.transform);
-		c.rKnee = Child("rKnee", c.rHip.transform);
-		c.legsRenderer = Child("legs", root.transform).AddComponent<SkinnedMeshRenderer>();
-		c.lFoot = Foot("lFoot", root.transform, c);
-		c.rFoot = Foot("rFoot", root.transform, c);
-		root.SetActive(true);
-		return c;
-	}
 
 	/// <summary>A single-player legs level: gravity down, the sounds, the death particles, the level
 	/// logic with a pickup not yet collected (so play goes on), the legs and the camera on them.</summary>
@@ -74,7 +36,7 @@ public class LegsTests
 		logic.Tokens = new HUDToken[0];
 		TestGame.Make<SphereCollider>("Leaf").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0, 500, 0);
 
-		MrLegController legs = MakeLegs(legsPos);
+		MrLegController legs = LegRig(0, null, legsPos);
 
 		FollowCam2D cam = TestGame.Make<Camera>("Camera").gameObject.AddComponent<FollowCam2D>();
 		cam.transform.position = legsPos + new Vector3(0, 5, -60);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Space volley (job 16): a character serves, the ball comes down on one side of x = 0 and the team
 // across the net scores; the round reloads the arena, the match ends at NumPointsToWin and the
@@ -12,21 +13,6 @@ public class SpaceVolleyTests
 	public SpaceVolleyTests()
 	{
 		TestGame.Fresh();
-	}
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		return go.AddComponent<T>();
-	}
-
-	static GameObject Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = Vector3.zero;
-		return go;
 	}
 
 	static CharacterController2D MakeCharacter(int playerID, int team, Vector3 pos)

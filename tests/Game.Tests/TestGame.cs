@@ -33,4 +33,55 @@ static class TestGame
 	{
 		return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 	}
+
+	/// <summary>A new scene object holding one script, at a position.</summary>
+	public static T Make<T>(string name, Vector3 pos) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.position = pos;
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>A new object under a parent (or at the top), at a local position.</summary>
+	public static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3))
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = pos;
+		return go;
+	}
+
+	/// <summary>A leg rig as the scenes hold it: body, eyes, hips, knees, the death particles and two feet
+	/// whose colliders carry LegsCollisionLink back to the controller. Its scripts wake once it is whole.</summary>
+	public static MrLegController LegRig(int playerID, Transform parent, Vector3 pos)
+	{
+		GameObject root = Child("MrLegs" + playerID, parent, pos);
+		root.SetActive(false);
+		root.AddComponent<ParticleSystem>();
+		MrLegController c = root.AddComponent<MrLegController>();
+		c.PlayerID = playerID;
+		c.body = Child("body", root.transform);
+		c.lEye = Child("lEye", root.transform);
+		c.rEye = Child("rEye", root.transform);
+		c.lHip = Child("lHip", c.body.transform);
+		c.rHip = Child("rHip", c.body.transform);
+		c.lKnee = Child("lKnee", c.lHip.transform);
+		c.rKnee = Child("rKnee", c.rHip.transform);
+		c.legsRenderer = Child("legs", root.transform).AddComponent<SkinnedMeshRenderer>();
+		c.lFoot = Foot("lFoot", c);
+		c.rFoot = Foot("rFoot", c);
+		root.SetActive(true);
+		return c;
+	}
+
+	static LeggyPhysical Foot(string name, MrLegController c)
+	{
+		GameObject foot = Child(name, c.transform);
+		foot.AddComponent<SphereCollider>();
+		foot.AddComponent<Rigidbody>().isKinematic = true;
+		foot.AddComponent<LegsCollisionLink>()._Controller = c;
+		LeggyPhysical p = foot.AddComponent<LeggyPhysical>();
+		p.mrLegs = c;
+		return p;
+	}
 }
