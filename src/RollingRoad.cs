@@ -38,7 +38,7 @@ public class RollingRoad : MonoBehaviour {
 		transform.position = transform.position + offset;
 
 		// Past z -32 it reappears at a random x within ±50, at z 1000, with size 5 to 25. This
-		// happens only in the eBlocks state; otherwise it keeps moving.
+		// happens only in the finale's Main state; otherwise it keeps moving.
 		if (transform.position.z < -32.0f)
 		{
 			FinalLevelLogic logic = FindObjectOfType<FinalLevelLogic>();
