@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Dodgeball (job 14): characters throw balls through DodgeBallManager and the throw clip, an armed
 // ball kills and scores for its thrower, balls on the ground are picked up, the AI plays empty
@@ -9,21 +10,6 @@ public class DodgeBallTests
 	const string Arena = "GD Arena1";
 
 	static string Loc(LocalisationManager.KeyIndexes key) { return LocalisationManager.GetLOCString(key); }
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		T c = TestGame.Make<T>(name);
-		c.transform.position = pos;
-		return c;
-	}
-
-	static GameObject Child(string name, Transform parent, Vector3 local)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = local;
-		return go;
-	}
 
 	// One character as the arena holds it: body, throw clip, hand, ragdoll, guide, and the AI that
 	// takes over when nobody joined its slot.

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The legs finale (job 11): Mr Legs rides the fly board between the scrolling ravines towards the
 // final island, lands, gives the leaves, the egg hatches, the credits roll, the campaign is saved as
@@ -13,13 +14,6 @@ public class LegsFinaleTests
 	LegsRavine island, ravine, scenery;
 	HatchingEgg egg;
 	ParticleSystem eggBurst;
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		T c = TestGame.Make<T>(name);
-		c.transform.position = pos;
-		return c;
-	}
 
 	void BuildFinale(float islandZ)
 	{

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Space ball (job 15): joined players get ships of their own and the AI flies the rest, a ball in
 // a goal scores for the other side and starts a new round, the clock runs down to the results.
@@ -8,13 +9,6 @@ public class SpaceBallTests
 	const string Arena = "RB Arena";
 
 	static string Loc(LocalisationManager.KeyIndexes key) { return LocalisationManager.GetLOCString(key); }
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		T c = TestGame.Make<T>(name);
-		c.transform.position = pos;
-		return c;
-	}
 
 	// An arena with one ship per entry of teams, each team's goal defended by that team's ships;
 	// gravity pulls down onto a flat floor.
