@@ -27,16 +27,8 @@ public class BalloonPopTests
 		sounds.FootStepSound = Child("step", sounds.transform).AddComponent<AudioSource>();
 		Make<ParticleSystem>("Particles", Vector3.zero).gameObject.AddComponent<ParticleEffect>();
 
-		LevelLogic logic = new GameObject("LevelLogic").AddComponent<LevelLogic>();
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eBalloonPop;
-		logic._levelType = GameLevelType.eBalloonPop;
+		LevelLogic logic = Logic(GameLevelType.eBalloonPop, LevelLogic.MPGameType.eBalloonPop);
 		logic.IntroExtraDelay = 0f;
-		logic.StartText = Make<TextMesh>("StartText", Vector3.zero).gameObject;
-		logic.EndText = Make<TextMesh>("EndText", Vector3.zero).gameObject;
-		MeshRenderer fade = Make<MeshRenderer>("FadePlane", Vector3.zero);
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
 
 		legs = new MrLegController[] { LegRig(0, null, new Vector3(-20, -40, 0)), LegRig(1, null, new Vector3(20, -40, 0)) };
 

@@ -54,14 +54,7 @@ public class DodgeBallTests
 		follow.mode = FollowCam2D.CameraTrackMode.DodgeBall;
 		follow.introMode = FollowCam2D.CameraIntroMode.None;
 
-		LevelLogic logic = Make<LevelLogic>("LevelLogic", Vector3.zero);
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eDodgeBall;
-		logic._levelType = GameLevelType.eLevelDodgeBall;
-		logic.StartText = new GameObject("StartText");
-		logic.EndText = new GameObject("EndText");
-		logic.FadePlane = Make<MeshRenderer>("FadePlane", Vector3.zero).gameObject;
-		logic.FadePlane.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
+		LevelLogic logic = Logic(GameLevelType.eLevelDodgeBall, LevelLogic.MPGameType.eDodgeBall);
 
 		CharacterController2D[] characters = new CharacterController2D[players];
 		for (int i = 0; i < players; i++) characters[i] = MakeCharacter(i, -15 + 30 * i);

@@ -58,16 +58,7 @@ public class LegsRaceTests
 			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform).AddComponent<AudioSource>());
 		TestGame.Make<ParticleSystem>("Particles").gameObject.AddComponent<ParticleEffect>();
 
-		LevelLogic logic = TestGame.Make<LevelLogic>();
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eRace;
-		logic._levelType = GameLevelType.eRace;
-		logic.StartText = TestGame.Make<TextMesh>("StartText").gameObject;
-		logic.EndText = TestGame.Make<TextMesh>("EndText").gameObject;
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
-		logic.Tokens = new HUDToken[0];
+		LevelLogic logic = Logic(GameLevelType.eRace, LevelLogic.MPGameType.eRace);
 		timer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
 
 		// A loop of three checkpoints about 100 apart, the start line first.

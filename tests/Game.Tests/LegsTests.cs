@@ -26,14 +26,7 @@ public class LegsTests
 		deathParticles = TestGame.Make<ParticleSystem>("DeathParticles");
 		deathParticles.gameObject.AddComponent<ParticleEffect>();
 
-		logic = TestGame.Make<LevelLogic>();
-		logic._levelType = GameLevelType.eLevelLegs;
-		logic.StartText = TestGame.Make<TextMesh>("StartText").gameObject;
-		logic.EndText = TestGame.Make<TextMesh>("EndText").gameObject;
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
-		logic.Tokens = new HUDToken[0];
+		logic = Logic(GameLevelType.eLevelLegs);
 		TestGame.Make<SphereCollider>("Leaf").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0, 500, 0);
 
 		MrLegController legs = LegRig(0, null, legsPos);

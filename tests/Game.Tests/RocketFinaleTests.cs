@@ -19,7 +19,6 @@ public class RocketFinaleTests
 	static FollowCam2D cam;
 	static ParticleSystem explode, blast;
 
-	static GameObject Text(string name) { return TestGame.Make<TextMesh>(name).gameObject; }
 
 	static GameObject Hidden(string name)
 	{
@@ -84,15 +83,8 @@ public class RocketFinaleTests
 		blast = TestGame.Make<ParticleEffect>().gameObject.AddComponent<ParticleSystem>();
 
 		TestGame.Make<SphereCollider>("Diamond").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0f, 500f, 0f);
-		logic = TestGame.Make<LevelLogic>();
-		logic._levelType = GameLevelType.eLevelRocket;
-		logic.StartText = Text("StartText");
-		logic.EndText = Text("EndText");
-		logic.DieText = Text("DieText");
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
-		logic.Tokens = new HUDToken[0];
+		logic = TestGame.Logic(GameLevelType.eLevelRocket);
+		logic.DieText = TestGame.Make<TextMesh>("DieText").gameObject;
 	}
 
 	static void Hit(ShipTunnelSection section, string message = "OnCollisionEnter")

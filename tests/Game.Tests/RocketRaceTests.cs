@@ -71,16 +71,7 @@ public class RocketRaceTests
 			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Make<AudioSource>(f.Name, Vector3.zero, sounds.transform));
 		TestGame.Make<ParticleSystem>("Explosion").gameObject.AddComponent<ParticleEffect>();
 
-		LevelLogic logic = TestGame.Make<LevelLogic>();
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eRocketRace;
-		logic._levelType = GameLevelType.eRocketRace;
-		logic.StartText = TestGame.Make<TextMesh>("StartText").gameObject;
-		logic.EndText = TestGame.Make<TextMesh>("EndText").gameObject;
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
-		logic.Tokens = new HUDToken[0];
+		LevelLogic logic = TestGame.Logic(GameLevelType.eRocketRace, LevelLogic.MPGameType.eRocketRace);
 		logic.IntroExtraDelay = 0f;
 		timer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
 

@@ -17,7 +17,6 @@ public class RocketTests
 	static ParticleSystem explosion;
 	static ReflectedSpaceShip reflection;
 
-	static GameObject Text(string name) { return TestGame.Make<TextMesh>(name).gameObject; }
 
 	// Builds the level, plays its first frame and skips the intro, so the next frame is the first of play.
 	static void StartLevel(Vector3? shipAt = null, bool skipIntro = true)
@@ -55,15 +54,8 @@ public class RocketTests
 
 		TestGame.Make<SphereCollider>("Diamond").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0f, 40f, 0f);
 		TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
-		logic = TestGame.Make<LevelLogic>();
-		logic._levelType = GameLevelType.eLevelRocket;
-		logic.StartText = Text("StartText");
-		logic.EndText = Text("EndText");
-		logic.DieText = Text("DieText");
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
-		logic.Tokens = new HUDToken[0];
+		logic = TestGame.Logic(GameLevelType.eLevelRocket);
+		logic.DieText = TestGame.Make<TextMesh>("DieText").gameObject;
 
 		Driver.Step();
 		if (skipIntro) Driver.Press("Fire1");

@@ -41,16 +41,7 @@ public class SpaceVolleyTests
 	{
 		Make<GravityCentre>("Ring", Vector3.zero).mode = GravityCentre.GravMode.PointRepel;
 
-		LevelLogic logic = new GameObject("LevelLogic").AddComponent<LevelLogic>();
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eVolleyBall;
-		logic._levelType = GameLevelType.eVolleyBall;
-		logic.Tokens = new HUDToken[0];
-		logic.StartText = Make<TextMesh>("StartText", Vector3.zero).gameObject;
-		logic.EndText = Make<TextMesh>("EndText", Vector3.zero).gameObject;
-		MeshRenderer fade = Make<MeshRenderer>("FadePlane", Vector3.zero);
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
+		LevelLogic logic = Logic(GameLevelType.eVolleyBall, LevelLogic.MPGameType.eVolleyBall);
 
 		MakeCharacter(0, 0, new Vector3(-10, -RingRadius, 0));
 		MakeCharacter(1, 1, new Vector3(3, -RingRadius, 0));

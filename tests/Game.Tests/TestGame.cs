@@ -42,6 +42,23 @@ static class TestGame
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>The level logic as a level scene holds it: start and end texts, the fade plane and no HUD
+	/// tokens; for a party mode, its game type.</summary>
+	public static LevelLogic Logic(GameLevelType level, LevelLogic.MPGameType? party = null)
+	{
+		LevelLogic logic = Make<LevelLogic>();
+		logic._levelType = level;
+		logic.Multiplayer = party.HasValue;
+		if (party.HasValue) logic.GameType = party.Value;
+		logic.StartText = Make<TextMesh>("StartText").gameObject;
+		logic.EndText = Make<TextMesh>("EndText").gameObject;
+		MeshRenderer fade = Make<MeshRenderer>("FadePlane");
+		fade.sharedMaterial = new Material(Shader.Find("Fade"));
+		logic.FadePlane = fade.gameObject;
+		logic.Tokens = new HUDToken[0];
+		return logic;
+	}
+
 	/// <summary>A new object under a parent (or at the top), at a local position.</summary>
 	public static GameObject Child(string name, Transform parent, Vector3 pos = default(Vector3))
 	{
