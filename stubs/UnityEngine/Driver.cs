@@ -172,13 +172,12 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, fixedDeltaTime, time, unscaledDeltaTime;
+		public static float deltaTime, fixedDeltaTime, time;
 		static float _timeScale;
 		public static float timeScale { get { return _timeScale; } set { _timeScale = value; } }
 		internal static void Reset() { deltaTime = 0; fixedDeltaTime = 0.02f; time = 0; _timeScale = 1; }
 		internal static void BeginFrame(float frame)
 		{
-			unscaledDeltaTime = frame;
 			deltaTime = frame * _timeScale;
 			time += deltaTime;
 		}
@@ -194,8 +193,6 @@ namespace UnityEngine
 		public static bool GetButton(string name) { return Driver.held.Contains(name); }
 		public static bool GetButtonDown(string name) { return Driver.held.Contains(name) && !Driver.heldBefore.Contains(name); }
 		public static bool GetButtonUp(string name) { return !Driver.held.Contains(name) && Driver.heldBefore.Contains(name); }
-		public static bool GetKey(KeyCode key) { return GetButton("key:" + key); }
-		public static bool GetKeyDown(KeyCode key) { return GetButtonDown("key:" + key); }
 		public static bool GetKeyUp(KeyCode key) { return GetButtonUp("key:" + key); }
 		public static bool GetMouseButton(int b) { return GetButton("mouse:" + b); }
 		public static bool GetMouseButtonDown(int b) { return GetButtonDown("mouse:" + b); }

@@ -135,7 +135,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		internal override void DestroyNow()
 		{
@@ -148,8 +147,6 @@ namespace UnityEngine
 			Driver.Unregister(this);
 		}
 	}
-
-	public enum Space { World, Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -177,7 +174,6 @@ namespace UnityEngine
 			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
@@ -204,8 +200,6 @@ namespace UnityEngine
 			_localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
 		}
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public Transform Find(string n)
 		{
 			foreach (Transform c in children) if (c.gameObject.name == n) return c;
@@ -230,24 +224,8 @@ namespace UnityEngine
 			Vector3 local = _localRotation * Vector3.Scale(_localScale, v);
 			return _parent == null ? local : _parent.TransformVector(local);
 		}
-		public Vector3 InverseTransformVector(Vector3 v)
-		{
-			Vector3 inParent = _parent == null ? v : _parent.InverseTransformVector(v);
-			return Divide(Quaternion.Inverse(_localRotation) * inParent, _localScale);
-		}
 		static Vector3 Divide(Vector3 v, Vector3 s) { return new Vector3(v.x / s.x, v.y / s.y, v.z / s.z); }
 
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) _localRotation = _localRotation * Quaternion.Euler(eulers);
-			else rotation = Quaternion.Euler(eulers) * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(Vector3 axis, float angle) { _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void Translate(Vector3 t) { position += TransformDirection(t); }
-		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
-		public void LookAt(Vector3 target, Vector3 worldUp) { rotation = Quaternion.LookRotation(target - position, worldUp); }
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+		public void Rotate(Vector3 eulers) { _localRotation = _localRotation * Quaternion.Euler(eulers); }
 	}
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float delay) { if (IsAlive(obj)) Driver.QueueDestroy(obj, delay); }
-		public static void DestroyImmediate(Object obj) { if (IsAlive(obj)) obj.DestroyNow(); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -49,7 +48,6 @@ namespace UnityEngine
 			GameObject clone = GameObjectCloner.Clone(go, position, rotation);
 			return original is Component c ? clone.GetComponent(c.GetType()) : clone;
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
@@ -78,12 +76,10 @@ namespace UnityEngine
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		internal override void DestroyNow()
 		{
@@ -115,7 +111,6 @@ namespace UnityEngine
 				Call(value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled { get { return _enabled && go != null && go.activeInHierarchy; } }
 
 		// Messages are found by name on the runtime type, private ones and base classes' included; static
 		// methods are never messages.
@@ -145,11 +140,9 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
@@ -161,7 +154,7 @@ namespace UnityEngine
 	}
 
 	// Instantiate: copies a GameObject hierarchy. Engine components are copied whole; scripts get a new instance
-	// with their public and [SerializeField] fields copied, as Unity's serialization copies them. References to
+	// with their public fields copied, as Unity's serialization copies them. References to
 	// objects inside the original hierarchy are pointed at the clone's parts.
 	static class GameObjectCloner
 	{
@@ -194,7 +187,7 @@ namespace UnityEngine
 				{
 					copy = (Component)Activator.CreateInstance(c.GetType());
 					foreach (FieldInfo f in Fields(c.GetType()))
-						if (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) f.SetValue(copy, f.GetValue(c));
+						if (f.IsPublic) f.SetValue(copy, f.GetValue(c));
 					((Behaviour)copy).enabled = ((Behaviour)c).enabled;
 				}
 				else
