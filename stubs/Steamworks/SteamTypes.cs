@@ -25,7 +25,6 @@ namespace Steamworks
 	{
 		public ulong m_SteamID;
 		public CSteamID(ulong id) { m_SteamID = id; }
-		public override string ToString() { return m_SteamID.ToString(); }
 	}
 
 	public struct AppId_t

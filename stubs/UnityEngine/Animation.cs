@@ -1,14 +1,14 @@
 // Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip and WrapMode: no bones are posed.
 // anim["name"] gives that clip's state (made on first use, 1 second long unless a clip of another length was
 // added). While a state plays, its time advances by speed x deltaTime each frame; a Loop state wraps, a
-// PingPong one bounces, a ClampForever one holds its last frame and plays on, and any other (Once, Default)
+// PingPong one bounces, a ClampForever one holds its last frame and plays on, and any other (Default)
 // stops at its end with its time held there (normalizedTime 1) until it is played again or stopped.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Loop = 2, PingPong = 4, ClampForever = 8 }
 
 	public class AnimationClip : Object
 	{
@@ -25,7 +25,6 @@ namespace UnityEngine
 		float pingPongDirection = 1f;
 		internal List<Transform> mixingTransforms = new List<Transform>();
 
-		public string name { get; internal set; }
 		public AnimationClip clip { get; internal set; }
 		/// <summary>True while the state plays.</summary>
 		public bool enabled;
@@ -90,9 +89,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		public AnimationClip clip;
-		public WrapMode wrapMode = WrapMode.Default;
-
 		/// <summary>The state of that clip, made on first use.</summary>
 		public AnimationState this[string name]
 		{
@@ -100,7 +96,7 @@ namespace UnityEngine
 			{
 				if (!states.TryGetValue(name, out AnimationState s))
 				{
-					s = new AnimationState { name = name, wrapMode = wrapMode };
+					s = new AnimationState();
 					states[name] = s;
 				}
 				return s;
@@ -111,10 +107,9 @@ namespace UnityEngine
 		{
 			AnimationState s = this[newName];
 			s.clip = clip;
-			s.wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode;
+			s.wrapMode = clip.wrapMode;
 		}
 
-		public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { return states.TryGetValue(name, out AnimationState s) && s.enabled; }
 
 		/// <summary>Plays the clip at once, stopping the others on its layer; a clip already playing goes on
@@ -130,7 +125,6 @@ namespace UnityEngine
 
 		/// <summary>Fades the clip in over fadeLength seconds while the others on its layer fade out and then
 		/// stop.</summary>
-		public void CrossFade(string name) { CrossFade(name, 0.3f); }
 		public void CrossFade(string name, float fadeLength)
 		{
 			AnimationState s = this[name];
@@ -152,7 +146,6 @@ namespace UnityEngine
 		}
 
 		public void Stop(string name) { if (states.TryGetValue(name, out AnimationState s)) s.Stop(); }
-		public void Stop() { foreach (AnimationState s in states.Values) s.Stop(); }
 
 		/// <summary>Would pose the bones at the current times; there are none here.</summary>
 		public void Sample() { }

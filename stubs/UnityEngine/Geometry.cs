@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's Bounds (an axis-aligned box grown by Encapsulate) and Ray (an
-// origin and a unit direction), as the game's scripts use them.
+// Stand-in for UnityEngine's Bounds (an axis-aligned box grown by Encapsulate) and Ray (made from an
+// origin and a direction; it keeps only the unit direction, the one part the scripts read), as the game's
+// scripts use them.
 
 namespace UnityEngine
 {
@@ -30,16 +31,13 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		Vector3 m_Origin;
 		Vector3 m_Direction;
 
 		public Ray(Vector3 origin, Vector3 direction)
 		{
-			m_Origin = origin;
 			m_Direction = direction.normalized;
 		}
 
-		public Vector3 origin { get { return m_Origin; } }
 		public Vector3 direction { get { return m_Direction; } }
 	}
 }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's Matrix4x4: a 4x4 matrix for column vectors (fields mRowColumn), built
-// by TRS as translate * rotate * scale; the game only hands it to a material.
+// Stand-in for UnityEngine's Matrix4x4: a 4x4 matrix for column vectors (fields mRowColumn; of the bottom
+// row only m33, the rest of it being 0 in TRS), built by TRS as translate * rotate * scale; the game only
+// hands it to a material.
 
 namespace UnityEngine
 {
@@ -8,7 +9,7 @@ namespace UnityEngine
 		public float m00, m01, m02, m03;
 		public float m10, m11, m12, m13;
 		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
+		public float m33;
 
 		// Scales by s, then rotates by q, then moves by pos.
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)

@@ -69,7 +69,6 @@ namespace UnityEngine
 		public PhysicMaterial material
 		{
 			get { if (_material == null) _material = new PhysicMaterial(); return _material; }
-			set { _material = value; }
 		}
 
 		internal override void OnCloned() { _material = _material == null ? null : new PhysicMaterial { name = _material.name, dynamicFriction = _material.dynamicFriction }; }
@@ -83,14 +82,12 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 	}
 
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center;
-		public float radius = 0.5f;
 		public float height = 2f;
 	}
 
@@ -105,27 +102,24 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point { get; private set; }
 		public Vector3 normal { get; private set; }
-		/// <summary>A contact (stand-in constructor, for whoever delivers a collision).</summary>
-		public ContactPoint(Vector3 point, Vector3 normal) { this.point = point; this.normal = normal; }
+		/// <summary>A contact with its normal, the one part the scripts read (stand-in constructor, for whoever
+		/// delivers a collision).</summary>
+		public ContactPoint(Vector3 normal) { this.normal = normal; }
 	}
 
 	public class Collision
 	{
 		/// <summary>A collision with that collider (stand-in constructor, for whoever delivers a collision).</summary>
-		public Collision(Collider collider, ContactPoint[] contacts = null, Vector3 relativeVelocity = default(Vector3))
+		public Collision(Collider collider, ContactPoint[] contacts = null)
 		{
 			this.collider = collider;
 			this.contacts = contacts ?? new ContactPoint[0];
-			this.relativeVelocity = relativeVelocity;
 		}
 
 		public Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 		public ContactPoint[] contacts { get; private set; }
-		public Vector3 relativeVelocity { get; private set; }
 	}
 
 	public struct RaycastHit

@@ -7,10 +7,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	[Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4 }
+	[Flags] public enum DepthTextureMode { None = 0, DepthNormals = 2 }
 
 	public class Shader : Object
 	{
@@ -85,11 +84,10 @@ namespace UnityEngine
 		public int width { get { return _width; } }
 		public int height { get { return _height; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 	}
 
-	// Keeps its pixels (row 0 at the bottom, as in Unity). 8-bit formats store each channel rounded to 1/255;
-	// formats without alpha read back alpha 1.
+	// Keeps its pixels (row 0 at the bottom, as in Unity); coordinates wrap around (repeat). 8-bit formats store
+	// each channel rounded to 1/255; formats without alpha read back alpha 1.
 	public class Texture2D : Texture
 	{
 		readonly Color[] pixels;
@@ -116,7 +114,6 @@ namespace UnityEngine
 
 		int Wrap(int i, int size)
 		{
-			if (wrapMode == TextureWrapMode.Clamp) return i < 0 ? 0 : (i >= size ? size - 1 : i);
 			i %= size;
 			return i < 0 ? i + size : i;
 		}
@@ -124,7 +121,7 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color color) { pixels[Wrap(y, _height) * _width + Wrap(x, _width)] = Stored(color); }
 		public Color GetPixel(int x, int y) { return pixels[Wrap(y, _height) * _width + Wrap(x, _width)]; }
 
-		/// <summary>Bilinear sample at u, v in 0..1 across the texture, wrapping or clamping by wrapMode.</summary>
+		/// <summary>Bilinear sample at u, v in 0..1 across the texture, wrapping around.</summary>
 		public Color GetPixelBilinear(float u, float v)
 		{
 			float fx = u * _width - 0.5f, fy = v * _height - 0.5f;
@@ -144,15 +141,10 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { _width = width; _height = height; this.depth = depth; name = ""; }
+		public RenderTexture(int width, int height, int depth) { _width = width; _height = height; name = ""; }
 	}
 
-	public struct BoneWeight
-	{
-		public int boneIndex0;
-		public float weight0;
-	}
+	public struct BoneWeight { }
 
 	// The arrays are copied in and out, as Unity's are.
 	public class Mesh : Object
@@ -170,7 +162,7 @@ namespace UnityEngine
 		public int[] triangles { get { return (int[])_triangles.Clone(); } set { _triangles = Copy(value); } }
 		public Vector2[] uv { get { return (Vector2[])_uv.Clone(); } set { _uv = Copy(value); } }
 		public Color[] colors { get { return (Color[])_colors.Clone(); } set { _colors = Copy(value); } }
-		public BoneWeight[] boneWeights { get { return (BoneWeight[])_boneWeights.Clone(); } set { _boneWeights = Copy(value); } }
+		public BoneWeight[] boneWeights { get { return (BoneWeight[])_boneWeights.Clone(); } }
 
 		static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
 	}

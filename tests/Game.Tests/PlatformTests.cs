@@ -95,7 +95,7 @@ class FloorContact : MonoBehaviour
 	{
 		GameObject man = PlatformLevel.Man.gameObject;
 		Driver.Send(man, "OnCollisionStay", new Collision(GetComponent<Collider>(),
-			new[] { new ContactPoint(man.transform.position, Vector3.up) }));
+			new[] { new ContactPoint(Vector3.up) }));
 	}
 }
 
@@ -286,7 +286,7 @@ public class PlatformTests
 		Collider train = Ground();
 		train.gameObject.AddComponent<MovingBase>().GetComponent<Rigidbody>().isKinematic = true;
 		PlatformLevel.StandOn(train);
-		Collision tunnelWall = new Collision(Ground(), new[] { new ContactPoint(Vector3.zero, Vector3.left) });
+		Collision tunnelWall = new Collision(Ground(), new[] { new ContactPoint(Vector3.left) });
 		Driver.Step(5);
 		Driver.Send(man.gameObject, "OnCollisionStay", tunnelWall);
 		Assert.True(man.alive); // only on the levels that ask for it
