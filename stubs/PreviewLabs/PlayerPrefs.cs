@@ -14,24 +14,19 @@ namespace PreviewLabs
 		private const string FileName = "PlayerPrefs.txt";
 
 		private static Dictionary<string, object> s_values;
-		private static string s_loadedFrom;
 
 		private static string FilePath
 		{
 			get { return Path.Combine(UnityEngine.Application.persistentDataPath ?? string.Empty, FileName); }
 		}
 
-		/// <summary>The values, read from the file at first use (again if the data folder changed).</summary>
+		/// <summary>The values, read from the file at first use.</summary>
 		private static Dictionary<string, object> Values
 		{
 			get
 			{
-				string path = FilePath;
-				if (s_values == null || s_loadedFrom != path)
-				{
-					s_values = Read(path);
-					s_loadedFrom = path;
-				}
+				if (s_values == null)
+					s_values = Read(FilePath);
 				return s_values;
 			}
 		}
@@ -40,7 +35,6 @@ namespace PreviewLabs
 		public static void ForgetLoaded()
 		{
 			s_values = null;
-			s_loadedFrom = null;
 		}
 
 		public static bool HasKey(string key)

@@ -31,12 +31,6 @@ public class SteamManager : MonoBehaviour
 			Debug.LogError("[Steamworks] SteamAPI.Init() failed: the Steam client is not running.");
 	}
 
-	void OnDestroy()
-	{
-		if (object.ReferenceEquals(s_instance, this))
-			s_instance = null;
-	}
-
 	void Update()
 	{
 		if (!m_bInitialized)

@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal float fadeTarget = 1f, fadeRate;
 		internal bool stopWhenFaded;
 		float pingPongDirection = 1f;
-		internal List<Transform> mixingTransforms = new List<Transform>();
 
 		public AnimationClip clip { get; internal set; }
 		/// <summary>True while the state plays.</summary>
@@ -41,16 +40,14 @@ namespace UnityEngine
 			set { time = value * length; }
 		}
 
-		public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
-		public void AddMixingTransform(Transform mix, bool recursive) { if (!mixingTransforms.Contains(mix)) mixingTransforms.Add(mix); }
+		/// <summary>Limits the state to part of the body: nothing is animated here, so nothing is kept.</summary>
+		public void AddMixingTransform(Transform mix) { }
 
 		public static implicit operator bool(AnimationState s) { return !ReferenceEquals(s, null); }
 
 		internal AnimationState Copy()
 		{
-			var c = (AnimationState)MemberwiseClone();
-			c.mixingTransforms = new List<Transform>(mixingTransforms);
-			return c;
+			return (AnimationState)MemberwiseClone();
 		}
 
 		internal void Advance(float dt)

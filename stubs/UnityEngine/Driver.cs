@@ -17,13 +17,14 @@ namespace UnityEngine
 		static readonly List<string> sceneIndex = new List<string>();
 		static string pendingScene;
 		static float fixedAccumulator;
+		static string madeDataPath;
 
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static readonly HashSet<string> held = new HashSet<string>(), heldBefore = new HashSet<string>();
 		static readonly HashSet<string> wanted = new HashSet<string>();
 
 		/// <summary>The length of one rendered frame, before Time.timeScale.</summary>
-		public static float FrameTime = 1.0f / 60.0f;
+		const float FrameTime = 1.0f / 60.0f;
 		/// <summary>Every scene that was loaded through Application.LoadLevel, in order.</summary>
 		public static readonly List<string> LoadedScenes = new List<string>();
 		public static bool QuitRequested;
@@ -31,7 +32,8 @@ namespace UnityEngine
 		public static string DataPath { get; set; }
 
 		/// <summary>Destroys every object and clears input, time, scenes and PlayerPrefs; the data folder becomes
-		/// a new empty one, or the given one (whose files stay, as on the next boot of the game).</summary>
+		/// a new empty one (the one made before is deleted), or the given one (whose files stay, as on the next
+		/// boot of the game).</summary>
 		public static void Reset(string dataPath = null)
 		{
 			foreach (GameObject g in objects.ToArray()) g.DestroyNow();
@@ -44,11 +46,14 @@ namespace UnityEngine
 			PlayerPrefs.DeleteAll();
 			AudioListener.volume = 1f;
 			Physics.gravity = new Vector3(0f, -9.81f, 0f);
-			Graphics.LastBlitSource = Graphics.LastBlitDestination = null; Graphics.LastBlitMaterial = null; Graphics.BlitCount = 0;
+			Graphics.LastBlitMaterial = null;
 			Random.Seed(12345);
+			if (madeDataPath != null && madeDataPath != dataPath && Directory.Exists(madeDataPath))
+				Directory.Delete(madeDataPath, true);
+			madeDataPath = null;
 			if (dataPath == null)
 			{
-				dataPath = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+				dataPath = madeDataPath = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
 				Directory.CreateDirectory(dataPath);
 			}
 			DataPath = dataPath;
@@ -172,19 +177,17 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, fixedDeltaTime, time;
-		static float _timeScale;
-		public static float timeScale { get { return _timeScale; } set { _timeScale = value; } }
-		internal static void Reset() { deltaTime = 0; fixedDeltaTime = 0.02f; time = 0; _timeScale = 1; }
+		public static float deltaTime, fixedDeltaTime, time, timeScale;
+		internal static void Reset() { deltaTime = 0; fixedDeltaTime = 0.02f; time = 0; timeScale = 1; }
 		internal static void BeginFrame(float frame)
 		{
-			deltaTime = frame * _timeScale;
+			deltaTime = frame * timeScale;
 			time += deltaTime;
 		}
 		static Time() { Reset(); }
 	}
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { Escape }
 
 	public static class Input
 	{

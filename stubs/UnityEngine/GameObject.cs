@@ -80,6 +80,8 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
+			// An object has one Transform: Unity refuses a second and returns null.
+			if (type == typeof(Transform)) return null;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type t in r.types)
 					if (GetComponent(t) == null) AddComponent(t);
@@ -183,28 +185,21 @@ namespace UnityEngine
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
+		/// <summary>A new parent keeps the world position, rotation and scale.</summary>
 		public Transform parent
 		{
 			get { return _parent; }
-			set { SetParent(value, true); }
-		}
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
-		{
-			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
-			if (_parent != null) _parent.children.Remove(this);
-			AttachTo(p);
-			if (!worldPositionStays) return;
-			position = pos; rotation = rot;
-			Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-			_localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
+			set
+			{
+				Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+				if (_parent != null) _parent.children.Remove(this);
+				AttachTo(value);
+				position = pos; rotation = rot;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
+				_localScale = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
+			}
 		}
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public Transform Find(string n)
-		{
-			foreach (Transform c in children) if (c.gameObject.name == n) return c;
-			return null;
-		}
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 TransformPoint(Vector3 p)

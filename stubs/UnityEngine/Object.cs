@@ -16,15 +16,17 @@ namespace UnityEngine
 		public virtual string name { get { return _name; } set { _name = value; } }
 
 		static bool IsAlive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
+		// A destroyed object equals null, and only null; otherwise objects compare by identity.
 		public static bool operator ==(Object a, Object b)
 		{
-			bool aa = IsAlive(a), ba = IsAlive(b);
-			if (!aa || !ba) return aa == ba;
-			return ReferenceEquals(a, b);
+			if (ReferenceEquals(a, b)) return true;
+			if (ReferenceEquals(a, null)) return !IsAlive(b);
+			if (ReferenceEquals(b, null)) return !IsAlive(a);
+			return false;
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return IsAlive(o); }
-		public override bool Equals(object o) { return o is Object other ? this == other : (o == null && !IsAlive(this)); }
+		public override bool Equals(object o) { return o == null ? !IsAlive(this) : ReferenceEquals(this, o); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -39,14 +41,9 @@ namespace UnityEngine
 		internal virtual void DestroyNow() { destroyed = true; }
 		internal Object CloneObject() { return (Object)MemberwiseClone(); }
 
-		public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, (Vector3?)position, (Quaternion?)rotation); }
-		static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
-			if (go == null) { Object copy = original.CloneObject(); copy.destroyed = false; copy.name = original.name + "(Clone)"; return copy; }
-			GameObject clone = GameObjectCloner.Clone(go, position, rotation);
-			return original is Component c ? clone.GetComponent(c.GetType()) : clone;
+			return GameObjectCloner.Clone((GameObject)original, position, rotation);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -158,13 +155,13 @@ namespace UnityEngine
 	// objects inside the original hierarchy are pointed at the clone's parts.
 	static class GameObjectCloner
 	{
-		internal static GameObject Clone(GameObject original, Vector3? position, Quaternion? rotation)
+		internal static GameObject Clone(GameObject original, Vector3 position, Quaternion rotation)
 		{
 			var map = new Dictionary<Object, Object>();
 			GameObject root = CopyTree(original, null, map);
 			root.name = original.name + "(Clone)";
-			if (position.HasValue) { root.transform.position = position.Value; root.transform.rotation = rotation.Value; }
-			else if (original.transform.parent != null) { root.transform.position = original.transform.position; root.transform.rotation = original.transform.rotation; }
+			root.transform.position = position;
+			root.transform.rotation = rotation;
 			foreach (Object o in map.Values)
 				if (o is Component c && !(c is Transform)) Remap(c, map);
 			root.ActivateTree();

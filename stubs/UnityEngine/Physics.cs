@@ -9,11 +9,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-
 	public class Rigidbody : Component
 	{
-		Vector3 force, acceleration;
+		Vector3 force;
 
 		public Vector3 velocity;
 		/// <summary>Radians per second about the axis.</summary>
@@ -24,26 +22,15 @@ namespace UnityEngine
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
-		/// <summary>Force and Acceleration act over the next fixed step; Impulse and VelocityChange change the
-		/// velocity at once.</summary>
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: force += f; break;
-				case ForceMode.Acceleration: acceleration += f; break;
-				case ForceMode.Impulse: if (!isKinematic) velocity += f / mass; break;
-				case ForceMode.VelocityChange: if (!isKinematic) velocity += f; break;
-			}
-		}
+		/// <summary>A force, acting over the next fixed step.</summary>
+		public void AddForce(Vector3 f) { force += f; }
 
 		internal override void EngineFixedStep(float dt)
 		{
-			Vector3 f = force, a = acceleration;
-			force = Vector3.zero; acceleration = Vector3.zero;
+			Vector3 f = force;
+			force = Vector3.zero;
 			if (isKinematic) return;
-			velocity += (f / mass + a) * dt;
+			velocity += f / mass * dt;
 			if (useGravity) velocity += Physics.gravity * dt;
 			transform.position += velocity * dt;
 			float rate = angularVelocity.magnitude;

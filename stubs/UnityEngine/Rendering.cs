@@ -19,21 +19,15 @@ namespace UnityEngine
 		/// <summary>The shader of that name, the same one each time (nothing is compiled).</summary>
 		public static Shader Find(string name)
 		{
-			lock (found)
-			{
-				if (!found.TryGetValue(name, out Shader s)) { s = new Shader { name = name }; found[name] = s; }
-				return s;
-			}
+			if (!found.TryGetValue(name, out Shader s)) { s = new Shader { name = name }; found[name] = s; }
+			return s;
 		}
 
 		/// <summary>The id of a property name; ids start at 1, the same name always gives the same id.</summary>
 		public static int PropertyToID(string name)
 		{
-			lock (ids)
-			{
-				if (!ids.TryGetValue(name, out int id)) { id = ids.Count + 1; ids[name] = id; }
-				return id;
-			}
+			if (!ids.TryGetValue(name, out int id)) { id = ids.Count + 1; ids[name] = id; }
+			return id;
 		}
 	}
 
@@ -299,14 +293,12 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		/// <summary>The last Blit: source, destination and material (nothing is drawn).</summary>
-		public static Texture LastBlitSource, LastBlitDestination;
+		/// <summary>The material of the last Blit (nothing is drawn).</summary>
 		public static Material LastBlitMaterial;
-		public static int BlitCount;
 
 		public static void Blit(Texture source, RenderTexture dest, Material mat)
 		{
-			LastBlitSource = source; LastBlitDestination = dest; LastBlitMaterial = mat; BlitCount++;
+			LastBlitMaterial = mat;
 		}
 	}
 

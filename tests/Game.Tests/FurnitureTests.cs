@@ -38,8 +38,8 @@ public class FurnitureTests
 		Level(() =>
 		{
 			mover = Solid<MovingObject>("Mover", Vector3.zero);
-			mover.fromTrans = Put<Transform>("From", Vector3.zero);
-			mover.toTrans = Put<Transform>("To", new Vector3(0, 12, 0));
+			mover.fromTrans = TestGame.Child("From", null, Vector3.zero).transform;
+			mover.toTrans = TestGame.Child("To", null, new Vector3(0, 12, 0)).transform;
 			mover.stagger = 0.5f;
 			platform = Put<MovingPlatform>("Platform", Vector3.zero);
 			platform.to = new Vector3(6, 0, 0);
@@ -107,7 +107,7 @@ public class FurnitureTests
 		{
 			wobble = Put<wobbler>("Cloud", new Vector3(0, 10, 0));
 			wobble.from = wobble.transform;
-			wobble.to = Put<Transform>("Top", new Vector3(0, 20, 0));
+			wobble.to = TestGame.Child("Top", null, new Vector3(0, 20, 0)).transform;
 			wobble.curve = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
 			wobble.sound = wobble.gameObject.AddComponent<AudioSource>();
 		}, skipIntro: false);

@@ -28,11 +28,11 @@ public class LegsFinaleTests
 		board._legs = legs;
 		board._manager = finale;
 
-		island = Make<Transform>("FinalIsland", new Vector3(0, 0, islandZ)).gameObject.AddComponent<LegsRavine>();
+		island = Child("FinalIsland", null, new Vector3(0, 0, islandZ)).AddComponent<LegsRavine>();
 		island.canKill = false;
-		ravine = Make<Transform>("Ravine", new Vector3(30, 0, -150)).gameObject.AddComponent<LegsRavine>();
+		ravine = Child("Ravine", null, new Vector3(30, 0, -150)).AddComponent<LegsRavine>();
 		ravine.transform.localScale = Vector3.one * 0.1f;
-		scenery = Make<Transform>("Cloud", new Vector3(20, 0, 0)).gameObject.AddComponent<LegsRavine>();
+		scenery = Child("Cloud", null, new Vector3(20, 0, 0)).AddComponent<LegsRavine>();
 		scenery.canKill = false;
 
 		egg = Make<MeshRenderer>("Egg", new Vector3(-5, 0, 0)).gameObject.AddComponent<HatchingEgg>();
@@ -52,10 +52,10 @@ public class LegsFinaleTests
 		finale._mrsLegs = TestGame.Make<Animation>("MrsLegs");
 		finale._mrsLegs.AddClip(new AnimationClip { length = 5f }, "Eat");
 		finale._mrsLegs.AddClip(new AnimationClip { length = 5f }, "Birth");
-		finale._legsFinalOri = Make<Transform>("LegsFinalOri", Vector3.zero);
+		finale._legsFinalOri = Child("LegsFinalOri", null, Vector3.zero).transform;
 		finale._legsFinalOri.rotation = Quaternion.AngleAxis(90, Vector3.up);
-		finale._finalCamTarget = Make<Transform>("FinalCamTarget", new Vector3(0, 2, 0));
-		finale.FinalCameraOrientation = Make<Transform>("FinalCamera", new Vector3(0, 4, -20));
+		finale._finalCamTarget = Child("FinalCamTarget", null, new Vector3(0, 2, 0)).transform;
+		finale.FinalCameraOrientation = Child("FinalCamera", null, new Vector3(0, 4, -20)).transform;
 		finale._credits1 = Credits("Credits1");
 		finale._credits2 = Credits("Credits2");
 		finale._credits3 = Credits("Credits3");
