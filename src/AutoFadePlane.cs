@@ -14,45 +14,24 @@ public class AutoFadePlane : MonoBehaviour {
 	public float FadeTime = 1.0f;
 	
 	float _timer = 0.0f;
+	Material _mat;
 	
 	// Use this for initialization
 	void Start () {
-		_timer = 0.0f;
-		SetAlpha(1.0f);
+		// The shared material, the same way the loaders write it.
+		_mat = GetComponent<MeshRenderer>().sharedMaterial;
+		_mat.SetColor("_LightColour0", new Color(1, 1, 1, 1));
 	}
 	
 	// Update is called once per frame
 	void Update () {
 		_timer += Time.deltaTime;
-		
-		float alpha = 1.0f;
-		if (FadeTime > 0.0f)
-		{
-			alpha = 1.0f - (_timer / FadeTime);
-		}
-		else
-		{
-			alpha = 0.0f;
-		}
-		
-		SetAlpha(Mathf.Clamp01(alpha));
+		_mat.SetColor("_LightColour0", new Color(1, 1, 1, Mathf.Clamp01(1.0f - (_timer / FadeTime))));
 		
 		// Done: only this component stops, so the loaders' own fade out still shows on the plane.
 		if (_timer >= FadeTime)
 		{
 			enabled = false;
-		}
-	}
-	
-	/// <summary>
-	/// Writes the shared material, the same way the loaders do.
-	/// </summary>
-	void SetAlpha(float alpha)
-	{
-		MeshRenderer rend = GetComponent<MeshRenderer>();
-		if (rend && rend.sharedMaterial)
-		{
-			rend.sharedMaterial.SetColor("_LightColour0", new Color(1, 1, 1, alpha));
 		}
 	}
 }

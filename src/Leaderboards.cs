@@ -477,7 +477,8 @@ public class LeaderBoards : MonoBehaviour
 		// shows the first five of these.
 		m_nLeaderboardEntries = Mathf.Min(pResult.m_cEntryCount, 10);
 		
-		for( int i = 0; i < m_nLeaderboardEntries && _requestMethod != ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends; i++)
+		if (_requestMethod != ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends)
+		for( int i = 0; i < m_nLeaderboardEntries; i++)
 		{
 			SteamUserStats.GetDownloadedLeaderboardEntry( pResult.m_hSteamLeaderboardEntries, i, out m_leaderboardEntries[i] , null, 0);
 		}		

@@ -56,7 +56,7 @@ public class LegsBalloonAI : MonoBehaviour
 		// second, about 0.86 strides.
 		float cycleMod = 0.015f * RunAccuracy;
 
-		// In Classic mode the cycle only advances beyond 38 units from the origin and wraps at 1;
+		// In Point mode the cycle only advances beyond 38 units from the origin and wraps at 1;
 		// other modes let it grow.
 		if (_GravCentre.mode == GravityCentre.GravMode.Point) {
 			if(transform.position.magnitude > 38)
@@ -110,7 +110,7 @@ public class LegsBalloonAI : MonoBehaviour
 			}
 		}
 
-		// Cleared every frame; only a Classic jump inside 38 units sets them.
+		// Cleared every frame; only a Point-mode jump inside 38 units sets them.
 		_controls.lMod = false;
 		_controls.rMod = false;
 

@@ -1,42 +1,18 @@
 using UnityEngine;
 
-/// <summary>
-/// Coloured burst, the bright counterpart of ParticleEffect: Trigger emits Count particles at a
-/// point, each in a colour picked at random from Colours.
-/// </summary>
-public class ParticleEffectColour : MonoBehaviour {
-
-	public int Count = 20;
-	public float Speed = 50.0f;
-	public float Size = 0.2f;
-	public float LifeTime = 2.0f;
-	
-	public Color[] Colours = new Color[] {
-		new Color(1.0f, 0.2f, 0.2f, 1.0f),
-		new Color(1.0f, 0.8f, 0.1f, 1.0f),
-		new Color(0.3f, 1.0f, 0.3f, 1.0f),
-		new Color(0.2f, 0.6f, 1.0f, 1.0f),
-		new Color(1.0f, 0.4f, 1.0f, 1.0f)
-	};
-	
+public class ParticleEffectColour : MonoBehaviour
+{
 	/// <summary>
-	/// Velocities are random in x and y within plus or minus Speed, as in ParticleEffect. With no
-	/// colours set the particles are white.
+	/// The coloured burst beside ParticleEffect's black one: emits 20 particles at pos with random
+	/// x/y velocity within ±50, size 0.2 and lifetime 2 seconds, each in a random bright colour.
 	/// </summary>
 	public void Trigger(Vector3 pos)
 	{
-		ParticleSystem pfx = GetComponent<ParticleSystem>();
-		
-		for (int i = 0; i < Count; i++)
+		for(int i = 0; i < 20; i++)
 		{
-			Color col = Color.white;
-			if (Colours != null && Colours.Length > 0)
-			{
-				col = Colours[Random.Range(0, Colours.Length)];
-			}
-			
-			Vector3 vel = new Vector3(Random.Range(-Speed, Speed), Random.Range(-Speed, Speed), 0);
-			pfx.Emit(pos, vel, Size, LifeTime, col);
+			Color col = new Color(Random.Range(0.2f,1f), Random.Range(0.2f,1f), Random.Range(0.2f,1f), 1f);
+			Vector3 rot = new Vector3(Random.Range(-50f,50f), Random.Range(-50f,50f), 0);
+			GetComponent<ParticleSystem>().Emit(pos, rot, 0.2f, 2f, col);
 		}
 	}
 }

@@ -31,6 +31,8 @@ public class RocketRaceManager : MonoBehaviour
 		
 		
 		TargetLaps = MultiPlayerStaticData.NumLapsToWin;
+		// The player config's seat swaps leave PlayerIDs out of array order; _Players[id] must be that ship.
+		System.Array.Sort(_Players, (a, b) => a.PlayerID.CompareTo(b.PlayerID));
 		
 		raceOver = false;
 		
@@ -99,17 +101,7 @@ public class RocketRaceManager : MonoBehaviour
 		
 		float prog, dist;
 		
-		// The player config's seat swaps leave PlayerIDs out of array order, so the ship is found
-		// by its ID.
-		SpaceShip ship = _Players[playerID];
-		for (int n = 0; n < _Players.Length; n++)
-		{
-			if (_Players[n].PlayerID == playerID)
-			{
-				ship = _Players[n];
-			}
-		}
-		dist = (ship.transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
+		dist = (_Players[playerID].transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
 
 		int prevCP = _PlayersNextCheckpoint[playerID] - 1;
 		if (prevCP < 0)
@@ -119,8 +111,8 @@ public class RocketRaceManager : MonoBehaviour
 
 		prog = (_CheckPoints[prevCP].transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
 		
-		Debug.DrawLine(_CheckPoints[prevCP].transform.position, ship.transform.position, Color.green);
-		Debug.DrawLine(_CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position, ship.transform.position, Color.blue);
+		Debug.DrawLine(_CheckPoints[prevCP].transform.position, _Players[playerID].transform.position, Color.green);
+		Debug.DrawLine(_CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position, _Players[playerID].transform.position, Color.blue);
 
 		// The leg term goes negative when the ship is farther from the next checkpoint than the
 		// leg is long.

@@ -101,7 +101,7 @@ public class RocketRaceTests
 		});
 
 		manager = Object.FindObjectOfType<RocketRaceManager>();
-		ships = manager._Players;
+		ships = (SpaceShip[])manager._Players.Clone();   // the seats in rig order
 		Driver.Step(241);   // the 4 s countdown
 	}
 
