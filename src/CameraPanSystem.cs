@@ -28,41 +28,40 @@ public class CameraPanSystem : MonoBehaviour {
 	
 	public Vector3 GetCamPos()
 	{
-		if (PanPoints == null || PanPoints.Length == 0)
+		int from, to;
+		float t;
+		if (!GetSegment(out from, out to, out t))
 		{
 			return transform.position;
 		}
-		
-		int from;
-		int to;
-		float t;
-		GetSegment(out from, out to, out t);
-		
 		return Vector3.Lerp(PanPoints[from].position, PanPoints[to].position, t);
 	}
 	
 	public Quaternion GetCamRot()
 	{
-		if (PanPoints == null || PanPoints.Length == 0)
+		int from, to;
+		float t;
+		if (!GetSegment(out from, out to, out t))
 		{
 			return transform.rotation;
 		}
-		
-		int from;
-		int to;
-		float t;
-		GetSegment(out from, out to, out t);
-		
 		return Quaternion.Slerp(PanPoints[from].rotation, PanPoints[to].rotation, t);
 	}
 	
 	/// <summary>
 	/// Splits the pan's progress into the pair of points it lies between, each pair taking an equal
 	/// share of PanTime, e.g. with 3 points, half way through is exactly point 1. Past the end it
-	/// holds the last point.
+	/// holds the last point. False when there are no points.
 	/// </summary>
-	void GetSegment(out int from, out int to, out float t)
+	bool GetSegment(out int from, out int to, out float t)
 	{
+		from = to = 0;
+		t = 0.0f;
+		if (PanPoints == null || PanPoints.Length == 0)
+		{
+			return false;
+		}
+		
 		int last = PanPoints.Length - 1;
 		
 		float progress = 1.0f;
@@ -76,5 +75,6 @@ public class CameraPanSystem : MonoBehaviour {
 		from = Mathf.Min(Mathf.FloorToInt(along), last);
 		to = Mathf.Min(from + 1, last);
 		t = along - from;
+		return true;
 	}
 }
