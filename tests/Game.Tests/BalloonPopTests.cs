@@ -13,29 +13,23 @@ public class BalloonPopTests
 
 	public BalloonPopTests()
 	{
-		TestGame.Fresh();
+		Fresh();
 	}
 
 	// The ring arena with two players, two balloons, two score labels and the winner screen.
 	void BuildArena()
 	{
-		Make<GravityCentre>("Ring", Vector3.zero).mode = GravityCentre.GravMode.PointRepel;
+		Make<GravityCentre>("Ring").mode = GravityCentre.GravMode.PointRepel;
 
-		SoundEffects sounds = Make<SoundEffects>("Sounds", Vector3.zero);
-		sounds.PopSound = Child("pop", sounds.transform).AddComponent<AudioSource>();
-		sounds.WhistleSound = Child("whistle", sounds.transform).AddComponent<AudioSource>();
-		sounds.FootStepSound = Child("step", sounds.transform).AddComponent<AudioSource>();
-		Make<ParticleSystem>("Particles", Vector3.zero).gameObject.AddComponent<ParticleEffect>();
+		Sounds();
+		Make<ParticleSystem>("Particles").gameObject.AddComponent<ParticleEffect>();
 
 		LevelLogic logic = Logic(GameLevelType.eBalloonPop, LevelLogic.MPGameType.eBalloonPop);
 		logic.IntroExtraDelay = 0f;
 
 		legs = new MrLegController[] { LegRig(0, null, new Vector3(-20, -40, 0)), LegRig(1, null, new Vector3(20, -40, 0)) };
 
-		GameObject cam = new GameObject("Camera");
-		cam.transform.position = new Vector3(0, 0, -100);
-		cam.AddComponent<Camera>();
-		FollowCam2D follow = cam.AddComponent<FollowCam2D>();
+		FollowCam2D follow = Make<Camera>("Camera", new Vector3(0, 0, -100)).gameObject.AddComponent<FollowCam2D>();
 		follow.mode = FollowCam2D.CameraTrackMode.Locked;
 		follow.introMode = FollowCam2D.CameraIntroMode.None;
 		follow.DoFixAspect = false;
@@ -44,18 +38,18 @@ public class BalloonPopTests
 		balloons = new LegsBalloon[] {
 			Make<SphereCollider>("Balloon", new Vector3(0, 5, 0)).gameObject.AddComponent<LegsBalloon>(),
 			Make<SphereCollider>("Balloon", new Vector3(0, -5, 0)).gameObject.AddComponent<LegsBalloon>() };
-		manager = Make<BalloonPopManager>("BalloonPopManager", Vector3.zero);
+		manager = Make<BalloonPopManager>("BalloonPopManager");
 
 		labels = new TextMesh[2];
 		for (int i = 0; i < 2; i++)
 		{
-			labels[i] = Make<TextMesh>("Score" + i, Vector3.zero);
+			labels[i] = Make<TextMesh>("Score" + i);
 			labels[i].gameObject.AddComponent<BalloonPopScore>().playerID = i;
 		}
 
 		Driver.SetScene("BalloonPopPostGame", () =>
 		{
-			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eBalloonPop;
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eBalloonPop;
 		});
 	}
 
@@ -66,14 +60,9 @@ public class BalloonPopTests
 		Driver.Send(balloon.gameObject, "OnCollisionEnter", new Collision(player.rFoot.GetComponent<Collider>()));
 	}
 
-	static void StepSeconds(float seconds)
-	{
-		Driver.Step(Mathf.CeilToInt(seconds * 60f));
-	}
-
 	static string Label(int player, int pops)
 	{
-		return LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.PLAYER_ABRV) + player + ": " + pops;
+		return Loc(LocalisationManager.KeyIndexes.PLAYER_ABRV) + player + ": " + pops;
 	}
 
 	[Fact]
@@ -103,7 +92,7 @@ public class BalloonPopTests
 		StepSeconds(2.1f); // the results fade
 		Assert.Equal("BalloonPopPostGame", Driver.LoadedScenes[Driver.LoadedScenes.Count - 1]);
 		Driver.Step();
-		string expected = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Player) + " 2 " + LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Wins);
+		string expected = Loc(LocalisationManager.KeyIndexes.Player) + " 2 " + Loc(LocalisationManager.KeyIndexes.Wins);
 		Assert.Equal(expected, Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
 	}
 

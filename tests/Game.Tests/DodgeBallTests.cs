@@ -9,8 +9,6 @@ public class DodgeBallTests
 {
 	const string Arena = "GD Arena1";
 
-	static string Loc(LocalisationManager.KeyIndexes key) { return LocalisationManager.GetLOCString(key); }
-
 	// One character as the arena holds it: body, throw clip, hand, ragdoll, guide, and the AI that
 	// takes over when nobody joined its slot.
 	static CharacterController2D MakeCharacter(int id, float x)
@@ -23,15 +21,15 @@ public class DodgeBallTests
 		c.PlayerID = id;
 		c.EnableThrow = true;
 		c.animController = c.gameObject.AddComponent<CharacterAnimationController>();
-		GameObject model = Child("Model", c.transform, Vector3.zero);
+		GameObject model = Child("Model", c.transform);
 		c.animController.AnimSystem = model.AddComponent<Animation>();
 		c.animController.HandTrans = Child("Hand", model.transform, new Vector3(0, 2, 0)).transform;
-		c.animController.LFoot = Child("LFoot", model.transform, Vector3.zero).transform;
-		c.animController.RFoot = Child("RFoot", model.transform, Vector3.zero).transform;
+		c.animController.LFoot = Child("LFoot", model.transform).transform;
+		c.animController.RFoot = Child("RFoot", model.transform).transform;
 		c._skinnedMesh = model.AddComponent<SkinnedMeshRenderer>();
 		c._skinnedMesh.sharedMaterial = new Material(Shader.Find("Character"));
-		c.ragdollRoot = Child("Ragdoll", c.transform, Vector3.zero);
-		c.ThrowGuide = Child("ThrowGuide", c.transform, Vector3.zero).transform;
+		c.ragdollRoot = Child("Ragdoll", c.transform);
+		c.ThrowGuide = Child("ThrowGuide", c.transform).transform;
 		c.gameObject.AddComponent<DodgeBallAI>();
 		return c;
 	}
@@ -40,13 +38,11 @@ public class DodgeBallTests
 	// characters, six parked balls, the manager, score and ball labels, and the pickup spawner.
 	static void BuildArena(int players)
 	{
-		GravityCentre floor = Make<GravityCentre>("Floor", Vector3.zero);
+		GravityCentre floor = Make<GravityCentre>("Floor");
 		floor.mode = GravityCentre.GravMode.Plane;
 		floor.pointList = new[] { Child("A", floor.transform, new Vector3(-100, 0, 0)).transform, Child("B", floor.transform, new Vector3(100, 0, 0)).transform };
 
-		SoundEffects sounds = Make<SoundEffects>("Sounds", Vector3.zero);
-		foreach (System.Reflection.FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform, Vector3.zero).AddComponent<AudioSource>());
+		Sounds();
 
 		Camera cam = Make<Camera>("Main Camera", new Vector3(0, 10, -60));
 		cam.gameObject.tag = "MainCamera";
@@ -62,26 +58,26 @@ public class DodgeBallTests
 		DodgeBall[] balls = new DodgeBall[6];
 		for (int i = 0; i < balls.Length; i++)
 		{
-			Rigidbody body = Make<Rigidbody>("Ball" + i, Vector3.zero);
+			Rigidbody body = Make<Rigidbody>("Ball" + i);
 			body.useGravity = false;
 			body.gameObject.AddComponent<SphereCollider>();
 			body.gameObject.AddComponent<MeshRenderer>();
 			body.gameObject.AddComponent<TrailRenderer>();
 			balls[i] = body.gameObject.AddComponent<DodgeBall>();
 		}
-		DodgeBallManager manager = Make<DodgeBallManager>("DodgeBallManager", Vector3.zero);
+		DodgeBallManager manager = Make<DodgeBallManager>("DodgeBallManager");
 		manager.Dodgeballs = balls;
 		manager.Players = characters;
 
 		for (int i = 0; i < players; i++)
 		{
-			Make<TextMesh>("Score" + i, Vector3.zero).gameObject.AddComponent<MPScore>().PlayerID = i;
-			MPScore count = Make<TextMesh>("Balls" + i, Vector3.zero).gameObject.AddComponent<MPScore>();
+			Make<TextMesh>("Score" + i).gameObject.AddComponent<MPScore>().PlayerID = i;
+			MPScore count = Make<TextMesh>("Balls" + i).gameObject.AddComponent<MPScore>();
 			count.PlayerID = i;
 			count._type = MPScore.DataType.eBalls;
 		}
 
-		DodgeBallPickupSpawner spawner = Make<DodgeBallPickupSpawner>("PickupSpawner", Vector3.zero);
+		DodgeBallPickupSpawner spawner = Make<DodgeBallPickupSpawner>("PickupSpawner");
 		spawner.PickupSpawnDelay = 1f;
 		spawner.Pickups = new DodgeBallPickup[4];
 		for (int i = 0; i < 4; i++)
@@ -142,12 +138,12 @@ public class DodgeBallTests
 	[Fact]
 	public void AThrownBallKillsScoresAndTheMatchEndsAtTheTarget()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
 		MultiPlayerStaticData.NumPointsToWin = 1;
 		Driver.SetScene("DodgeBallPostGame", () =>
-			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eDodgeBall);
-		Driver.SetScene("dodgeballlevelsel", () => TestGame.Make<DodgeBallReset>());
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eDodgeBall);
+		Driver.SetScene("dodgeballlevelsel", () => Make<DodgeBallReset>());
 		StartMatch(2);
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Balls) + "3", Label(1, MPScore.DataType.eBalls));
 
@@ -183,7 +179,7 @@ public class DodgeBallTests
 	[Fact]
 	public void OnlyAnArmedBallKillsYourOwnCostsAPointAndAGroundBallIsCollected()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
 		StartMatch(2);
 
@@ -209,7 +205,7 @@ public class DodgeBallTests
 	[Fact]
 	public void TheAIThrowsForAnEmptySlotAndWithoutAutoAIExtraSlotsStayEmpty()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.AutoAI = false;
 		StartMatch(3);
 		Assert.Null(Player(2)); // its object was switched off
@@ -240,7 +236,7 @@ public class DodgeBallTests
 	[Fact]
 	public void PickupsSpawnWhenOnAndGiveSpeedAndAShieldForFiveSeconds()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
 		MultiPlayerStaticData.EnablePickups = false;
 		StartMatch(2);

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The front end (jobs 2, 3, 4 and 6): menus driven by MenuSelecter, the level select of each mode,
 // the faded screen loads, the credits, new-mode badges, the hidden cheat and localised labels.
@@ -17,14 +18,14 @@ public class FrontEndTests
 
 	internal static MenuSelecter Menu(params BaseButton[] buttons)
 	{
-		MenuSelecter menu = TestGame.Make<MenuSelecter>();
+		MenuSelecter menu = Make<MenuSelecter>();
 		menu._Buttons = buttons;
 		return menu;
 	}
 
-	internal static MenuSoundEffects Sounds()
+	internal static MenuSoundEffects MenuSounds()
 	{
-		MenuSoundEffects s = TestGame.Make<MenuSoundEffects>();
+		MenuSoundEffects s = Make<MenuSoundEffects>();
 		s.Navigate = new GameObject("Nav").AddComponent<AudioSource>();
 		s.Select = new GameObject("Select").AddComponent<AudioSource>();
 		return s;
@@ -42,35 +43,19 @@ public class FrontEndTests
 		return plane.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_LightColour0").a;
 	}
 
-	internal static MusicSource Music(float volume)
-	{
-		AudioSource a = new GameObject("Music").AddComponent<AudioSource>();
-		a.volume = volume;
-		return a.gameObject.AddComponent<MusicSource>();
-	}
-
-	// One push of a stick, then two centred frames for the displays that follow a frame behind.
-	internal static void Push(string axis, float value)
-	{
-		Driver.SetAxis(axis, value);
-		Driver.Step();
-		Driver.SetAxis(axis, 0f);
-		Driver.Step(2);
-	}
-
 	// ---- Job 2: menus ----
 
 	[Fact]
 	public void TheSelecterMovesAndPulsesTheHighlightAndFire1PressesIt()
 	{
-		TestGame.Fresh();
-		MenuSoundEffects sounds = Sounds();
+		Fresh();
+		MenuSoundEffects sounds = MenuSounds();
 		MenuScreenLoader play = Button<MenuScreenLoader>(0f, 1f);
 		OptionsButton options = Button<OptionsButton>(0f, 0f);
 		QuitAppButton quit = Button<QuitAppButton>(3f, 0f);
 		MenuSelecter menu = Menu(play, options, quit);
 		GameObject[] info = { new GameObject("PlayInfo"), new GameObject("OptionsInfo"), new GameObject("QuitInfo") };
-		SelectionInfo selection = TestGame.Make<SelectionInfo>();
+		SelectionInfo selection = Make<SelectionInfo>();
 		selection._Selector = menu;
 		selection.InfoObjects = info;
 		Driver.Step();
@@ -109,7 +94,7 @@ public class FrontEndTests
 
 	static string PressAlone<T>(System.Action<T> setUp = null) where T : BaseButton
 	{
-		TestGame.Fresh();
+		Fresh();
 		T button = Button<T>(0f, 0f);
 		if (setUp != null) setUp(button);
 		Menu(button);
@@ -136,7 +121,7 @@ public class FrontEndTests
 	[Fact]
 	public void BackKeysWorkWithoutTheButtonSelected()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Button<InfoButtonLink>(0f, 0f);
 		Driver.SetKey(KeyCode.Escape, true);
 		Driver.Step();
@@ -182,15 +167,15 @@ public class FrontEndTests
 	static LevelSelectScene BuildLevelSelect(GameLevelType type, int count)
 	{
 		var scene = new LevelSelectScene();
-		Sounds();
+		MenuSounds();
 		scene.plane = FadePlane();
-		TestGame.Make<ScreenLoader>();
-		scene.logic = TestGame.Make<FrontEndLogic>();
+		Make<ScreenLoader>();
+		scene.logic = Make<FrontEndLogic>();
 		scene.logic._type = type;
 		scene.logic.DiamondA = new GameObject("Bronze");
 		scene.logic.DiamondB = new GameObject("Silver");
 		scene.logic.DiamondC = new GameObject("Gold");
-		scene.padLock = TestGame.Make<LevelLock>();
+		scene.padLock = Make<LevelLock>();
 
 		GameObject go = new GameObject("LevelName");
 		go.AddComponent<TextMesh>();
@@ -212,12 +197,12 @@ public class FrontEndTests
 		scene.required.GetComponent<RequiredDiamondDisplayer>()._type = type;
 		scene.goldTime = Text<RequireTimeValueDisplay>();
 		scene.goldTime.GetComponent<RequireTimeValueDisplay>()._levelType = type;
-		scene.times = TestGame.Make<RequireTimeDisplay>();
+		scene.times = Make<RequireTimeDisplay>();
 		scene.times.levelType = type;
 		scene.times.transform.position = new Vector3(1f, 2f, 0f);
 		scene.pictures = new Texture2D[System.Math.Max(count, 8)]; // golf has 8 courses whatever the inspector holds
 		for (int i = 0; i < scene.pictures.Length; i++) scene.pictures[i] = new Texture2D(4, 4);
-		LevelBGDisplay bg = TestGame.Make<LevelBGDisplay>();
+		LevelBGDisplay bg = Make<LevelBGDisplay>();
 		bg.LevelTextures = scene.pictures;
 		scene.picture = bg.gameObject.AddComponent<MeshRenderer>();
 		scene.picture.sharedMaterial = new Material(Shader.Find("Picture"));
@@ -227,7 +212,7 @@ public class FrontEndTests
 	[Fact]
 	public void LevelSelectStepsShowsLocksAndMedalsAndFadesIntoAnUnlockedLevel()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.UnlockLevel(0, 42.5f, GameLevelType.eLevelMan); // 3 diamonds: level 1 opens, level 2 needs 4
 		LevelSelectScene scene = BuildLevelSelect(GameLevelType.eLevelMan, 29);
 		TextMesh name = scene.selecter.GetComponent<TextMesh>();
@@ -282,7 +267,7 @@ public class FrontEndTests
 			(GameLevelType.eVolleyBall, 2, "1 on 1", "2 on 2") };
 		foreach (var mode in modes)
 		{
-			TestGame.Fresh();
+			Fresh();
 			LevelSelectScene scene = BuildLevelSelect(mode.type, mode.count);
 			TextMesh name = scene.selecter.GetComponent<TextMesh>();
 			Driver.Step();
@@ -297,11 +282,11 @@ public class FrontEndTests
 	[Fact]
 	public void AfterAGameTheMedalsAreJudgedOnTheLastTimeOnce()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.SetCurrentLevel(1, GameLevelType.eLevelMan);
 		LevelUnlockLogic.UnlockLevel(1, 40f, GameLevelType.eLevelMan); // stored: silver (under 50), not gold (25)
 		LevelUnlockLogic.lastLevelTime = 20f; // this run: gold
-		FrontEndLogic logic = TestGame.Make<FrontEndLogic>();
+		FrontEndLogic logic = Make<FrontEndLogic>();
 		logic.PostGame = true;
 		logic.DiamondA = new GameObject("Bronze");
 		logic.DiamondB = new GameObject("Silver");
@@ -319,10 +304,10 @@ public class FrontEndTests
 	[Fact]
 	public void ScreenLoaderFadesThePlaneInAndTheMusicOutThenLoads()
 	{
-		TestGame.Fresh();
+		Fresh();
 		AutoFadePlane plane = FadePlane();
 		MusicSource music = Music(0.8f);
-		TestGame.Make<ScreenLoader>();
+		Make<ScreenLoader>();
 		MenuScreenLoader play = Button<MenuScreenLoader>(0f, 0f);
 		play.MenuScreenName = "LevelSelect";
 		Menu(play);
@@ -345,9 +330,9 @@ public class FrontEndTests
 	[Fact]
 	public void TimedAndDelayedLoadersWaitThenLoad()
 	{
-		TestGame.Fresh();
+		Fresh();
 		AutoFadePlane plane = FadePlane();
-		TimedScreenLoader splash = TestGame.Make<TimedScreenLoader>();
+		TimedScreenLoader splash = Make<TimedScreenLoader>();
 		splash.NextScreen = "Init";
 		Driver.Step(119);
 		Assert.Equal(0f, Alpha(plane));
@@ -358,7 +343,7 @@ public class FrontEndTests
 		Driver.Step(15);
 		Assert.Equal("Init", Application.loadedLevelName);
 
-		SceneLoader loader = TestGame.Make<SceneLoader>();
+		SceneLoader loader = Make<SceneLoader>();
 		loader.sceneName = "FrontEnd";
 		loader.delay = 0.5f;
 		Driver.Step(29);
@@ -370,7 +355,7 @@ public class FrontEndTests
 	[Fact]
 	public void LateMenuFadeHoldsTheBlendThenRaisesIt()
 	{
-		TestGame.Fresh();
+		Fresh();
 		GameObject cam = new GameObject("Camera");
 		CustomEffect3 effect = cam.AddComponent<CustomEffect3>();
 		cam.AddComponent<LateMenuFade>();
@@ -387,7 +372,7 @@ public class FrontEndTests
 	[Fact]
 	public void CreditsScrollUpThenReturnToInit()
 	{
-		TestGame.Fresh();
+		Fresh();
 		TextMesh text = Text<CreditScroller>();
 		Driver.Step();
 		Assert.Contains("Design, Art and Music", text.text);
@@ -413,9 +398,9 @@ public class FrontEndTests
 	[Fact]
 	public void TryingAModeHidesItsBadgeAndTheSaveKeepsIt()
 	{
-		TestGame.Fresh();
+		Fresh();
 		string data = Driver.DataPath;
-		TestGame.Make<Initialise>();
+		Make<Initialise>();
 		ShowIfNew golf = Badge(ShowIfNew.eMenuGameMode.MoonGolf, false);
 		ShowIfNew dodge = Badge(ShowIfNew.eMenuGameMode.GravDodge, false);
 		Driver.Step(10);
@@ -427,8 +412,8 @@ public class FrontEndTests
 		BuildLevelSelect(GameLevelType.eLevelGolf, 1);
 		Driver.Step();
 
-		TestGame.Fresh(data);
-		TestGame.Make<Initialise>();
+		Fresh(data);
+		Make<Initialise>();
 		golf = Badge(ShowIfNew.eMenuGameMode.MoonGolf, false);
 		dodge = Badge(ShowIfNew.eMenuGameMode.GravDodge, false);
 		Driver.Step();
@@ -444,8 +429,8 @@ public class FrontEndTests
 	[Fact]
 	public void TheStickSequenceEndingLeftUnlocksEverything()
 	{
-		TestGame.Fresh();
-		TestGame.Make<DebugOptions>();
+		Fresh();
+		Make<DebugOptions>();
 		Driver.Step();
 		Flicks("LRLLRRLLLRR");
 		Assert.False(LevelUnlockLogic.IsLevelUnlocked(28, GameLevelType.eLevelMan));
@@ -459,10 +444,10 @@ public class FrontEndTests
 	[Fact]
 	public void AWrongFlickRestartsTheSequenceAndEndingRightWipesTheSaveAndQuits()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.UnlockLevel(0, 42.5f, GameLevelType.eLevelLegs);
 		ShowIfNew.GameModeTried[3] = true;
-		TestGame.Make<DebugOptions>();
+		Make<DebugOptions>();
 		Driver.Step();
 		Flicks("LRLLRRLR"); // the 8th flick should be L: back to the start,
 		Flicks("LLRRR");    // so finishing from there does nothing
@@ -479,7 +464,7 @@ public class FrontEndTests
 	[Fact]
 	public void ALabelShowsItsKeysTextAndShrinksItsChildToFit()
 	{
-		TestGame.Fresh();
+		Fresh();
 		GameObject child = new GameObject("Box");
 		child.transform.localScale = new Vector3(2f, 1f, 1f);
 		LocScaleSystem box = child.AddComponent<LocScaleSystem>();

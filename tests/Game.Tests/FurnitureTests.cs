@@ -1,22 +1,16 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Job 9, the level furniture: each piece moves or reacts as its code says, in a platform level
 // (gravity pulling down, the level logic and its intro, the character).
 public class FurnitureTests
 {
-	static T Put<T>(string name, Vector3 pos) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.position = pos;
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>A solid moving piece: its collider, the script and the kinematic body the scene gives
 	/// it (the body the script requires is otherwise a falling one).</summary>
 	static T Solid<T>(string name, Vector3 pos) where T : Component
 	{
-		T piece = Put<BoxCollider>(name, pos).gameObject.AddComponent<T>();
+		T piece = Make<BoxCollider>(name, pos).gameObject.AddComponent<T>();
 		piece.GetComponent<Rigidbody>().isKinematic = true;
 		return piece;
 	}
@@ -25,7 +19,7 @@ public class FurnitureTests
 	/// skipped unless asked to run.</summary>
 	static void Level(System.Action furniture, bool skipIntro = true)
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load("Man1", furniture);
 		if (skipIntro) PlatformLevel.SkipIntro();
 	}
@@ -38,10 +32,10 @@ public class FurnitureTests
 		Level(() =>
 		{
 			mover = Solid<MovingObject>("Mover", Vector3.zero);
-			mover.fromTrans = TestGame.Child("From", null, Vector3.zero).transform;
-			mover.toTrans = TestGame.Child("To", null, new Vector3(0, 12, 0)).transform;
+			mover.fromTrans = Child("From", null).transform;
+			mover.toTrans = Child("To", null, new Vector3(0, 12, 0)).transform;
 			mover.stagger = 0.5f;
-			platform = Put<MovingPlatform>("Platform", Vector3.zero);
+			platform = Make<MovingPlatform>("Platform");
 			platform.to = new Vector3(6, 0, 0);
 		}, skipIntro: false);
 		Driver.Step(30);
@@ -105,9 +99,9 @@ public class FurnitureTests
 		wobbler wobble = null;
 		Level(() =>
 		{
-			wobble = Put<wobbler>("Cloud", new Vector3(0, 10, 0));
+			wobble = Make<wobbler>("Cloud", new Vector3(0, 10, 0));
 			wobble.from = wobble.transform;
-			wobble.to = TestGame.Child("Top", null, new Vector3(0, 20, 0)).transform;
+			wobble.to = Child("Top", null, new Vector3(0, 20, 0)).transform;
 			wobble.curve = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
 			wobble.sound = wobble.gameObject.AddComponent<AudioSource>();
 		}, skipIntro: false);
@@ -134,7 +128,7 @@ public class FurnitureTests
 		Circulator arm = null;
 		Level(() =>
 		{
-			arm = Put<Circulator>("Arm", new Vector3(0, -99990, 0)); // ten above the centre
+			arm = Make<Circulator>("Arm", new Vector3(0, -99990, 0)); // ten above the centre
 			arm.wobbleMag = 0f;
 			arm.reOrient = false;
 			arm.deltaAngle = 90f;
@@ -157,9 +151,9 @@ public class FurnitureTests
 		PingPongRotator gate = null, arm = null;
 		Level(() =>
 		{
-			gate = Put<PingPongRotator>("Gate", Vector3.zero);
+			gate = Make<PingPongRotator>("Gate");
 			gate.speed = 60f; // degrees a second
-			arm = Put<PingPongRotator>("Arm", Vector3.zero);
+			arm = Make<PingPongRotator>("Arm");
 			arm.SafteyPingPong = true; // a second a radian, up to 45 degrees
 			arm.gameObject.AddComponent<SafetyTrigger>();
 		}, skipIntro: false);
@@ -174,7 +168,7 @@ public class FurnitureTests
 
 		float swing = Turn(arm.transform);
 		Assert.Equal(1, arm.state); // past its top, swinging back
-		Collider passer = Put<SphereCollider>("Passer", new Vector3(5, -3, 0)); // below it, to its right
+		Collider passer = Make<SphereCollider>("Passer", new Vector3(5, -3, 0)); // below it, to its right
 		Driver.Send(arm.gameObject, "OnCollisionEnter", new Collision(passer)); // on the Default layer: no effect
 		Driver.Step();
 		Assert.True(Turn(arm.transform) < swing);
@@ -190,7 +184,7 @@ public class FurnitureTests
 	public void AGuillotineBladeCreepsOutFastensBackAndStopsWhilePaused()
 	{
 		GuillotineBlade blade = null;
-		Level(() => { blade = Put<GuillotineBlade>("Blade", Vector3.zero); blade.top = 1f; });
+		Level(() => { blade = Make<GuillotineBlade>("Blade"); blade.top = 1f; });
 		float start = blade.transform.position.z; // it has crept since the level started
 		Driver.Step(10);
 		Assert.Equal(start + 0.5f, blade.transform.position.z, 2);
@@ -244,11 +238,11 @@ public class FurnitureTests
 		Level(() =>
 		{
 			Vector3 side = new Vector3(100000, -100000, 0); // where the floor's up is +x
-			sign = Put<RightWayUp>("Sign", side);
-			copy = Put<CopyParent>("Copy", Vector3.zero);
+			sign = Make<RightWayUp>("Sign", side);
+			copy = Make<CopyParent>("Copy");
 			copy.parent = sign.transform;
-			SpaceShip ship = Put<SpaceShip>("Ship", side);
-			arrow = Put<PointInGravDir>("Arrow", side);
+			SpaceShip ship = Make<SpaceShip>("Ship", side);
+			arrow = Make<PointInGravDir>("Arrow", side);
 			arrow.transform.parent = ship.transform;
 		}, skipIntro: false);
 		Driver.Step(10);
@@ -273,7 +267,7 @@ public class FurnitureTests
 		Material shared = new Material(Shader.Find("Cloud"));
 		Level(() =>
 		{
-			cloud = Put<MeshRenderer>("Cloud", Vector3.zero);
+			cloud = Make<MeshRenderer>("Cloud");
 			cloud.sharedMaterial = shared;
 			cloud.gameObject.AddComponent<InteractiveCloud>();
 		});
@@ -291,8 +285,8 @@ public class FurnitureTests
 		FireWorks show = null;
 		Level(() =>
 		{
-			sign = Put<Flash>("Sign", Vector3.zero);
-			show = Put<ParticleSystem>("Show", new Vector3(0, 50, 0)).gameObject.AddComponent<FireWorks>();
+			sign = Make<Flash>("Sign");
+			show = Make<ParticleSystem>("Show", new Vector3(0, 50, 0)).gameObject.AddComponent<FireWorks>();
 		});
 		ParticleSystem particles = show.GetComponent<ParticleSystem>();
 		Driver.Step(50);
@@ -315,7 +309,7 @@ public class FurnitureTests
 	public void ACollectedCollectableShrinksAwayAndResetBringsItBack()
 	{
 		Collectable gem = null;
-		Level(() => gem = Put<Collectable>("Gem", Vector3.zero));
+		Level(() => gem = Make<Collectable>("Gem"));
 		Assert.Equal(Vector3.one * 10f, gem.transform.localScale);
 		gem.Collect();
 		Driver.Step(2);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Golf course (job 19): the golf level select resets the card, the course's card scene keeps the
 // scores across its holes (GolfScoringSystem), shows them, and its continue button loads the next
@@ -10,10 +11,8 @@ public class GolfCourseTests
 
 	public GolfCourseTests()
 	{
-		TestGame.Fresh();
+		Fresh();
 	}
-
-	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 
 	static TextMesh Label<T>(string name, System.Action<T> set) where T : Component
 	{

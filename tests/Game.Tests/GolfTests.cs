@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Golf hole (job 19): golfers aim with the stick, pick a club with the bumpers, swing on Fire1 and
 // hit their ball over flat ground (gravity pulls down onto y = 0); a ball that reaches the hole is
@@ -24,43 +25,22 @@ public class GolfTests
 		public Camera camera;
 		Collider ground;
 
-		static GameObject Obj(string name, Vector3 pos, Transform parent = null)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent;
-			go.transform.position = pos;
-			return go;
-		}
-
-		static AudioSource Sound(string name, Transform parent) { return Obj(name, Vector3.zero, parent).AddComponent<AudioSource>(); }
-
 		public Hole(Vector3 holePos, int players = 1)
 		{
-			GameObject groundGo = Obj("Ground", Vector3.zero);
-			ground = groundGo.AddComponent<BoxCollider>();
-			GravityCentre grav = groundGo.AddComponent<GravityCentre>();
+			ground = Make<BoxCollider>("Ground");
+			GravityCentre grav = ground.gameObject.AddComponent<GravityCentre>();
 			grav.mode = GravityCentre.GravMode.Plane;
-			grav.pointList = new[] { Obj("L", new Vector3(-1000, 0, 0), groundGo.transform).transform, Obj("R", new Vector3(1000, 0, 0), groundGo.transform).transform };
+			grav.pointList = new[] { Child("L", ground.transform, new Vector3(-1000, 0, 0)).transform, Child("R", ground.transform, new Vector3(1000, 0, 0)).transform };
 
-			sounds = Obj("Sounds", Vector3.zero).AddComponent<SoundEffects>();
-			sounds.GolfHitSound = Sound("hit", sounds.transform);
-			sounds.BallHitSound = Sound("bounce", sounds.transform);
-			sounds.ClapSound = Sound("clap", sounds.transform);
-			sounds.SploshSound = Sound("splosh", sounds.transform);
+			sounds = Sounds();
 
-			level = Obj("LevelLogic", Vector3.zero).AddComponent<LevelLogic>();
+			level = Logic(GameLevelType.eLevelGolf);
 			level.GolfMode = true;
-			level._levelType = GameLevelType.eLevelGolf;
-			level.Tokens = new HUDToken[0];
-			level.StartText = Obj("StartText", Vector3.zero).AddComponent<TextMesh>().gameObject;
-			level.EndText = Obj("EndText", Vector3.zero).AddComponent<TextMesh>().gameObject;
-			level.FadePlane = Obj("FadePlane", Vector3.zero);
-			level.FadePlane.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
 
-			logic = Obj("GolfLogic", Vector3.zero).AddComponent<GolfLogic>();
+			logic = Make<GolfLogic>("GolfLogic");
 			logic.ClubNames = new string[3];
 			logic.ClubPowers = new[] { 40f, Iron, 10f };
-			guide = Obj("Guide", Vector3.zero).AddComponent<LineRenderer>();
+			guide = Make<LineRenderer>("Guide");
 			guide.positionCount = 10;
 			GolfGuide golfGuide = guide.gameObject.AddComponent<GolfGuide>();
 
@@ -69,7 +49,7 @@ public class GolfTests
 			logic._Players = new GolfController[players];
 			for (int i = 0; i < players; ++i)
 			{
-				GameObject b = Obj("Ball" + i, Vector3.zero);
+				GameObject b = Child("Ball" + i, null);
 				b.layer = LayerMask.NameToLayer("GolfBall");
 				b.AddComponent<Rigidbody>().useGravity = false;
 				b.AddComponent<SphereCollider>();
@@ -78,18 +58,18 @@ public class GolfTests
 				balls[i] = b.AddComponent<GolfBall>();
 				balls[i].playerID = i;
 
-				GameObject g = Obj("Golfer" + i, Vector3.zero);
+				GameObject g = Child("Golfer" + i, null);
 				g.AddComponent<Rigidbody>().useGravity = false;
 				g.AddComponent<CapsuleCollider>();
 				CharacterAnimationController anim = g.AddComponent<CharacterAnimationController>();
-				anim.AnimSystem = Obj("Model", Vector3.zero, g.transform).AddComponent<Animation>();
-				anim.LFoot = Obj("LFoot", Vector3.zero, g.transform).transform;
-				anim.RFoot = Obj("RFoot", Vector3.zero, g.transform).transform;
+				anim.AnimSystem = Child("Model", g.transform).AddComponent<Animation>();
+				anim.LFoot = Child("LFoot", g.transform).transform;
+				anim.RFoot = Child("RFoot", g.transform).transform;
 				CharacterController2D body = g.AddComponent<CharacterController2D>();
 				body.GolfMode = true;
 				body.PlayerID = i;
 				body.animController = anim;
-				body.ragdollRoot = Obj("Ragdoll", Vector3.zero, g.transform);
+				body.ragdollRoot = Child("Ragdoll", g.transform);
 				GolfController golfer = g.AddComponent<GolfController>();
 				golfer.PlayerID = i;
 				golfer.animController = anim;
@@ -97,17 +77,16 @@ public class GolfTests
 				logic._Players[i] = golfer;
 			}
 
-			GolfHole h = Obj("Hole", holePos).AddComponent<GolfHole>();
-			flag = Obj("Flag", holePos + Vector3.up * 3, h.transform).AddComponent<Cloth>();
+			GolfHole h = Make<GolfHole>("Hole", holePos);
+			flag = Make<Cloth>("Flag", Vector3.up * 3, h.transform);
 			flag.gameObject.AddComponent<FlagWind>();
-			club = Obj("ClubDisplay", Vector3.zero).AddComponent<TextMesh>();
+			club = Make<TextMesh>("ClubDisplay");
 			club.gameObject.AddComponent<ClubDisplay>();
-			player = Obj("PlayerDisplay", Vector3.zero).AddComponent<TextMesh>();
+			player = Make<TextMesh>("PlayerDisplay");
 			player.gameObject.AddComponent<PlayerDisplay>();
 
-			GameObject cam = Obj("Camera", new Vector3(0, 0, -50));
-			camera = cam.AddComponent<Camera>();
-			FollowCam2D follow = cam.AddComponent<FollowCam2D>();
+			camera = Make<Camera>("Camera", new Vector3(0, 0, -50));
+			FollowCam2D follow = camera.gameObject.AddComponent<FollowCam2D>();
 			follow.mode = FollowCam2D.CameraTrackMode.Golf;
 			follow.introMode = FollowCam2D.CameraIntroMode.None;
 		}
@@ -162,12 +141,12 @@ public class GolfTests
 
 	public GolfTests()
 	{
-		TestGame.Fresh();
+		Fresh();
 	}
 
 	internal static void StartFromCard()
 	{
-		Driver.SetScene(CardScene, () => new GameObject("Scoring").AddComponent<GolfScoringSystem>());
+		Driver.SetScene(CardScene, () => Make<GolfScoringSystem>("Scoring"));
 		Application.LoadLevel(CardScene);
 		Driver.Step();
 	}
@@ -221,7 +200,7 @@ public class GolfTests
 	public void ABallOnADeathSurfaceGoesBackToWhereItLastRested()
 	{
 		Hole hole = new Hole(new Vector3(100, 0, 0));
-		new GameObject("Water").AddComponent<Water>();
+		Make<Water>("Water");
 		GameObject lake = new GameObject("Lake");
 		lake.layer = LayerMask.NameToLayer("DeathSurface");
 		Collider water = lake.AddComponent<BoxCollider>();

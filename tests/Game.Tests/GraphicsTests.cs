@@ -1,6 +1,7 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Graphics (job 22): the camera composite and its companions, generated meshes, the textures that
 // FluidSim and RayTracer write, and the particle bursts. Nothing is drawn: a camera's render
@@ -8,22 +9,7 @@ using Xunit;
 // transforms, mesh arrays, texture pixels and emitted particles the scripts leave.
 public class GraphicsTests
 {
-	public GraphicsTests() { TestGame.Fresh(); }
-
-	static T Make<T>(string name, Vector3 pos) where T : Component
-	{
-		T c = TestGame.Make<T>(name);
-		c.transform.position = pos;
-		return c;
-	}
-
-	static Transform Node(string name, Vector3 local, Transform parent = null)
-	{
-		Transform t = new GameObject(name).transform;
-		t.parent = parent;
-		t.localPosition = local;
-		return t;
-	}
+	public GraphicsTests() { Fresh(); }
 
 	// The renderer hands the camera's image to its scripts; returns the material they blitted with.
 	static Material Render(Component cam)
@@ -72,7 +58,7 @@ public class GraphicsTests
 	[Fact]
 	public void InCheatModeTheDebugButtonHoldsTheHudBlendAtZeroUntilPressedAgain()
 	{
-		CustomEffect3 effect = Make<CustomEffect3>("Camera", Vector3.zero);
+		CustomEffect3 effect = Make<CustomEffect3>("Camera");
 		effect.BlendFactor = 0.7f;
 		Driver.Step();
 		Driver.Press("Debug");
@@ -93,17 +79,15 @@ public class GraphicsTests
 	{
 		Camera main = Make<Camera>("Main Camera", new Vector3(1, 2, -30));
 		main.gameObject.tag = "MainCamera";
-		main.gameObject.AddComponent<CycleEffect>(); // both hold no behaviour
-		main.gameObject.AddComponent<FixedAspectCamera>();
-		Transform sky = Make<SkyBox>("Sky", Vector3.zero).transform;
-		ReflectionCam mirror = Make<ReflectionCam>("ReflectionCamera", Vector3.zero);
+		Transform sky = Make<SkyBox>("Sky").transform;
+		ReflectionCam mirror = Make<ReflectionCam>("ReflectionCamera");
 		mirror.sourceCamera = main;
-		Camera post = Make<Camera>("PostCamera", Vector3.zero);
+		Camera post = Make<Camera>("PostCamera");
 		post.gameObject.AddComponent<PostProcessCamera>();
-		ScaleByAspect backdrop = Make<ScaleByAspect>("Backdrop", Vector3.zero);
-		backdrop.OutPutCam = Make<Camera>("OutputCamera", Vector3.zero);
+		ScaleByAspect backdrop = Make<ScaleByAspect>("Backdrop");
+		backdrop.OutPutCam = Make<Camera>("OutputCamera");
 		backdrop.transform.localScale = new Vector3(1, 10, 1);
-		EarlyDepthCamera depth = Make<EarlyDepthCamera>("DepthCamera", Vector3.zero);
+		EarlyDepthCamera depth = Make<EarlyDepthCamera>("DepthCamera");
 		depth.Mat = new Material(Shader.Find("Outline"));
 		Camera depthCam = depth.GetComponent<Camera>();
 
@@ -128,7 +112,7 @@ public class GraphicsTests
 	public void TheFlyCamLooksWithTheMouseAndDriftsForward()
 	{
 		Screen.fullScreen = false;
-		FlyCam fly = Make<FlyCam>("FlyCam", Vector3.zero);
+		FlyCam fly = Make<FlyCam>("FlyCam");
 		Driver.MousePosition = new Vector3(90, Screen.height * 0.5f + 20, 0); // 45 degrees of yaw, 10 of pitch
 		Driver.Step(10);
 		Assert.True(Screen.fullScreen);
@@ -138,21 +122,21 @@ public class GraphicsTests
 	[Fact]
 	public void ReflectionsMirrorTheirSourcesAndTheDropShadowSwitchesItselfOff()
 	{
-		Transform boat = Node("Boat", new Vector3(3, 4, 0));
+		Transform boat = Child("Boat", null, new Vector3(3, 4, 0)).transform;
 		boat.rotation = Quaternion.Euler(new Vector3(0, 0, 30));
-		DynamicReflection wet = Node("BoatReflection", Vector3.zero).gameObject.AddComponent<DynamicReflection>();
+		DynamicReflection wet = Make<DynamicReflection>("BoatReflection");
 		wet._Source = boat.gameObject;
 		wet.waterHeight = -2f;
 		wet.UpdatePos = true;
 
-		Transform man = Node("Man", new Vector3(5, 3, 0));
+		Transform man = Child("Man", null, new Vector3(5, 3, 0)).transform;
 		man.rotation = Quaternion.Euler(new Vector3(0, 90, 0));
 		SkinnedMeshRenderer skin = man.gameObject.AddComponent<SkinnedMeshRenderer>();
-		Transform armature = Node("Armature", Vector3.zero, man);
-		Transform hip = Node("Hip", Vector3.up, armature);
-		Transform root = Node("ManReflection", Vector3.zero), flip = Node("Flip", Vector3.zero, root);
-		ReflectedAnimation copy = Node("Armature", Vector3.zero, flip).gameObject.AddComponent<ReflectedAnimation>();
-		Transform copyHip = Node("Hip", Vector3.zero, copy.transform);
+		Transform armature = Child("Armature", man).transform;
+		Transform hip = Child("Hip", armature, Vector3.up).transform;
+		Transform root = Child("ManReflection", null).transform, flip = Child("Flip", root).transform;
+		ReflectedAnimation copy = Make<ReflectedAnimation>("Armature", Vector3.zero, flip);
+		Transform copyHip = Child("Hip", copy.transform).transform;
 		copy._SourceArmature = armature;
 		copy._sourceRoot = man;
 		copy._ourRoot = root;
@@ -161,7 +145,7 @@ public class GraphicsTests
 		copy._OurRenderer = root.gameObject.AddComponent<SkinnedMeshRenderer>();
 		copy._type = ReflectedAnimation.ReflectionType.ePlane;
 		copy.ReflectionHeight = 1f;
-		DropShadow shadow = Make<MeshRenderer>("Shadow", Vector3.zero).gameObject.AddComponent<DropShadow>();
+		DropShadow shadow = Make<MeshRenderer>("Shadow").gameObject.AddComponent<DropShadow>();
 
 		hip.localRotation = Quaternion.Euler(new Vector3(30, 0, 0));
 		skin.enabled = false;
@@ -190,12 +174,12 @@ public class GraphicsTests
 	public void HairTrailsItsHeadThroughItsOwnMaterialInstance()
 	{
 		Material shared = new Material(Shader.Find("Hair")) { name = "Hair" };
-		Transform head = Node("Head", Vector3.zero);
-		MeshRenderer hairRenderer = Make<MeshRenderer>("Hair", Vector3.zero);
+		Transform head = Child("Head", null).transform;
+		MeshRenderer hairRenderer = Make<MeshRenderer>("Hair");
 		hairRenderer.sharedMaterial = shared;
 		AltHair hair = hairRenderer.gameObject.AddComponent<AltHair>();
 		hair.hairNode = head;
-		MeshRenderer coat = Make<MeshRenderer>("Coat", Vector3.zero);
+		MeshRenderer coat = Make<MeshRenderer>("Coat");
 		coat.sharedMaterial = shared;
 		coat.gameObject.AddComponent<ForceMaterialInstance>();
 		Driver.Step();
@@ -217,7 +201,7 @@ public class GraphicsTests
 	{
 		MeshFilter Grass(GrassGenerator.GrassType type, Vector3 scale)
 		{
-			GrassGenerator g = Make<MeshFilter>("Grass", Vector3.zero).gameObject.AddComponent<GrassGenerator>();
+			GrassGenerator g = Make<MeshFilter>("Grass").gameObject.AddComponent<GrassGenerator>();
 			g.type = type;
 			g.MaxGrass = 10;
 			g.scale = 20f;
@@ -259,7 +243,7 @@ public class GraphicsTests
 	{
 		// Raycasts hit nothing on the stand-in: every placement misses, the 1001st miss ends the
 		// loop and the mesh is left with every blade at the origin.
-		GrassMeshGenerator grass = Make<MeshFilter>("Grass", Vector3.zero).gameObject.AddComponent<GrassMeshGenerator>();
+		GrassMeshGenerator grass = Make<MeshFilter>("Grass").gameObject.AddComponent<GrassMeshGenerator>();
 		grass.MaxGrass = 10;
 		grass.transform.localScale = new Vector3(2, 1, 2);
 		Driver.Step();
@@ -272,15 +256,15 @@ public class GraphicsTests
 	[Fact]
 	public void StarsAndParticlesArePlacedOnTheirShapes()
 	{
-		GalaxyGenerator galaxy = Make<GalaxyGenerator>("Galaxy", Vector3.zero);
-		ParticleSphere sphere = Make<MeshFilter>("Sphere", Vector3.zero).gameObject.AddComponent<ParticleSphere>();
+		GalaxyGenerator galaxy = Make<GalaxyGenerator>("Galaxy");
+		ParticleSphere sphere = Make<MeshFilter>("Sphere").gameObject.AddComponent<ParticleSphere>();
 		sphere.galaxySize = 4f;
 		// A 3 by 4 rectangle in two 3-4-5 triangles (area 6 each), facing -z.
 		Mesh source = new Mesh();
 		source.vertices = new[] { new Vector3(1, 1, 0), new Vector3(4, 1, 0), new Vector3(4, 5, 0), new Vector3(1, 5, 0) };
 		source.normals = new[] { -Vector3.forward, -Vector3.forward, -Vector3.forward, -Vector3.forward };
 		source.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-		ParticleMesh dust = Make<ParticleMesh>("Dust", Vector3.zero);
+		ParticleMesh dust = Make<ParticleMesh>("Dust");
 		dust.SourceMesh = source;
 		dust._numStars = 120;
 		Driver.Step();
@@ -319,10 +303,10 @@ public class GraphicsTests
 	[Fact]
 	public void FluidSimWritesItsSmokeDensityIntoTheTexture()
 	{
-		Rigidbody stirrer = Make<Rigidbody>("Stirrer", Vector3.zero);
+		Rigidbody stirrer = Make<Rigidbody>("Stirrer");
 		stirrer.useGravity = false;
 		stirrer.velocity = new Vector3(30, 0, 0);
-		FluidSim fluid = Make<FluidSim>("Smoke", Vector3.zero);
+		FluidSim fluid = Make<FluidSim>("Smoke");
 		Texture2D smoke = fluid._Texture = new Texture2D(64, 64, TextureFormat.RGBA32, false);
 		smoke.filterMode = FilterMode.Point;
 		fluid.fluidMat = new Material(Shader.Find("Smoke"));
@@ -345,12 +329,12 @@ public class GraphicsTests
 	[Fact]
 	public void TheRayTracerMarchesItsHeightFieldIntoTheScreenTexture()
 	{
-		Camera cam = Make<Camera>("Main Camera", Vector3.zero);
+		Camera cam = Make<Camera>("Main Camera");
 		cam.gameObject.tag = "MainCamera";
 		Texture2D heights = new Texture2D(4, 4, TextureFormat.RGB24, false);
 		for (int x = 0; x < 4; x++)
 			for (int y = 0; y < 4; y++) heights.SetPixel(x, y, new Color(0.5f, 0f, 0f)); // 5 high everywhere
-		MeshRenderer screen = Make<MeshRenderer>("Screen", Vector3.zero);
+		MeshRenderer screen = Make<MeshRenderer>("Screen");
 		screen.sharedMaterial = new Material(Shader.Find("Unlit"));
 		RayTracer tracer = screen.gameObject.AddComponent<RayTracer>();
 		tracer.SourceTexture = heights;
@@ -366,7 +350,7 @@ public class GraphicsTests
 	[Fact]
 	public void ExplosionsBurstAndLandingsKickUpDustWithAFootstep()
 	{
-		ParticleSystem blast = Make<ParticleSystem>("Explosion", Vector3.zero);
+		ParticleSystem blast = Make<ParticleSystem>("Explosion");
 		blast.gameObject.AddComponent<ParticleEffect>().Trigger(new Vector3(1, 2, 3));
 		Assert.Equal(20, blast.EmittedCount);
 		Assert.All(blast.Emitted, p =>
@@ -376,11 +360,10 @@ public class GraphicsTests
 			Assert.Equal((0.2f, 2f, (byte)0), (p.size, p.lifetime, p.color.r));
 		});
 
-		SoundEffects sounds = Make<SoundEffects>("Sounds", Vector3.zero);
-		sounds.FootStepSound = sounds.gameObject.AddComponent<AudioSource>();
+		SoundEffects sounds = Sounds();
 		ParticleSystem feet = Make<ParticleSystem>("Feet", new Vector3(4, 0, 0));
 		feet.gameObject.AddComponent<ParticleCollisionTrigger>();
-		Collider ground = Make<BoxCollider>("Ground", Vector3.zero), hook = Make<BoxCollider>("Hook", Vector3.zero);
+		Collider ground = Make<BoxCollider>("Ground"), hook = Make<BoxCollider>("Hook");
 		hook.gameObject.layer = LayerMask.NameToLayer("GrabOnly");
 		Driver.Step();
 		Driver.Send(feet.gameObject, "OnCollisionEnter", new Collision(hook));

@@ -22,8 +22,8 @@ public class LegsFinaleTests
 		Animation legsAnim = legs.gameObject.AddComponent<Animation>();
 		legsAnim.enabled = false;
 
-		finale = TestGame.Make<LegsFinaleLogic>();
-		board = Make<MeshRenderer>("FlyBoard", Vector3.zero).gameObject.AddComponent<LegsFlyBoard>();
+		finale = Make<LegsFinaleLogic>();
+		board = Make<MeshRenderer>("FlyBoard").gameObject.AddComponent<LegsFlyBoard>();
 		board.gameObject.AddComponent<ParticleSystem>();
 		board._legs = legs;
 		board._manager = finale;
@@ -38,7 +38,7 @@ public class LegsFinaleTests
 		egg = Make<MeshRenderer>("Egg", new Vector3(-5, 0, 0)).gameObject.AddComponent<HatchingEgg>();
 		egg.GetComponent<MeshRenderer>().enabled = false;
 		egg.gameObject.AddComponent<ParticleSystem>();
-		eggBurst = TestGame.Make<ParticleSystem>("EggBurst");
+		eggBurst = Make<ParticleSystem>("EggBurst");
 		egg.colourParticles = eggBurst.gameObject.AddComponent<ParticleEffectColour>();
 		egg.babyPrefab = Driver.Prefab("Baby");
 
@@ -49,22 +49,22 @@ public class LegsFinaleTests
 		finale._camera = Object.FindObjectOfType<FollowCam2D>();
 		finale._leaves = Make<ParticleSystem>("Leaves", new Vector3(2, 1, 0)).gameObject.AddComponent<LeafGiveEffect>();
 		finale._egg = egg;
-		finale._mrsLegs = TestGame.Make<Animation>("MrsLegs");
+		finale._mrsLegs = Make<Animation>("MrsLegs");
 		finale._mrsLegs.AddClip(new AnimationClip { length = 5f }, "Eat");
 		finale._mrsLegs.AddClip(new AnimationClip { length = 5f }, "Birth");
-		finale._legsFinalOri = Child("LegsFinalOri", null, Vector3.zero).transform;
+		finale._legsFinalOri = Child("LegsFinalOri", null).transform;
 		finale._legsFinalOri.rotation = Quaternion.AngleAxis(90, Vector3.up);
 		finale._finalCamTarget = Child("FinalCamTarget", null, new Vector3(0, 2, 0)).transform;
 		finale.FinalCameraOrientation = Child("FinalCamera", null, new Vector3(0, 4, -20)).transform;
 		finale._credits1 = Credits("Credits1");
 		finale._credits2 = Credits("Credits2");
 		finale._credits3 = Credits("Credits3");
-		finale.endMusic = TestGame.Make<AudioSource>("EndMusic");
+		finale.endMusic = Make<AudioSource>("EndMusic");
 	}
 
 	static GameObject Credits(string name)
 	{
-		GameObject go = TestGame.Make<TextMesh>(name).gameObject;
+		GameObject go = Make<TextMesh>(name).gameObject;
 		go.SetActive(false);
 		return go;
 	}
@@ -73,15 +73,13 @@ public class LegsFinaleTests
 	/// flight starts.</summary>
 	void TakeOff(float islandZ)
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.SetCurrentLevel(21, GameLevelType.eLevelLegs);
 		Driver.SetScene("LegsFinale", () => BuildFinale(islandZ));
 		Application.LoadLevel("LegsFinale");
 		Driver.Step(2);
 		Driver.Press("Fire1");
 	}
-
-	static void StepSeconds(float seconds) { Driver.Step((int)System.Math.Round(seconds * 60f)); }
 
 	static Transform[] Babies()
 	{
@@ -164,7 +162,7 @@ public class LegsFinaleTests
 	public void ARavineInHisPathKillsHimAndTheFinaleStartsAgain()
 	{
 		TakeOff(1100);
-		TestGame.Make<Water>();
+		Make<Water>();
 		ravine.transform.position = new Vector3(0, 0, 30);
 		Driver.Step(16);
 		Assert.False(legs.alive);

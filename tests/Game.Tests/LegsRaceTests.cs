@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -41,25 +40,21 @@ public class LegsRaceTests
 
 	static LegsRaceCheckPoint CheckPoint(string name, Vector3 pos)
 	{
-		LegsRaceCheckPoint cp = TestGame.Make<BoxCollider>(name).gameObject.AddComponent<LegsRaceCheckPoint>();
-		cp.transform.position = pos;
-		return cp;
+		return Make<BoxCollider>(name, pos).gameObject.AddComponent<LegsRaceCheckPoint>();
 	}
 
 	/// <summary>Builds the level for the joined pads, plays its first frame and skips the intro.</summary>
 	static void StartRace(bool[] joined, int laps = 3, bool sceneCheckPoints = true)
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = joined;
 		MultiPlayerStaticData.NumLapsToWin = laps;
-		new GameObject("Planet").AddComponent<GravityCentre>().transform.position = new Vector3(0, -100000, 0);
-		SoundEffects sounds = TestGame.Make<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform).AddComponent<AudioSource>());
-		TestGame.Make<ParticleSystem>("Particles").gameObject.AddComponent<ParticleEffect>();
+		Make<GravityCentre>("Planet", new Vector3(0, -100000, 0));
+		Sounds();
+		Make<ParticleSystem>("Particles").gameObject.AddComponent<ParticleEffect>();
 
 		LevelLogic logic = Logic(GameLevelType.eRace, LevelLogic.MPGameType.eRace);
-		timer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
+		timer = Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
 
 		// A loop of three checkpoints about 100 apart, the start line first.
 		cps = new[] { CheckPoint("Start", new Vector3(0, 0, 0)), CheckPoint("CP1", new Vector3(100, 0, 0)), CheckPoint("CP2", new Vector3(50, 90, 0)) };
@@ -77,8 +72,8 @@ public class LegsRaceTests
 
 		Driver.SetScene("RacingPostGame", () =>
 		{
-			TestGame.Make<TextMesh>("RaceTime").gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRace;
-			TestGame.Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eRacing;
+			Make<TextMesh>("RaceTime").gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRace;
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eRacing;
 		});
 
 		manager = Object.FindObjectOfType<LegsRacingManager>();
@@ -94,13 +89,6 @@ public class LegsRaceTests
 	}
 
 	static void Enter(LegsRaceCheckPoint cp, Collider c) { Driver.Send(cp.gameObject, "OnTriggerEnter", c); }
-
-	static string Label<T>(int player) where T : MonoBehaviour
-	{
-		foreach (T d in Object.FindObjectsOfType<T>())
-			if ((int)typeof(T).GetField("playerID").GetValue(d) == player) return d.GetComponent<TextMesh>().text;
-		return null;
-	}
 
 	[Fact]
 	public void TwoPlayersRaceTheLapsAndTheLeaderEndsItWithItsTime()
@@ -140,7 +128,7 @@ public class LegsRaceTests
 		Pass(0, 2, 0);   // skipping CP1, or going back over the start line, earns nothing
 		Pass(0, 1, 0);
 		Assert.Equal("Lap: 1/3", Label<LegsRaceLapDisplay>(0));
-		Enter(cps[2], TestGame.Make<SphereCollider>("Rock"));
+		Enter(cps[2], Make<SphereCollider>("Rock"));
 		Pass(0, 2, 0);
 		Assert.Equal("Lap: 2/3", Label<LegsRaceLapDisplay>(0));
 		Assert.Equal("Pos: 1/1", Label<LegsRacePosDisplay>(0));

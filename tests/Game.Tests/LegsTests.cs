@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -17,22 +16,18 @@ public class LegsTests
 	/// logic with a pickup not yet collected (so play goes on), the legs and the camera on them.</summary>
 	internal static MrLegController BuildLevel(Vector3 legsPos, FollowCam2D.CameraTrackMode camMode)
 	{
-		GravityCentre planet = new GameObject("Planet").AddComponent<GravityCentre>();
-		planet.transform.position = new Vector3(0, -100000, 0);
+		Make<GravityCentre>("Planet", new Vector3(0, -100000, 0));
 
-		sounds = TestGame.Make<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Child(f.Name, sounds.transform).AddComponent<AudioSource>());
-		deathParticles = TestGame.Make<ParticleSystem>("DeathParticles");
+		sounds = Sounds();
+		deathParticles = Make<ParticleSystem>("DeathParticles");
 		deathParticles.gameObject.AddComponent<ParticleEffect>();
 
 		logic = Logic(GameLevelType.eLevelLegs);
-		TestGame.Make<SphereCollider>("Leaf").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0, 500, 0);
+		Make<SphereCollider>("Leaf", new Vector3(0, 500, 0)).gameObject.AddComponent<PickUp>();
 
 		MrLegController legs = LegRig(0, null, legsPos);
 
-		FollowCam2D cam = TestGame.Make<Camera>("Camera").gameObject.AddComponent<FollowCam2D>();
-		cam.transform.position = legsPos + new Vector3(0, 5, -60);
+		FollowCam2D cam = Make<Camera>("Camera", legsPos + new Vector3(0, 5, -60)).gameObject.AddComponent<FollowCam2D>();
 		cam.mode = camMode;
 		cam.introMode = FollowCam2D.CameraIntroMode.None;
 		cam.DoFixAspect = false;
@@ -42,7 +37,7 @@ public class LegsTests
 
 	static MrLegController StartLevel()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MrLegController legs = BuildLevel(new Vector3(0, 10, 0), FollowCam2D.CameraTrackMode.Normal);
 		Driver.Step();
 		Driver.Press("Fire1"); // skips the intro
@@ -97,7 +92,7 @@ public class LegsTests
 	[Fact]
 	public void TheFeetRestWhileInputIsLockedOrHeldApart()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MrLegController legs = BuildLevel(Vector3.zero, FollowCam2D.CameraTrackMode.Normal);
 		Driver.SetAxis("Horizontal", -1f);
 		Driver.Step(30); // the intro locks the sticks
@@ -126,26 +121,19 @@ public class LegsTests
 		AssertNear(moved * 30f, legs.rFoot.GetComponent<Rigidbody>().velocity);
 	}
 
-	static T Shape<T>(Vector3 pos) where T : Collider
-	{
-		T c = TestGame.Make<T>();
-		c.transform.position = pos;
-		return c;
-	}
-
 	[Fact]
 	public void ASphereIsPushedOutOfEachKindOfCollider()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Vector3 axis;
 		float depth;
-		SphereCollider ball = Shape<SphereCollider>(Vector3.zero);
+		SphereCollider ball = Make<SphereCollider>();
 		ball.radius = 2f;
 		Assert.True(CollisionUtils.SphereColDetect(ball, new Vector3(2.5f, 0, 0), 1f, out axis, out depth));
 		AssertNear(Vector3.right, axis);
 		Assert.Equal(0.5f, depth, 4);
 
-		BoxCollider box = Shape<BoxCollider>(Vector3.zero);
+		BoxCollider box = Make<BoxCollider>();
 		box.transform.localScale = new Vector3(4, 2, 2); // half sizes 2, 1, 1
 		Assert.True(CollisionUtils.SphereColDetect(box, new Vector3(0, 1.25f, 0), 0.5f, out axis, out depth));
 		AssertNear(Vector3.up, axis);
@@ -157,7 +145,7 @@ public class LegsTests
 		Assert.False(CollisionUtils.SphereColDetect(box, new Vector3(0, 1.6f, 0), 0.5f, out axis, out depth));
 
 		// Inside a hollow sphere the push is back toward its centre.
-		MeshCollider shell = Shape<MeshCollider>(Vector3.zero);
+		MeshCollider shell = Make<MeshCollider>();
 		shell.gameObject.AddComponent<InverseSphereCollision>().Radius = 10f;
 		Assert.True(CollisionUtils.SphereColDetect(shell, new Vector3(0, -9.8f, 0), 0.5f, out axis, out depth));
 		AssertNear(Vector3.up, axis);
@@ -168,10 +156,10 @@ public class LegsTests
 	[Fact]
 	public void AKneeCapsuleIsPushedAwayFromBoxesAndSpheres()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Vector3 axis;
 		float depth;
-		BoxCollider box = Shape<BoxCollider>(Vector3.zero);
+		BoxCollider box = Make<BoxCollider>();
 		box.transform.localScale = Vector3.one * 2f;
 		Assert.True(CollisionUtils.CapsuleColDetectBox(box, new Vector3(-0.5f, 1.1f, 0), new Vector3(0.5f, 1.1f, 0), 0.25f, out axis, out depth));
 		AssertNear(Vector3.up, axis);
@@ -179,7 +167,7 @@ public class LegsTests
 
 		// Lying across the top of a ball, and with an end dipping into its side: out, away from the ball,
 		// by how far the capsule's segment lies inside it.
-		SphereCollider ball = Shape<SphereCollider>(Vector3.zero);
+		SphereCollider ball = Make<SphereCollider>();
 		ball.radius = 1f;
 		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 0.5f, 0), new Vector3(2, 0.5f, 0), 0.25f, out axis, out depth));
 		AssertNear(Vector3.up, axis);

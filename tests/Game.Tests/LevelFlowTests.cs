@@ -1,6 +1,6 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Level flow (job 7): a single-player level as its scene holds it (LevelLogic and its texts and fade plane,
 // the HUD tokens, the GameTimer, a GameCharacter, two pickups, the sound effects, the music and the pause
@@ -20,66 +20,50 @@ public class LevelFlowTests
 	static GameObject pauseBG;
 	static Material uncollected, collected;
 
-	static GameObject Text(string name) { return TestGame.Make<TextMesh>(name).gameObject; }
-
 	static void BuildLevel(GameLevelType type)
 	{
-		player = new GameObject("Player").AddComponent<GameCharacter>();
+		player = Make<GameCharacter>("Player");
 		player.gameObject.AddComponent<CapsuleCollider>();
 
-		sounds = TestGame.Make<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, sounds.gameObject.AddComponent<AudioSource>());
+		sounds = Sounds();
 
-		AudioSource track = TestGame.Make<AudioSource>("Music");
-		track.volume = 0.8f;
-		music = track.gameObject.AddComponent<MusicSource>();
+		music = Music(0.8f);
 
-		gameTimer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
+		gameTimer = Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
 
-		logic = TestGame.Make<LevelLogic>();
-		logic._levelType = type;
-		logic.StartText = Text("StartText");
-		logic.EndText = Text("EndText");
-		logic.DieText = Text("DieText");
+		logic = Logic(type);
+		logic.DieText = Make<TextMesh>("DieText").gameObject;
 		logic.EndText.SetActive(false);
-		MeshRenderer fade = TestGame.Make<MeshRenderer>("FadePlane");
-		fade.sharedMaterial = new Material(Shader.Find("Fade"));
-		logic.FadePlane = fade.gameObject;
 		uncollected = new Material(Shader.Find("Token")) { name = "Empty" };
 		collected = new Material(Shader.Find("Token")) { name = "Full" };
 		logic.Tokens = new HUDToken[2];
 		pickups = new PickUp[2];
 		for (int i = 0; i < 2; i++)
 		{
-			logic.Tokens[i] = TestGame.Make<MeshRenderer>("Token" + i).gameObject.AddComponent<HUDToken>();
+			logic.Tokens[i] = Make<MeshRenderer>("Token" + i).gameObject.AddComponent<HUDToken>();
 			logic.Tokens[i].unCollectMat = uncollected;
 			logic.Tokens[i].collectMat = collected;
-			pickups[i] = TestGame.Make<SphereCollider>("Diamond" + i).gameObject.AddComponent<PickUp>();
+			pickups[i] = Make<SphereCollider>("Diamond" + i).gameObject.AddComponent<PickUp>();
 		}
 
 		// The pause menu: its background holds the highlight (the menu selecter) and three buttons, top to bottom.
-		PauseMenu pause = TestGame.Make<PauseMenu>();
+		PauseMenu pause = Make<PauseMenu>();
 		pauseBG = new GameObject("MenuBG");
 		pause.MenuBG = pauseBG.transform;
-		MenuSelecter selecter = TestGame.Make<MenuSelecter>();
-		selecter.transform.parent = pauseBG.transform;
+		MenuSelecter selecter = Make<MenuSelecter>("MenuSelecter", Vector3.zero, pauseBG.transform);
 		selecter._Buttons = new BaseButton[] { Button<ResumeButton>(1f), Button<RestartButton>(0f), Button<QuitButton>(-1f) };
 		pauseBG.SetActive(false);
 	}
 
 	static BaseButton Button<T>(float y) where T : BaseButton
 	{
-		T b = TestGame.Make<T>();
-		b.transform.parent = pauseBG.transform;
-		b.transform.position = new Vector3(0f, y, 0f);
-		return b;
+		return Make<T>(typeof(T).Name, new Vector3(0f, y, 0f), pauseBG.transform);
 	}
 
 	// Loads level 0 as the level select would, and plays its first frame.
 	static void StartLevel(GameLevelType type = GameLevelType.eLevelMan, float musicVol = 1f)
 	{
-		TestGame.Fresh();
+		Fresh();
 		GameOptions.MusicVol = musicVol;
 		LevelUnlockLogic.SetCurrentLevel(0, type);
 		Driver.SetScene(LevelScene, () => BuildLevel(type));
@@ -183,7 +167,7 @@ public class LevelFlowTests
 	{
 		StartLevel();
 		SkipIntro();
-		BoxCollider rock = TestGame.Make<BoxCollider>("Rock");
+		BoxCollider rock = Make<BoxCollider>("Rock");
 		Touch(pickups[0], rock);
 		Assert.False(pickups[0].collected);
 

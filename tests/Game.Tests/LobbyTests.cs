@@ -1,38 +1,20 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
-/// <summary>The party modes' static state as at launch. TestGame.Fresh reruns static initialisers, but on
-/// this runtime a rerun does not reassign them, so the lobby settings and match scores are set back here.</summary>
 // Party lobby and options (job 13): joining slots, the match settings and their displays, the
 // reset, the AI toggle, per-slot objects, the intro player markers; and the results screens.
 public class LobbyTests
 {
-	static string Loc(LocalisationManager.KeyIndexes key) { return LocalisationManager.GetLOCString(key); }
-
-	static T At<T>(string name, float x, float y) where T : Component
-	{
-		T c = TestGame.Make<T>(name);
-		c.transform.position = new Vector3(x, y, 0);
-		return c;
-	}
-
-	static void Push(string axis, float value)
-	{
-		Driver.SetAxis(axis, value);
-		Driver.Step();
-		Driver.SetAxis(axis, 0f);
-		Driver.Step();
-	}
-
 	[Fact]
 	public void EachPadJoinsItsOwnSlotAndTheOthersFlashTheirPrompt()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, true, true }; // left from the last visit
 		TextMesh[] slots = new TextMesh[4];
 		for (int i = 0; i < 4; i++)
 		{
-			slots[i] = TestGame.Make<TextMesh>("Slot" + i);
+			slots[i] = Make<TextMesh>("Slot" + i);
 			MultiPlayerJoinButton join = slots[i].gameObject.AddComponent<MultiPlayerJoinButton>();
 			join.PlayerID = i;
 			join.FlashTime = 0.1f;
@@ -54,8 +36,8 @@ public class LobbyTests
 
 	static TextMesh Setting(MPConfigValue.MPOptionType type, float y)
 	{
-		At<MPConfigValue>(type.ToString(), 0, y)._Type = type;
-		TextMesh shown = At<TextMesh>(type + "Value", 5, y);
+		Make<MPConfigValue>(type.ToString(), new Vector3(0, y, 0))._Type = type;
+		TextMesh shown = Make<TextMesh>(type + "Value", new Vector3(5, y, 0));
 		shown.gameObject.AddComponent<MPConfigDisplay>()._Type = (MPConfigDisplay.MPOptionType)type;
 		return shown;
 	}
@@ -63,11 +45,11 @@ public class LobbyTests
 	[Fact]
 	public void TheSelectedSettingStepsOncePerPushWithinItsRange()
 	{
-		TestGame.Fresh();
+		Fresh();
 		TextMesh points = Setting(MPConfigValue.MPOptionType.PointsToWin, 0);
 		TextMesh time = Setting(MPConfigValue.MPOptionType.MatchTime, -2);
 		TextMesh ai = Setting(MPConfigValue.MPOptionType.AIToggle, -4);
-		TestGame.Make<MenuSelecter>()._Buttons = Object.FindObjectsOfType<MPConfigValue>();
+		Make<MenuSelecter>()._Buttons = Object.FindObjectsOfType<MPConfigValue>();
 		Driver.Step(2);
 		Assert.Equal("< 5 >", points.text);
 		Assert.Equal("< 99 " + Loc(LocalisationManager.KeyIndexes.Sec) + " >", time.text);
@@ -77,19 +59,19 @@ public class LobbyTests
 		Driver.SetAxis("Horizontal", 0f);
 		Driver.Step();
 		Assert.Equal(6, MultiPlayerStaticData.NumPointsToWin);
-		for (int i = 0; i < 8; i++) Push("DPadX", -1f);
+		for (int i = 0; i < 8; i++) Push("DPadX", -1f, 1);
 		Assert.Equal("< 1 >", points.text);
 
-		Push("Vertical", -1f); // down to the match time: selecting it rounds 99 s to its 30 s steps
+		Push("Vertical", -1f, 1); // down to the match time: selecting it rounds 99 s to its 30 s steps
 		Assert.Equal(90, MultiPlayerStaticData.MatchTime);
-		for (int i = 0; i < 4; i++) Push("Horizontal", 1f);
+		for (int i = 0; i < 4; i++) Push("Horizontal", 1f, 1);
 		Assert.Equal("< 150 " + Loc(LocalisationManager.KeyIndexes.Sec) + " >", time.text);
 		Assert.Equal(1, MultiPlayerStaticData.NumPointsToWin);
 
-		Push("Vertical", -1f);
-		Push("Horizontal", -1f);
+		Push("Vertical", -1f, 1);
+		Push("Horizontal", -1f, 1);
 		Assert.Equal("< " + Loc(LocalisationManager.KeyIndexes.Off) + " >", ai.text);
-		Push("Horizontal", -1f); // toggles wrap both ways
+		Push("Horizontal", -1f, 1); // toggles wrap both ways
 		Assert.True(MultiPlayerStaticData.AutoAI);
 		Assert.Equal("< " + Loc(LocalisationManager.KeyIndexes.On) + " >", ai.text);
 	}
@@ -97,14 +79,14 @@ public class LobbyTests
 	[Fact]
 	public void ResetRestoresTheMatchSettingsButKeepsJoinsAndShipSize()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.NumPointsToWin = 9;
 		MultiPlayerStaticData.MatchTime = 150;
 		MultiPlayerStaticData.AutoAI = false;
 		MultiPlayerStaticData.EnablePickups = false;
 		MultiPlayerStaticData.BigShips = 1;
 		MultiPlayerStaticData.PlayersJoined[2] = true;
-		TestGame.Make<ResetMPConfig>();
+		Make<ResetMPConfig>();
 		Driver.Step();
 		Assert.Equal(5, MultiPlayerStaticData.NumPointsToWin);
 		Assert.Equal(99, MultiPlayerStaticData.MatchTime);
@@ -116,8 +98,8 @@ public class LobbyTests
 	[Fact]
 	public void Fire4TogglesAutoAIOncePerPress()
 	{
-		TestGame.Fresh();
-		TextMesh label = TestGame.Make<TextMesh>();
+		Fresh();
+		TextMesh label = Make<TextMesh>();
 		label.gameObject.AddComponent<AIToggleDisplay>();
 		Driver.Step();
 		Assert.Equal("Auto Add AI: On", label.text);
@@ -134,7 +116,7 @@ public class LobbyTests
 	[Fact]
 	public void WhatBelongsToAnEmptySlotIsHidden()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, false, true, false };
 		GameObject[] huds = new GameObject[4];
 		for (int i = 0; i < 4; i++)
@@ -149,24 +131,22 @@ public class LobbyTests
 	[Fact]
 	public void MarkersLabelThePlayersDuringTheIntroThenShrinkAway()
 	{
-		TestGame.Fresh();
-		LevelLogic logic = TestGame.Make<LevelLogic>();
+		Fresh();
+		LevelLogic logic = Make<LevelLogic>();
 		logic.Multiplayer = true;
 		logic.StartText = new GameObject("StartText");
 		logic.FadePlane = new GameObject("FadePlane");
 		logic.FadePlane.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
-		GameCharacter player = TestGame.Make<GameCharacter>("Player3");
+		GameCharacter player = Make<GameCharacter>("Player3");
 		player.PlayerID = 2;
-		FollowCam2D cam = TestGame.Make<FollowCam2D>("Camera");
+		FollowCam2D cam = Make<FollowCam2D>("Camera");
 		cam.followTarget = player.transform;
 		cam.introMode = FollowCam2D.CameraIntroMode.None;
 		cam.mode = FollowCam2D.CameraTrackMode.Locked;
 		cam.transform.rotation = Quaternion.AngleAxis(30, Vector3.up);
-		GameObject marker = new GameObject("Marker");
-		marker.transform.parent = player.transform;
+		GameObject marker = Child("Marker", player.transform);
 		marker.AddComponent<PlayerMarker>();
-		TextMesh label = new GameObject("Label").AddComponent<TextMesh>();
-		label.transform.parent = marker.transform;
+		TextMesh label = Make<TextMesh>("Label", Vector3.zero, marker.transform);
 
 		Driver.Step(60);
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.PLAYER_ABRV) + "3", label.text);
@@ -185,12 +165,12 @@ public class LobbyTests
 	[Fact]
 	public void RaceTimesShowTheHundredthsInTwoDigits()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LegsRacingManager.lastRaceTime = 12.05f;
 		RocketRaceManager.lastRaceTime = 83.5f;
-		TextMesh legs = TestGame.Make<TextMesh>("LegsTime");
+		TextMesh legs = Make<TextMesh>("LegsTime");
 		legs.gameObject.AddComponent<ShowRaceTime>();
-		TextMesh rocket = TestGame.Make<TextMesh>("RocketTime");
+		TextMesh rocket = Make<TextMesh>("RocketTime");
 		rocket.gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRocketRace;
 		Driver.Step();
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "12.05", legs.text);

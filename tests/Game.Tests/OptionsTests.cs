@@ -1,25 +1,25 @@
 using UnityEngine;
 using Xunit;
 using static FrontEndTests;
+using static TestGame;
 
 // The options screens (job 5): control type, resolution, and the music and sound volumes.
 public class OptionsTests
 {
 	static TextMesh Text<T>() where T : MonoBehaviour
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		TextMesh text = go.AddComponent<TextMesh>();
-		go.AddComponent<T>();
+		TextMesh text = Make<TextMesh>(typeof(T).Name);
+		text.gameObject.AddComponent<T>();
 		return text;
 	}
 
 	[Fact]
 	public void ChoosingKeysSwapsThePromptsWhichStaySwappedOnTheOptionsScreen()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Material prompt = new Material(Shader.Find("Prompt"));
 		Texture2D pad = new Texture2D(2, 2), keys = new Texture2D(2, 2);
-		MaterialTextureSwapper swapper = TestGame.Make<MaterialTextureSwapper>();
+		MaterialTextureSwapper swapper = Make<MaterialTextureSwapper>();
 		swapper.SrcMaterials = new[] { prompt };
 		swapper.TexturesA = new[] { pad };
 		swapper.TexturesB = new[] { keys };
@@ -50,7 +50,7 @@ public class OptionsTests
 	[Fact]
 	public void ResolutionToggleAppliesTheResolutionInUseUntilStepped()
 	{
-		TestGame.Fresh(); // 1920 x 1080 of 1280 x 720, 1920 x 1080 and 2560 x 1440
+		Fresh(); // 1920 x 1080 of 1280 x 720, 1920 x 1080 and 2560 x 1440
 		Menu(Button<ResolutionToggle>(0f, 0f));
 		Driver.Step(3);
 		Driver.Press("Fire1");
@@ -70,18 +70,18 @@ public class OptionsTests
 	[Fact]
 	public void TheVolumeTogglesSwitchMusicAndSoundAndTheSaveKeepsThem()
 	{
-		TestGame.Fresh();
+		Fresh();
 		string data = Driver.DataPath;
-		TestGame.Make<Initialise>();
-		Sounds();
+		Make<Initialise>();
+		MenuSounds();
 		MusicSource music = Music(0.8f);
 		music.realTimeVolumeUpdate = true;
 		OptionToggle musicToggle = Button<OptionToggle>(0f, 1f);
 		OptionToggle soundToggle = Button<OptionToggle>(0f, 0f);
 		soundToggle._Type = OptionToggle.OptionType.Sound;
 		Menu(musicToggle, soundToggle, Button<MainMenuButton>(0f, -1f));
-		OptionDisplay musicShown = TestGame.Make<OptionDisplay>();
-		OptionDisplay soundShown = TestGame.Make<OptionDisplay>();
+		OptionDisplay musicShown = Make<OptionDisplay>();
+		OptionDisplay soundShown = Make<OptionDisplay>();
 		soundShown._Type = OptionDisplay.OptionType.Sound;
 		Driver.Step();
 
@@ -109,9 +109,9 @@ public class OptionsTests
 		Driver.Press("Fire1"); // back to the main menu, saving
 		Assert.Equal("Init", Application.loadedLevelName);
 
-		TestGame.Fresh(data);
-		TestGame.Make<Initialise>();
-		TestGame.Make<SoundEffects>();
+		Fresh(data);
+		Make<Initialise>();
+		Make<SoundEffects>();
 		music = Music(0.8f);
 		Driver.Step();
 		Assert.Equal(0f, AudioListener.volume);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Job 10, the platform campaign's finale: FinalLevelLogic's timeline (the big diamond, the
 // diamonds given, the robot waking and walking, the credits), the campaign saved as completed and
@@ -9,49 +10,40 @@ public class PlatformFinaleTests
 {
 	static FinalLevelLogic Finale;
 
-	static GameObject Put(string name, Vector3 pos)
-	{
-		var go = new GameObject(name);
-		go.transform.position = pos;
-		return go;
-	}
-
 	/// <summary>The final level: a platform level whose character flies on rails (forceSpecial),
 	/// with the finale's logic, big diamond, robot, credits and end music, and the given roads.</summary>
 	static void LoadFinale(params Vector3[] roads)
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load("FinalLevel", () =>
 		{
 			PlatformLevel.Man.forceSpecial = true;
-			Finale = Put("Finale", Vector3.zero).AddComponent<FinalLevelLogic>();
-			Finale.BigDiamond = Put("BigDiamond", new Vector3(0, 0, 400)).transform;
-			Finale._particleSystem = Put("Glow", Vector3.zero).AddComponent<ParticleSystem>();
+			Finale = Make<FinalLevelLogic>("Finale");
+			Finale.BigDiamond = Child("BigDiamond", null, new Vector3(0, 0, 400)).transform;
+			Finale._particleSystem = Make<ParticleSystem>("Glow");
 			Finale._particleSystem.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Glow"));
-			Finale.credits = Put("Credits", Vector3.zero).transform;
-			Finale.credits2 = Put("Credits2", Vector3.zero).transform;
+			Finale.credits = Child("Credits", null).transform;
+			Finale.credits2 = Child("Credits2", null).transform;
 			Finale.credits.gameObject.SetActive(false);
 			Finale.credits2.gameObject.SetActive(false);
-			Finale.Robot = Put("Robot", new Vector3(20, 0, 10));
+			Finale.Robot = Child("Robot", null, new Vector3(20, 0, 10));
 			Finale.Robot.AddComponent<Animation>().AddClip(new AnimationClip { wrapMode = WrapMode.Loop }, "Walk");
-			Finale.Robot.AddComponent<MoveToPoint>().TargetTrans = Put("RobotSpot", new Vector3(5, 0, 0)).transform;
-			Finale.giveDiamondEffect = Put("Give", Vector3.zero).AddComponent<DiamondGiveEffect>();
+			Finale.Robot.AddComponent<MoveToPoint>().TargetTrans = Child("RobotSpot", null, new Vector3(5, 0, 0)).transform;
+			Finale.giveDiamondEffect = Make<DiamondGiveEffect>("Give");
 			Finale.giveDiamondEffect.gameObject.AddComponent<ParticleSystem>();
 			Finale.endMusic = Finale.gameObject.AddComponent<AudioSource>();
-			foreach (Vector3 at in roads) Put("Road", at).AddComponent<RollingRoad>().transform.localScale = Vector3.one * 10;
+			foreach (Vector3 at in roads) Make<RollingRoad>("Road", at).transform.localScale = Vector3.one * 10;
 		});
 	}
-
-	static void Seconds(float s) { Driver.Step(Mathf.CeilToInt(s * 60)); }
 
 	[Fact]
 	public void TheFinaleRunsItsTimelineSavesTheCampaignAndCompletesTheLevel()
 	{
 		LoadFinale();
 		PlatformLevel.SkipIntro();
-		Seconds(28.1f);
+		StepSeconds(28.1f);
 		Assert.Equal(FinalLevelLogic.FinalLevelState.End, Finale.GetState());
-		Seconds(8);
+		StepSeconds(8);
 		Assert.True(Finale.endMusic.isPlaying);
 		PlatformLevel.Logic.Pause();
 		Driver.Step();
@@ -65,35 +57,35 @@ public class PlatformFinaleTests
 		Assert.Equal(FinalLevelLogic.FinalLevelState.End2, Finale.GetState());
 		Assert.Equal(new Vector3(0, -10, 0), Finale.BigDiamond.position);
 
-		Collider stage = Put("Stage", Vector3.zero).AddComponent<BoxCollider>();
+		Collider stage = Make<BoxCollider>("Stage");
 		PlatformLevel.StandOn(stage); // it lands on the stage
 		Driver.Step(65);
 		Assert.Equal(FinalLevelLogic.FinalLevelState.End3, Finale.GetState());
 		Assert.True(PlatformLevel.Man.animController.AnimSystem.IsPlaying("Give"));
 		Assert.True(PlatformLevel.Man.forceSpecialAlt);
 
-		Seconds(5.2f);
+		StepSeconds(5.2f);
 		Assert.Equal(7, Finale.giveDiamondEffect.GetComponent<ParticleSystem>().EmittedCount);
 		Assert.Equal(FinalLevelLogic.FinalLevelState.End4, Finale.GetState());
 		Assert.True(Finale.Robot.GetComponent<Animation>().IsPlaying("Awake"));
-		Seconds(3.2f);
+		StepSeconds(3.2f);
 		Assert.Equal(FinalLevelLogic.FinalLevelState.End5, Finale.GetState());
 		Assert.InRange(Finale._particleSystem.GetComponent<Renderer>().sharedMaterial.GetColor("_LightColour0").r, 1f, 1.05f); // faded in
-		Seconds(1.5f);
+		StepSeconds(1.5f);
 		Assert.Equal(new Vector3(5, 0, 0), Finale.Robot.transform.position);
 		Assert.True(Finale.Robot.GetComponent<Animation>().IsPlaying("Idle"));
-		Seconds(2);
+		StepSeconds(2);
 		Assert.True(Finale.Robot.GetComponent<Animation>().IsPlaying("HoldHand"));
 
-		Seconds(2.6f);
+		StepSeconds(2.6f);
 		Assert.Equal(FinalLevelLogic.FinalLevelState.Credits, Finale.GetState());
 		Assert.True(Finale.credits.gameObject.activeSelf);
 		Assert.Equal(1, PreviewLabs.PlayerPrefs.GetInt("GameCompleted"));
-		Seconds(1.6f);
+		StepSeconds(1.6f);
 		Assert.True(Finale.credits2.gameObject.activeSelf);
-		Seconds(7);
+		StepSeconds(7);
 		Assert.Equal(0f, LevelUnlockLogic.GetBestLevelTime(LevelUnlockLogic.GetCurrentLevel(GameLevelType.eLevelMan), GameLevelType.eLevelMan));
-		Seconds(3.6f);
+		StepSeconds(3.6f);
 		Assert.Equal("FrontEnd", Driver.LoadedScenes[Driver.LoadedScenes.Count - 1]);
 	}
 

@@ -1,6 +1,6 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 /// <summary>A platform level as its scene holds it: gravity pulling down, the level logic with its
 /// texts, fade plane, timer and one far pickup, the sound effects, the game camera and the character
@@ -13,14 +13,6 @@ static class PlatformLevel
 	public static SoundEffects Sound;
 	public static PickUp Diamond;
 
-	static GameObject Make(string name, Vector3 pos, Transform parent = null)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.position = pos;
-		return go;
-	}
-
 	/// <summary>Loads the level through Application.LoadLevel, as the level select does.</summary>
 	public static void Load(string scene = "Man1", System.Action extra = null)
 	{
@@ -31,45 +23,37 @@ static class PlatformLevel
 
 	static void Build()
 	{
-		Make("Planet", new Vector3(0, -100000, 0)).AddComponent<GravityCentre>();
+		Make<GravityCentre>("Planet", new Vector3(0, -100000, 0));
 
-		Sound = Make("Sounds", Vector3.zero).AddComponent<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(Sound, Sound.gameObject.AddComponent<AudioSource>());
+		Sound = Sounds();
 
-		Logic = Make("LevelLogic", Vector3.zero).AddComponent<LevelLogic>();
-		Logic._levelType = GameLevelType.eLevelMan;
-		Logic.Tokens = new[] { Make("Token", Vector3.zero).AddComponent<HUDToken>() };
+		Logic = TestGame.Logic(GameLevelType.eLevelMan);
+		Logic.Tokens = new[] { Make<HUDToken>("Token") };
 		Logic.Tokens[0].gameObject.AddComponent<MeshRenderer>();
-		Logic.StartText = Make("StartText", Vector3.zero).AddComponent<TextMesh>().gameObject;
-		Logic.EndText = Make("EndText", Vector3.zero).AddComponent<TextMesh>().gameObject;
-		Logic.FadePlane = Make("FadePlane", Vector3.zero);
-		Logic.FadePlane.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
-		Make("Timer", Vector3.zero).AddComponent<GameTimer>();
-		Diamond = Make("Diamond", new Vector3(500, 500, 0)).AddComponent<PickUp>();
+		Make<GameTimer>("Timer");
+		Diamond = Make<PickUp>("Diamond", new Vector3(500, 500, 0));
 		Diamond.gameObject.AddComponent<SphereCollider>().isTrigger = true;
 
-		GameObject man = Make("Man", new Vector3(0, 3, 0));
+		GameObject man = Child("Man", null, new Vector3(0, 3, 0));
 		man.transform.rotation = Quaternion.LookRotation(Vector3.right, Vector3.up);
 		man.AddComponent<Rigidbody>().useGravity = false;
 		man.AddComponent<CapsuleCollider>();
 		Man = man.AddComponent<CharacterController2D>();
 		Man.animController = man.AddComponent<CharacterAnimationController>();
-		GameObject model = Make("Model", man.transform.position, man.transform);
+		GameObject model = Child("Model", man.transform);
 		Animation anim = model.AddComponent<Animation>();
 		anim.AddClip(new AnimationClip { length = 0.5f }, "FlyLand");
 		Man.animController.AnimSystem = anim;
-		Man.animController.LFoot = Make("LFoot", man.transform.position, model.transform).transform;
-		Man.animController.RFoot = Make("RFoot", man.transform.position, model.transform).transform;
-		Man.ragdollRoot = Make("Ragdoll", man.transform.position, man.transform);
-		GameObject hips = Make("Hips", man.transform.position, Man.ragdollRoot.transform);
+		Man.animController.LFoot = Child("LFoot", model.transform).transform;
+		Man.animController.RFoot = Child("RFoot", model.transform).transform;
+		Man.ragdollRoot = Child("Ragdoll", man.transform);
+		GameObject hips = Child("Hips", Man.ragdollRoot.transform);
 		hips.AddComponent<Rigidbody>();
 		hips.AddComponent<BoxCollider>();
 
-		GameObject cam = Make("Camera", new Vector3(0, 8, -40));
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		Cam = cam.AddComponent<FollowCam2D>();
+		Camera cam = Make<Camera>("Camera", new Vector3(0, 8, -40));
+		cam.gameObject.tag = "MainCamera";
+		Cam = cam.gameObject.AddComponent<FollowCam2D>();
 	}
 
 	/// <summary>Fire1 skips the intro; the level is then played.</summary>
@@ -107,13 +91,13 @@ public class PlatformTests
 {
 	static Collider Ground()
 	{
-		return new GameObject("Ground").AddComponent<BoxCollider>();
+		return Make<BoxCollider>("Ground");
 	}
 
 	[Fact]
 	public void TheCharacterRunsAndJumpsFromTheGroundWithItsAnimation()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		PlatformLevel.SkipIntro();
 		CharacterController2D man = PlatformLevel.Man;
@@ -140,7 +124,7 @@ public class PlatformTests
 	[Fact]
 	public void Fire2TakesOffIntoFlightAndTheLandingEndsWithTheFlyLandClip()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		PlatformLevel.SkipIntro();
 		CharacterController2D man = PlatformLevel.Man;
@@ -170,12 +154,11 @@ public class PlatformTests
 	[Fact]
 	public void TheCharacterGrabsAHookInReachSwingsAndLetsGoWithFire1()
 	{
-		TestGame.Fresh();
+		Fresh();
 		GrabSwing hook = null;
 		PlatformLevel.Load("Man1", () =>
 		{
-			hook = new GameObject("Hook").AddComponent<GrabSwing>();
-			hook.transform.position = new Vector3(0, 8, 0);
+			hook = Make<GrabSwing>("Hook", new Vector3(0, 8, 0));
 		});
 		PlatformLevel.SkipIntro();
 		CharacterController2D man = PlatformLevel.Man;
@@ -202,11 +185,11 @@ public class PlatformTests
 	[Fact]
 	public void TheCharacterRidesAMovingPlatform()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MovingPlatform lift = null;
 		PlatformLevel.Load("Man1", () =>
 		{
-			lift = new GameObject("Lift").AddComponent<MovingPlatform>();
+			lift = Make<MovingPlatform>("Lift");
 			lift.to = new Vector3(10, 0, 0);
 			lift.speed = 0.5f;
 		});
@@ -223,7 +206,7 @@ public class PlatformTests
 	[Fact]
 	public void SpikesTurnTheCharacterIntoItsRagdollAndTheLevelReloads()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		PlatformLevel.SkipIntro();
 		CharacterController2D man = PlatformLevel.Man;
@@ -249,7 +232,7 @@ public class PlatformTests
 	[Fact]
 	public void InputAndSpikesWaitForTheIntroAndTheSkippingPressDoesNotJump()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		CharacterController2D man = PlatformLevel.Man;
 		PlatformLevel.StandOn(Ground());
@@ -279,7 +262,7 @@ public class PlatformTests
 	[Fact]
 	public void OnATrainASideHitKillsTheStandingCharacter()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		PlatformLevel.SkipIntro();
 		CharacterController2D man = PlatformLevel.Man;
@@ -300,7 +283,7 @@ public class PlatformTests
 	[Fact]
 	public void APickupGoesToTheLivingCharacterOnly()
 	{
-		TestGame.Fresh();
+		Fresh();
 		PlatformLevel.Load();
 		PlatformLevel.SkipIntro();
 		PickUp diamond = PlatformLevel.Diamond;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The rocket finale (job 12): the finale scene as it holds it (LevelLogic with its texts, fade plane and a
 // diamond out of reach, the FinaleRocket with the woman aboard and the space man, the tunnel of scrolling
@@ -19,7 +20,6 @@ public class RocketFinaleTests
 	static FollowCam2D cam;
 	static ParticleSystem explode, blast;
 
-
 	static GameObject Hidden(string name)
 	{
 		GameObject g = new GameObject(name);
@@ -29,10 +29,8 @@ public class RocketFinaleTests
 
 	static ShipTunnelSection Section(GameObject tunnel, ShipTunnelSection.SectionType type, float z)
 	{
-		ShipTunnelSection s = TestGame.Make<BoxCollider>(type.ToString()).gameObject.AddComponent<ShipTunnelSection>();
+		ShipTunnelSection s = Make<BoxCollider>(type.ToString(), new Vector3(0f, 20f, z), tunnel.transform).gameObject.AddComponent<ShipTunnelSection>();
 		s._Type = type;
-		s.transform.parent = tunnel.transform;
-		s.transform.position = new Vector3(0f, 20f, z);
 		return s;
 	}
 
@@ -40,7 +38,7 @@ public class RocketFinaleTests
 	// skips the intro.
 	static void StartFinale()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.SetCurrentLevel(21, GameLevelType.eLevelRocket);
 		Driver.SetScene(Scene, BuildFinale);
 		Application.LoadLevel(Scene);
@@ -50,26 +48,22 @@ public class RocketFinaleTests
 
 	static void BuildFinale()
 	{
-		rocket = TestGame.Make<FinaleRocket>("Rocket");
+		rocket = Make<FinaleRocket>("Rocket");
 		rocket.gameObject.AddComponent<MeshRenderer>();
 		rocket.gameObject.AddComponent<ParticleSystem>();
 		rocket.gameObject.AddComponent<BoxCollider>();
-		rocket._Woman = new GameObject("Woman");
-		rocket._Woman.transform.parent = rocket.transform;
-		spaceMan = TestGame.Make<SpaceManExit>("SpaceMan");
-		spaceMan.transform.parent = rocket.transform;
-		spaceMan.transform.localPosition = new Vector3(0f, 1f, 0f);
+		rocket._Woman = Child("Woman", rocket.transform);
+		spaceMan = Make<SpaceManExit>("SpaceMan", new Vector3(0f, 1f, 0f), rocket.transform);
 
 		GameObject tunnel = new GameObject("Tunnel");
 		wall = Section(tunnel, ShipTunnelSection.SectionType.eBGObject, 0f);
 		obstacle = Section(tunnel, ShipTunnelSection.SectionType.eObsticalObject, 100f);
 
-		cam = TestGame.Make<FollowCam2D>("Camera");
-		cam.transform.position = new Vector3(0f, 0f, -30f);
+		cam = Make<FollowCam2D>("Camera", new Vector3(0f, 0f, -30f));
 		cam.followTarget = rocket.transform;
 		cam.introMode = FollowCam2D.CameraIntroMode.None;
 
-		finale = TestGame.Make<RocketFinaleLogic>();
+		finale = Make<RocketFinaleLogic>();
 		finale._camera = cam;
 		finale._Tunnel = tunnel;
 		finale._spaceMan = spaceMan;
@@ -77,14 +71,13 @@ public class RocketFinaleTests
 		finale._credits2 = Hidden("Credits2");
 		finale._credits3 = Hidden("Credits3");
 		finale.FinalEffects = Hidden("FinalEffects");
-		finale.FinalCamTrans = new GameObject("FinalCam").transform;
-		finale.FinalCamTrans.position = new Vector3(0f, 50f, 200f);
-		explode = TestGame.Make<RocketFinaleExplode>().gameObject.AddComponent<ParticleSystem>();
-		blast = TestGame.Make<ParticleEffect>().gameObject.AddComponent<ParticleSystem>();
+		finale.FinalCamTrans = Child("FinalCam", null, new Vector3(0f, 50f, 200f)).transform;
+		explode = Make<RocketFinaleExplode>().gameObject.AddComponent<ParticleSystem>();
+		blast = Make<ParticleEffect>().gameObject.AddComponent<ParticleSystem>();
 
-		TestGame.Make<SphereCollider>("Diamond").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0f, 500f, 0f);
-		logic = TestGame.Logic(GameLevelType.eLevelRocket);
-		logic.DieText = TestGame.Make<TextMesh>("DieText").gameObject;
+		Make<SphereCollider>("Diamond", new Vector3(0f, 500f, 0f)).gameObject.AddComponent<PickUp>();
+		logic = Logic(GameLevelType.eLevelRocket);
+		logic.DieText = Make<TextMesh>("DieText").gameObject;
 	}
 
 	static void Hit(ShipTunnelSection section, string message = "OnCollisionEnter")
@@ -234,7 +227,7 @@ public class RocketFinaleTests
 		Assert.Equal("thrustlevelsel", Application.loadedLevelName);
 
 		string data = Driver.DataPath;
-		TestGame.Fresh(data);
+		Fresh(data);
 		LevelUnlockLogic.Load();
 		Assert.Equal(1, LevelUnlockLogic.gameCompletedRocket);
 		Assert.Equal(0f, LevelUnlockLogic.GetBestLevelTime(21, GameLevelType.eLevelRocket));

@@ -1,6 +1,6 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Rocket race (job 17): a rocket race level as its scene holds it (LevelLogic for eRocketRace with its
 // texts and fade plane, the game timer, the planet, sounds, the explosion effect, the checkpoints, the
@@ -15,14 +15,6 @@ public class RocketRaceTests
 	static SpaceShip[] ships;
 	static AIRaceNode[] nodes;
 	static GameTimer timer;
-
-	static T Make<T>(string name, Vector3 pos, Transform parent = null) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		go.transform.localPosition = pos;
-		return go.AddComponent<T>();
-	}
 
 	static SpaceShip Ship(int id, Transform rig, bool ai)
 	{
@@ -61,28 +53,26 @@ public class RocketRaceTests
 	/// <summary>Builds the level for the joined pads, plays its first frame and skips the intro.</summary>
 	static void StartRace(bool[] joined, int laps = 3, bool levelList = true, bool autoAI = true)
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.AutoAI = autoAI;
 		MultiPlayerStaticData.PlayersJoined = joined;
 		MultiPlayerStaticData.NumLapsToWin = laps;
 		Make<GravityCentre>("Planet", new Vector3(0, -100000, 0));
-		SoundEffects sounds = TestGame.Make<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Make<AudioSource>(f.Name, Vector3.zero, sounds.transform));
-		TestGame.Make<ParticleSystem>("Explosion").gameObject.AddComponent<ParticleEffect>();
+		Sounds();
+		Make<ParticleSystem>("Explosion").gameObject.AddComponent<ParticleEffect>();
 
-		LevelLogic logic = TestGame.Logic(GameLevelType.eRocketRace, LevelLogic.MPGameType.eRocketRace);
+		LevelLogic logic = Logic(GameLevelType.eRocketRace, LevelLogic.MPGameType.eRocketRace);
 		logic.IntroExtraDelay = 0f;
-		timer = TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
+		timer = Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
 
 		// A square loop, the start line first; the AI flies a loop of nodes above it.
 		cps = new RocketRaceCheckPoint[4];
 		Vector3[] corners = { new Vector3(0, 0, 0), new Vector3(200, 0, 0), new Vector3(200, 200, 0), new Vector3(0, 200, 0) };
 		for (int i = 0; i < 4; i++) cps[i] = Make<BoxCollider>("CP" + i, corners[i]).gameObject.AddComponent<RocketRaceCheckPoint>();
-		AIRaceNodeSystem nodeSystem = TestGame.Make<AIRaceNodeSystem>("AINodes");
+		AIRaceNodeSystem nodeSystem = Make<AIRaceNodeSystem>("AINodes");
 		nodes = nodeSystem.AllNodes = new AIRaceNode[4];
 		for (int i = 0; i < 4; i++) nodes[i] = Make<AIRaceNode>("Node" + i, corners[i] * 0.8f + new Vector3(20, 60, 0));
-		if (levelList) TestGame.Make<LevelCPList>().AllCheckPoints = cps;
+		if (levelList) Make<LevelCPList>().AllCheckPoints = cps;
 
 		GameObject configObject = new GameObject("PlayerConfig");
 		configObject.SetActive(false);
@@ -96,8 +86,8 @@ public class RocketRaceTests
 
 		Driver.SetScene("RocketRacePostGame", () =>
 		{
-			TestGame.Make<TextMesh>("RaceTime").gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRocketRace;
-			TestGame.Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eRocketRace;
+			Make<TextMesh>("RaceTime").gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRocketRace;
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eRocketRace;
 		});
 
 		manager = Object.FindObjectOfType<RocketRaceManager>();
@@ -109,13 +99,6 @@ public class RocketRaceTests
 	{
 		foreach (int i in checkpoints) Driver.Send(cps[i].gameObject, "OnTriggerEnter", ships[seat].GetComponent<Collider>());
 		Driver.Step();
-	}
-
-	static string Label<T>(int player) where T : MonoBehaviour
-	{
-		foreach (T d in Object.FindObjectsOfType<T>())
-			if ((int)typeof(T).GetField("playerID").GetValue(d) == player) return d.GetComponent<TextMesh>().text;
-		return null;
 	}
 
 	static void Place(int seat, Vector3 pos)

@@ -1,6 +1,6 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Rocket ship (job 12): a rocket level as its scene holds it (LevelLogic with its texts, fade plane and one
 // diamond, the planet's GravityCentre, the ship with its body, mesh, exhaust and gravity arrow, the follow
@@ -17,45 +17,36 @@ public class RocketTests
 	static ParticleSystem explosion;
 	static ReflectedSpaceShip reflection;
 
-
 	// Builds the level, plays its first frame and skips the intro, so the next frame is the first of play.
 	static void StartLevel(Vector3? shipAt = null, bool skipIntro = true)
 	{
-		TestGame.Fresh();
-		// Fresh cannot rerun static initialisers on this runtime: the party option is set back by hand.
-		MultiPlayerStaticData.AddSideResistance = false;
-		planet = TestGame.Make<GravityCentre>("Planet");
+		Fresh();
+		planet = Make<GravityCentre>("Planet");
 
-		ship = TestGame.Make<SpaceShip>("Ship");
-		ship.transform.position = shipAt ?? new Vector3(0f, 10f, 0f);
+		ship = Make<SpaceShip>("Ship", shipAt ?? new Vector3(0f, 10f, 0f));
 		body = ship.gameObject.AddComponent<Rigidbody>();
 		body.useGravity = false;
 		ship.gameObject.AddComponent<MeshRenderer>();
 		ship.gameObject.AddComponent<ParticleSystem>();
 		ship.gameObject.AddComponent<BoxCollider>();
-		arrow = TestGame.Make<PointInGravDir>("Arrow");
-		arrow.transform.parent = ship.transform;
-		arrow.transform.localPosition = Vector3.zero;
+		arrow = Make<PointInGravDir>("Arrow", Vector3.zero, ship.transform);
 
-		FollowCam2D cam = TestGame.Make<FollowCam2D>("Camera");
-		cam.transform.position = new Vector3(0f, 10f, -50f);
+		FollowCam2D cam = Make<FollowCam2D>("Camera", new Vector3(0f, 10f, -50f));
 		cam.followTarget = ship.transform;
 		cam.introMode = FollowCam2D.CameraIntroMode.None;
 
-		sounds = TestGame.Make<SoundEffects>();
-		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, sounds.gameObject.AddComponent<AudioSource>());
+		sounds = Sounds();
 		sounds.ThrustSound.volume = 0f;
-		explosion = TestGame.Make<ParticleEffect>("Explosion").gameObject.AddComponent<ParticleSystem>();
+		explosion = Make<ParticleEffect>("Explosion").gameObject.AddComponent<ParticleSystem>();
 
-		reflection = TestGame.Make<ReflectedSpaceShip>("Reflection");
+		reflection = Make<ReflectedSpaceShip>("Reflection");
 		reflection._source = ship;
 		reflection.waterHeight = -4f;
 
-		TestGame.Make<SphereCollider>("Diamond").gameObject.AddComponent<PickUp>().transform.position = new Vector3(0f, 40f, 0f);
-		TestGame.Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
-		logic = TestGame.Logic(GameLevelType.eLevelRocket);
-		logic.DieText = TestGame.Make<TextMesh>("DieText").gameObject;
+		Make<SphereCollider>("Diamond", new Vector3(0f, 40f, 0f)).gameObject.AddComponent<PickUp>();
+		Make<TextMesh>("Timer").gameObject.AddComponent<GameTimer>();
+		logic = Logic(GameLevelType.eLevelRocket);
+		logic.DieText = Make<TextMesh>("DieText").gameObject;
 
 		Driver.Step();
 		if (skipIntro) Driver.Press("Fire1");
@@ -160,30 +151,26 @@ public class RocketTests
 		Assert.Equal(100f, body.velocity.y, 3);
 
 		MultiPlayerStaticData.AddSideResistance = true;
-		try
-		{
-			body.velocity = new Vector3(10f, 0f, 0f);
-			Driver.Step();
-			Assert.Equal(9.999f * 0.97f, body.velocity.x, 4);
-			// At most one unit a step, however fast it slides.
-			body.velocity = new Vector3(60f, 0f, 0f);
-			Driver.Step();
-			Assert.Equal(60f * 0.9999f - 1f, body.velocity.x, 3);
-			Assert.Equal(0f, body.velocity.y, 4);
-		}
-		finally { MultiPlayerStaticData.AddSideResistance = false; }
+		body.velocity = new Vector3(10f, 0f, 0f);
+		Driver.Step();
+		Assert.Equal(9.999f * 0.97f, body.velocity.x, 4);
+		// At most one unit a step, however fast it slides.
+		body.velocity = new Vector3(60f, 0f, 0f);
+		Driver.Step();
+		Assert.Equal(60f * 0.9999f - 1f, body.velocity.x, 3);
+		Assert.Equal(0f, body.velocity.y, 4);
 	}
 
 	[Fact]
 	public void ADeathSurfaceBlowsTheShipUpOnceAndAnyOtherBumpIsAFootstep()
 	{
 		StartLevel();
-		Hit(TestGame.Make<BoxCollider>("Rock"));
+		Hit(Make<BoxCollider>("Rock"));
 		Assert.True(ship.alive);
 		Assert.True(sounds.FootStepSound.isPlaying);
 		Assert.False(sounds.ExplodeSound.isPlaying);
 
-		BoxCollider lava = TestGame.Make<BoxCollider>("Lava");
+		BoxCollider lava = Make<BoxCollider>("Lava");
 		lava.gameObject.layer = LayerMask.NameToLayer("DeathSurface");
 		Hit(lava, "OnCollisionStay");
 		Assert.False(ship.alive);
@@ -226,16 +213,12 @@ public class RocketTests
 	[InlineData(GravityCentre.GravMode.MultiPlane, 18f, 3f, -1f, 0f)]            // the nearer pair is P2-P3
 	public void EachGravModeGivesItsDirection(GravityCentre.GravMode mode, float x, float y, float ex, float ey)
 	{
-		TestGame.Fresh();
-		GravityCentre centre = TestGame.Make<GravityCentre>();
+		Fresh();
+		GravityCentre centre = Make<GravityCentre>();
 		centre.mode = mode;
 		Vector3[] at = { new Vector3(-10f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(20f, -10f, 0f), new Vector3(20f, 10f, 0f) };
 		centre.pointList = new Transform[at.Length];
-		for (int i = 0; i < at.Length; i++)
-		{
-			centre.pointList[i] = new GameObject("P" + i).transform;
-			centre.pointList[i].position = at[i];
-		}
+		for (int i = 0; i < at.Length; i++) centre.pointList[i] = Child("P" + i, null, at[i]).transform;
 		centre.pointList[0].localScale = new Vector3(2f, 1f, 1f);
 		centre.pointList[3].localScale = new Vector3(1f, 8f, 1f);
 		Near(new Vector3(ex, ey, 0f), centre.GravDir(new Vector3(x, y, 0f)));

@@ -8,31 +8,20 @@ public class SpaceBallTests
 {
 	const string Arena = "RB Arena";
 
-	static string Loc(LocalisationManager.KeyIndexes key) { return LocalisationManager.GetLOCString(key); }
-
 	// An arena with one ship per entry of teams, each team's goal defended by that team's ships;
 	// gravity pulls down onto a flat floor.
 	static void BuildArena(params int[] teams)
 	{
-		GravityCentre floor = Make<GravityCentre>("Floor", Vector3.zero);
+		GravityCentre floor = Make<GravityCentre>("Floor");
 		floor.mode = GravityCentre.GravMode.Plane;
-		floor.pointList = new[] { new GameObject("A").transform, new GameObject("B").transform };
-		floor.pointList[0].position = new Vector3(-200, -40, 0);
-		floor.pointList[1].position = new Vector3(200, -40, 0);
+		floor.pointList = new[] { Child("A", null, new Vector3(-200, -40, 0)).transform, Child("B", null, new Vector3(200, -40, 0)).transform };
 
-		SoundEffects sounds = Make<SoundEffects>("Sounds", Vector3.zero);
-		foreach (System.Reflection.FieldInfo f in typeof(SoundEffects).GetFields())
-			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Make<AudioSource>(f.Name, Vector3.zero));
+		Sounds();
 		FollowCam2D cam = Make<FollowCam2D>("Main Camera", new Vector3(0, 0, -80));
 		cam.mode = FollowCam2D.CameraTrackMode.SpaceBall;
 		cam.introMode = FollowCam2D.CameraIntroMode.None;
 
-		LevelLogic logic = Make<LevelLogic>("LevelLogic", Vector3.zero);
-		logic.Multiplayer = true;
-		logic.GameType = LevelLogic.MPGameType.eSpaceBall;
-		logic._levelType = GameLevelType.eSpaceBall;
-		logic.StartText = new GameObject("StartText");
-		logic.EndText = new GameObject("EndText");
+		LevelLogic logic = Logic(GameLevelType.eSpaceBall, LevelLogic.MPGameType.eSpaceBall);
 
 		SpaceShip[] ships = new SpaceShip[teams.Length];
 		SpaceBallGoal[] goals = new SpaceBallGoal[3];
@@ -60,19 +49,17 @@ public class SpaceBallTests
 		ball.gameObject.AddComponent<SpaceBall>();
 		cam.followTarget = ball.transform;
 
-		SpaceBallManager manager = Make<SpaceBallManager>("SpaceBallManager", Vector3.zero);
+		SpaceBallManager manager = Make<SpaceBallManager>("SpaceBallManager");
 		manager.Players = ships;
 		manager.Goals = System.Array.FindAll(goals, g => g.Players.Length > 0);
 		manager.SpaceBall = ball.transform;
 
 		for (int t = 0; t < manager.Goals.Length; t++)
-			Make<TextMesh>("Score" + t, Vector3.zero).gameObject.AddComponent<SpaceBallScore>().PlayerID = t;
-		Make<TextMesh>("Clock", Vector3.zero).gameObject.AddComponent<SpaceBallTimer>();
-		// The fade plane carries the round-end score, refreshed each time the plane comes on.
-		logic.FadePlane = Make<MeshRenderer>("FadePlane", Vector3.zero).gameObject;
-		logic.FadePlane.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fade"));
-		TextMesh roundEnd = Make<TextMesh>("RoundEnd", Vector3.zero);
-		roundEnd.transform.parent = logic.FadePlane.transform;
+			Make<TextMesh>("Score" + t).gameObject.AddComponent<SpaceBallScore>().PlayerID = t;
+		Make<TextMesh>("Clock").gameObject.AddComponent<SpaceBallTimer>();
+		// The fade plane carries the round-end score, refreshed each time the plane comes on; it finds the
+		// manager when it wakes, so comes after it.
+		TextMesh roundEnd = Make<TextMesh>("RoundEnd", Vector3.zero, logic.FadePlane.transform);
 		roundEnd.gameObject.AddComponent<RocketBallRoundEnd>().ThreePlayers = teams.Length == 3;
 	}
 
@@ -110,7 +97,7 @@ public class SpaceBallTests
 	[InlineData(new[] { 0, 0, 1, 1 })]
 	public void JoinedPadsFlyShipsOfTheirOwnAndTheAIFliesTheRest(int[] teams)
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, false, true, false }; // pads 1 and 3
 		StartMatch(teams);
 		SpaceShip[] ships = Object.FindObjectsOfType<SpaceShip>();
@@ -127,11 +114,11 @@ public class SpaceBallTests
 	[Fact]
 	public void AGoalScoresForTheOtherSideAndTheClockEndsTheMatch()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
 		MultiPlayerStaticData.MatchTime = 30;
 		Driver.SetScene("SpaceBallPostGame", () =>
-			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
 		StartMatch(0, 1);
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "29", Text<SpaceBallTimer>()); // the intro kept the clock
 		Assert.Same(ShipOf(1), System.Array.Find(Object.FindObjectsOfType<SpaceShip>(), s => s.TeamID == 1));
@@ -157,10 +144,10 @@ public class SpaceBallTests
 	[Fact]
 	public void LevelScoresAreADrawAndTheTopScorersTeamWinsOtherwise()
 	{
-		TestGame.Fresh();
+		Fresh();
 		MultiPlayerStaticData.MatchTime = 1;
 		Driver.SetScene("SpaceBallPostGame", () =>
-			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
 
 		StartMatch(0, 1, 2);
 		Driver.Step(60 + 121);

@@ -12,7 +12,7 @@ public class SpaceVolleyTests
 
 	public SpaceVolleyTests()
 	{
-		TestGame.Fresh();
+		Fresh();
 	}
 
 	static CharacterController2D MakeCharacter(int playerID, int team, Vector3 pos)
@@ -39,19 +39,19 @@ public class SpaceVolleyTests
 	// team 1 just right of it, the ball, the arena collider, the manager and the level logic.
 	static void BuildArena()
 	{
-		Make<GravityCentre>("Ring", Vector3.zero).mode = GravityCentre.GravMode.PointRepel;
+		Make<GravityCentre>("Ring").mode = GravityCentre.GravMode.PointRepel;
 
 		LevelLogic logic = Logic(GameLevelType.eVolleyBall, LevelLogic.MPGameType.eVolleyBall);
 
 		MakeCharacter(0, 0, new Vector3(-10, -RingRadius, 0));
 		MakeCharacter(1, 1, new Vector3(3, -RingRadius, 0));
 
-		Rigidbody ball = Make<Rigidbody>("Ball", Vector3.zero);
+		Rigidbody ball = Make<Rigidbody>("Ball");
 		ball.useGravity = false;
 		ball.gameObject.AddComponent<SphereCollider>();
 		ball.gameObject.AddComponent<SpaceVolleyBall>();
-		Make<MeshCollider>("Arena", Vector3.zero).gameObject.AddComponent<SpaceVolleyArena>();
-		Make<SpaceVolleyManager>("SpaceVolleyManager", Vector3.zero);
+		Make<MeshCollider>("Arena").gameObject.AddComponent<SpaceVolleyArena>();
+		Make<SpaceVolleyManager>("SpaceVolleyManager");
 	}
 
 	static void Load(string scene)
@@ -89,7 +89,7 @@ public class SpaceVolleyTests
 		Driver.SetScene(ArenaScene, BuildArena);
 		Driver.SetScene("SpaceVolleyPostGame", () =>
 		{
-			Make<TextMesh>("Winner", Vector3.zero).gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceVolley;
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceVolley;
 		});
 		Load(ArenaScene);
 		Driver.Step();
@@ -120,7 +120,7 @@ public class SpaceVolleyTests
 		Driver.Step(130); // the results fade
 		Assert.Equal("SpaceVolleyPostGame", Driver.LoadedScenes[Driver.LoadedScenes.Count - 1]);
 		Driver.Step();
-		string expected = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Team) + " 2 " + LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Wins);
+		string expected = Loc(LocalisationManager.KeyIndexes.Team) + " 2 " + Loc(LocalisationManager.KeyIndexes.Wins);
 		Assert.Equal(expected, Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
 	}
 

@@ -2,6 +2,7 @@ using System.Linq;
 using Steamworks;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class SteamTests
 {
@@ -11,14 +12,14 @@ public class SteamTests
 	// The boot scene's persistent objects.
 	static LeaderBoards Boot()
 	{
-		TestGame.Make<SteamManager>();
-		TestGame.Make<Achievements>();
-		return TestGame.Make<LeaderBoards>();
+		Make<SteamManager>();
+		Make<Achievements>();
+		return Make<LeaderBoards>();
 	}
 
 	static void ResultsScreen()
 	{
-		var done = TestGame.Make<LevelCompletionLogic>();
+		var done = Make<LevelCompletionLogic>();
 		done.completionTimeText = new GameObject("Time").AddComponent<TextMesh>();
 		done.DiamondA = new GameObject("A"); done.DiamondB = new GameObject("B"); done.DiamondC = new GameObject("C");
 		Driver.Step(5);
@@ -33,13 +34,13 @@ public class SteamTests
 	{
 		LevelUnlockLogic.SetCurrentLevel(currentLevel, mode);
 		LevelUnlockLogic.lastLevelTime = time;
-		TestGame.Make<ScorePoster>()._Mode = mode;
+		Make<ScorePoster>()._Mode = mode;
 		Driver.Step(5);
 	}
 
 	static LeaderBoardDisplay Display()
 	{
-		var d = TestGame.Make<LeaderBoardDisplay>();
+		var d = Make<LeaderBoardDisplay>();
 		foreach (var f in typeof(LeaderBoardDisplay).GetFields().Where(f => f.FieldType == typeof(TextMesh)))
 			f.SetValue(d, new GameObject(f.Name).AddComponent<TextMesh>());
 		d.HintTrans1 = new GameObject("Hint1");
@@ -55,17 +56,10 @@ public class SteamTests
 		return Enumerable.Range(1, 5).Select(n => Text("Rank" + n) + " " + Text("Time" + n) + " " + Text("Name" + n)).ToArray();
 	}
 
-	static void Tilt(string axis, float value)
-	{
-		Driver.SetAxis(axis, value);
-		Driver.Step();
-		Driver.SetAxis(axis, 0f);
-	}
-
 	[Fact]
 	public void CompletingTheMoonCampaignWithAllDiamondsStoresItsTwoAchievements()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Boot();
 		Driver.Step(5);
 		for (int i = 0; i < LevelUnlockLogic.maxLevels; i++)
@@ -79,7 +73,7 @@ public class SteamTests
 	[Fact]
 	public void ProgressMadeBeforeTheStatsArriveIsStoredOnceTheyDo_AllThreeDiamondSetsEarnTheLastOne()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LevelUnlockLogic.UnlockAllLevels();
 		Boot();
 		ResultsScreen();
@@ -89,7 +83,7 @@ public class SteamTests
 	[Fact]
 	public void WithoutSteamTheResultsScreenAndTheScorePostRunAndNothingIsStored()
 	{
-		TestGame.Fresh();
+		Fresh();
 		SteamStandIn.ClientRunning = false;
 		LevelUnlockLogic.UnlockAllLevels();
 		Boot();
@@ -102,7 +96,7 @@ public class SteamTests
 	[Fact]
 	public void ScorePosterPostsTheRunInMillisecondsToTheLevelsBoardKeepingTheBest()
 	{
-		TestGame.Fresh();
+		Fresh();
 		Boot();
 		Post(GameLevelType.eLevelLegs, 3, 12.3456f);
 		Assert.Equal(12345, SteamStandIn.GetScore("LB_ML_3", SteamStandIn.LocalUser));
@@ -115,7 +109,7 @@ public class SteamTests
 	[Fact]
 	public void APostOutsideTheBoardsIsRefused_AFailedPostLeavesTheHelperReadyForTheNext()
 	{
-		TestGame.Fresh();
+		Fresh();
 		LeaderBoards lb = Boot();
 		Assert.False(lb.PushScoreData(GameLevelType.eLevelMan, -1, 5000));
 		Assert.False(lb.PushScoreData(GameLevelType.eLevelRocket, 20, 5000));
@@ -131,7 +125,7 @@ public class SteamTests
 	[Fact]
 	public void TheBoardShowsTheRanksAroundThePlayer_LevelsWrapAndTheOffsetScrolls()
 	{
-		TestGame.Fresh();
+		Fresh();
 		for (int i = 1; i <= 8; i++)
 			SteamStandIn.SetScore("LB_PM_1", SteamStandIn.AddUser("U" + i, false), i * 1000);
 		SteamStandIn.SetScore("LB_PM_1", SteamStandIn.LocalUser, 4500);
@@ -141,13 +135,13 @@ public class SteamTests
 		Assert.Equal("First Moon", d.LevelName.text);
 		Assert.Equal(new[] { "3 3.000 U3", "4 4.000 U4", "5 4.500 Player", "6 5.000 U5", "7 6.000 U6" }, Rows(d));
 
-		Tilt("Vertical", -1f);
+		Push("Vertical", -1f, 0);
 		Assert.Equal("..", d.Rank1.text);
 		Driver.Step(180);
 		Assert.Equal(new[] { "4 4.000 U4", "5 4.500 Player", "6 5.000 U5", "7 6.000 U6", "8 7.000 U7" }, Rows(d));
 
 		// Left from the first level wraps to the last, where the player has no time: blank rows.
-		Tilt("Horizontal", -1f);
+		Push("Horizontal", -1f, 0);
 		Driver.Step(180);
 		Assert.Equal("Space Station of Doom", d.LevelName.text);
 		Assert.All(Rows(d), r => Assert.Equal(".. .. ..", r));
@@ -156,7 +150,7 @@ public class SteamTests
 	[Fact]
 	public void Fire3ShowsTheFriendsAroundThePlayerFromTheFirstRow()
 	{
-		TestGame.Fresh();
+		Fresh();
 		SteamStandIn.SetScore("LB_PM_1", SteamStandIn.AddUser("Stranger", false), 8200);
 		for (int i = 1; i <= 12; i++)
 			SteamStandIn.SetScore("LB_PM_1", SteamStandIn.AddUser("F" + i, true), i * 1000);

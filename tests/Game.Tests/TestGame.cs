@@ -34,12 +34,19 @@ static class TestGame
 		return new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 	}
 
-	/// <summary>A new scene object holding one script, at a position.</summary>
-	public static T Make<T>(string name, Vector3 pos) where T : Component
+	/// <summary>A new scene object holding one script, at a local position under a parent (or at the top).</summary>
+	public static T Make<T>(string name, Vector3 pos, Transform parent = null) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.position = pos;
-		return go.AddComponent<T>();
+		return Child(name, parent, pos).AddComponent<T>();
+	}
+
+	/// <summary>The level's sound effects with every source filled, each on a child named for its field.</summary>
+	public static SoundEffects Sounds()
+	{
+		SoundEffects sounds = Make<SoundEffects>("Sounds");
+		foreach (FieldInfo f in typeof(SoundEffects).GetFields())
+			if (f.FieldType == typeof(AudioSource)) f.SetValue(sounds, Make<AudioSource>(f.Name, Vector3.zero, sounds.transform));
+		return sounds;
 	}
 
 	/// <summary>The level logic as a level scene holds it: start and end texts, the fade plane and no HUD
@@ -57,6 +64,45 @@ static class TestGame
 		logic.FadePlane = fade.gameObject;
 		logic.Tokens = new HUDToken[0];
 		return logic;
+	}
+
+	/// <summary>The scene's music: its source at the given volume, with MusicSource.</summary>
+	public static MusicSource Music(float volume)
+	{
+		AudioSource a = Make<AudioSource>("Music");
+		a.volume = volume;
+		return a.gameObject.AddComponent<MusicSource>();
+	}
+
+	/// <summary>Steps the frames of that many seconds at 60 a second, rounded up.</summary>
+	public static void StepSeconds(float seconds)
+	{
+		Driver.Step(Mathf.CeilToInt(seconds * 60f));
+	}
+
+	/// <summary>One push of a stick: held for a frame, let go, then that many centred frames (by default two,
+	/// for the displays that follow a frame behind).</summary>
+	public static void Push(string axis, float value, int settle = 2)
+	{
+		Driver.SetAxis(axis, value);
+		Driver.Step();
+		Driver.SetAxis(axis, 0f);
+		Driver.Step(settle);
+	}
+
+	/// <summary>The text of the label of that type (a display with a playerID field) that shows that player;
+	/// null if there is none.</summary>
+	public static string Label<T>(int player) where T : MonoBehaviour
+	{
+		foreach (T d in UnityEngine.Object.FindObjectsOfType<T>())
+			if ((int)typeof(T).GetField("playerID").GetValue(d) == player) return d.GetComponent<TextMesh>().text;
+		return null;
+	}
+
+	/// <summary>The localised text of a key.</summary>
+	public static string Loc(LocalisationManager.KeyIndexes key)
+	{
+		return LocalisationManager.GetLOCString(key);
 	}
 
 	/// <summary>A new object under a parent (or at the top), at a local position.</summary>
