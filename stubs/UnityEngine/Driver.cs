@@ -48,9 +48,11 @@ namespace UnityEngine
 			Physics.gravity = new Vector3(0f, -9.81f, 0f);
 			Graphics.LastBlitMaterial = null;
 			Random.Seed(12345);
-			if (madeDataPath != null && madeDataPath != dataPath && Directory.Exists(madeDataPath))
-				Directory.Delete(madeDataPath, true);
-			madeDataPath = null;
+			if (madeDataPath != dataPath)
+			{
+				if (madeDataPath != null && Directory.Exists(madeDataPath)) Directory.Delete(madeDataPath, true);
+				madeDataPath = null;
+			}
 			if (dataPath == null)
 			{
 				dataPath = madeDataPath = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
