@@ -14,6 +14,7 @@ public class GalaxyGenerator : MonoBehaviour {
 	void Start () {
 		myMesh = new Mesh();
 			GenerateGalaxy();
+			GetComponent<MeshFilter>().mesh = myMesh;
 		Application.targetFrameRate =60;
 	}
 

@@ -26,7 +26,7 @@ public class MaterialTextureSwapper : MonoBehaviour {
 			{
 				// Changes the material assets themselves, so every renderer using them changes
 				// too.
-				SrcMaterials[j].SetTexture(0, TexturesA[j]);
+				SrcMaterials[j].SetTexture("_MainTex", TexturesA[j]);
 			}
 		}
 		
@@ -34,7 +34,7 @@ public class MaterialTextureSwapper : MonoBehaviour {
 		{
 			for (int j=0; j<SrcMaterials.Length; j++)
 			{
-				SrcMaterials[j].SetTexture(0, TexturesB[j]);
+				SrcMaterials[j].SetTexture("_MainTex", TexturesB[j]);
 			}
 		}
 	}

@@ -169,6 +169,7 @@ public class ParticleMesh : MonoBehaviour {
 		myMesh.colors = colors;
 		myMesh.uv = uvs;
 		myMesh.name = "Particle Mesh";
+		GetComponent<MeshFilter>().mesh = myMesh;
 	}
  
 	void Update () {

@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestGame;
@@ -18,10 +17,10 @@ public class GraphicsTests
 		return Graphics.LastBlitMaterial;
 	}
 
-	// GalaxyGenerator and ParticleMesh keep the mesh they build (for saving) rather than showing it.
-	static Mesh Built(Component generator)
+	// The mesh a generator handed to its object's MeshFilter.
+	static Mesh Shown(Component generator)
 	{
-		return (Mesh)generator.GetType().GetField("myMesh", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(generator);
+		return generator.GetComponent<MeshFilter>().mesh;
 	}
 
 	[Fact]
@@ -256,7 +255,7 @@ public class GraphicsTests
 	[Fact]
 	public void StarsAndParticlesArePlacedOnTheirShapes()
 	{
-		GalaxyGenerator galaxy = Make<GalaxyGenerator>("Galaxy");
+		GalaxyGenerator galaxy = Make<MeshFilter>("Galaxy").gameObject.AddComponent<GalaxyGenerator>();
 		ParticleSphere sphere = Make<MeshFilter>("Sphere").gameObject.AddComponent<ParticleSphere>();
 		sphere.galaxySize = 4f;
 		// A 3 by 4 rectangle in two 3-4-5 triangles (area 6 each), facing -z.
@@ -264,14 +263,14 @@ public class GraphicsTests
 		source.vertices = new[] { new Vector3(1, 1, 0), new Vector3(4, 1, 0), new Vector3(4, 5, 0), new Vector3(1, 5, 0) };
 		source.normals = new[] { -Vector3.forward, -Vector3.forward, -Vector3.forward, -Vector3.forward };
 		source.triangles = new[] { 0, 1, 2, 0, 2, 3 };
-		ParticleMesh dust = Make<ParticleMesh>("Dust");
+		ParticleMesh dust = Make<MeshFilter>("Dust").gameObject.AddComponent<ParticleMesh>();
 		dust.SourceMesh = source;
 		dust._numStars = 120;
 		Driver.Step();
 
 		// The galaxy's disc thins as the square of the distance from its centre; brighter along x.
-		Vector3[] v = Built(galaxy).vertices;
-		Color[] c = Built(galaxy).colors;
+		Vector3[] v = Shown(galaxy).vertices;
+		Color[] c = Shown(galaxy).colors;
 		Assert.Equal(60000, v.Length);
 		bool inDisc = true;
 		for (int i = 0; i < v.Length; i += 3)
@@ -281,12 +280,12 @@ public class GraphicsTests
 		}
 		Assert.True(inDisc);
 
-		Mesh ball = sphere.GetComponent<MeshFilter>().mesh;
+		Mesh ball = Shown(sphere);
 		Assert.Equal(30000, ball.vertices.Length);
 		Assert.All(ball.vertices, p => Assert.Equal(4f, p.magnitude, 3));
 
 		// Ten particles a unit of area, on the mesh's plane, with its normal.
-		Mesh made = Built(dust);
+		Mesh made = Shown(dust);
 		Vector3[] p0 = made.vertices;
 		Assert.Equal(360, p0.Length);
 		for (int i = 0; i < p0.Length; i += 3)
@@ -296,8 +295,8 @@ public class GraphicsTests
 		}
 		Assert.All(made.normals, n => Assert.Equal(-Vector3.forward, n));
 		dust.Generate();
-		Assert.NotSame(made, Built(dust));
-		Assert.NotEqual(p0[0], Built(dust).vertices[0]);
+		Assert.NotSame(made, Shown(dust));
+		Assert.NotEqual(p0[0], Shown(dust).vertices[0]);
 	}
 
 	[Fact]

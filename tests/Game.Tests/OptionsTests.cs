@@ -35,7 +35,7 @@ public class OptionsTests
 		Push("Horizontal", 1f);
 		Driver.Press("Fire1");
 		Assert.True(GameOptions.UseKeys);
-		Assert.Same(keys, prompt.GetTexture(0));
+		Assert.Same(keys, prompt.mainTexture);
 		Assert.Equal("Options", Application.loadedLevelName);
 		Assert.True(swapper);
 		Driver.Step(2);
@@ -43,8 +43,10 @@ public class OptionsTests
 
 		Push("Horizontal", -1f);
 		Assert.False(GameOptions.UseKeys);
-		Assert.Same(pad, prompt.GetTexture(0));
+		Assert.Same(pad, prompt.mainTexture);
 		Assert.Equal("< Game Pad >", shown.text);
+		Push("Horizontal", 1f);
+		Assert.Same(keys, prompt.mainTexture);
 	}
 
 	[Fact]
