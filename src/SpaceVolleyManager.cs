@@ -119,7 +119,7 @@ public class SpaceVolleyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A hit replaces the ball's motion: velocity is applied as a force on its Rigidbody.
+	/// A hit replaces the ball's motion: the ball leaves with the given velocity.
 	/// </summary>
 	public void AttemptHit(Vector3 racketPos, Vector3 velocity, CharacterController2D player)
 	{
@@ -128,8 +128,7 @@ public class SpaceVolleyManager : MonoBehaviour
 
 		_Held = false;
 		_BallBody.isKinematic = false;
-		_BallBody.velocity = Vector3.zero;
-		_BallBody.AddForce(velocity);
+		_BallBody.velocity = velocity;
 	}
 
 	public Vector3 GetBallPos()

@@ -35,16 +35,17 @@ public class SpaceVolleyTests
 		return c;
 	}
 
-	// The 1 on 1 arena: a ring (gravity pushes out from the centre), team 0 left of the net,
-	// team 1 just right of it, the ball, the arena collider, the manager and the level logic.
+	// The 1 on 1 arena: a ring (gravity pushes out from the centre), team 0 on the left half and
+	// team 1 on the right, each 12 from the net at x = 0, the ball, the arena collider, the manager
+	// and the level logic.
 	static void BuildArena()
 	{
 		Make<GravityCentre>("Ring").mode = GravityCentre.GravMode.PointRepel;
 
 		LevelLogic logic = Logic(GameLevelType.eVolleyBall, LevelLogic.MPGameType.eVolleyBall);
 
-		MakeCharacter(0, 0, new Vector3(-10, -RingRadius, 0));
-		MakeCharacter(1, 1, new Vector3(3, -RingRadius, 0));
+		MakeCharacter(0, 0, new Vector3(-12, -36, 0)); // on the ring, 38 from its centre
+		MakeCharacter(1, 1, new Vector3(12, -36, 0));
 
 		Rigidbody ball = Make<Rigidbody>("Ball");
 		ball.useGravity = false;
@@ -70,16 +71,24 @@ public class SpaceVolleyTests
 		Driver.Send(Object.FindObjectOfType<SpaceVolleyArena>().gameObject, message, new Collision(Ball.GetComponent<Collider>()));
 	}
 
-	// The server aims up and across with the right stick and swings; the ball flies until it
-	// comes down on the ring.
-	static void Serve(string prefix, float aimX)
+	// The server aims with the right stick and swings; the ball flies until it comes down on the
+	// ring. Returns whether it crossed the net on the way.
+	static bool Serve(string prefix, float aimX, float aimY)
 	{
-		Driver.SetAxis(prefix + "Horizontal2", aimX * 0.7f);
-		Driver.SetAxis(prefix + "Vertical2", 0.7f);
+		Driver.SetAxis(prefix + "Horizontal2", aimX);
+		Driver.SetAxis(prefix + "Vertical2", aimY);
 		Driver.SetButton(prefix + "RBumber", true);
+		float side = Ball.transform.position.x;
+		bool crossed = false;
 		for (int i = 0; i < 600 && Ball.transform.position.magnitude < RingRadius; i++)
+		{
 			Driver.Step();
+			crossed |= Ball.transform.position.x * side < 0;
+		}
 		Driver.SetButton(prefix + "RBumber", false);
+		Driver.SetAxis(prefix + "Horizontal2", 0f);
+		Driver.SetAxis(prefix + "Vertical2", 0f);
+		return crossed;
 	}
 
 	[Fact]
@@ -96,8 +105,11 @@ public class SpaceVolleyTests
 		Assert.Equal("0 - 0", IntroText);
 		Driver.Press("Fire1"); // skips the intro
 
-		// Team 0 serves first; the short serve comes down on its own side: a point to team 1.
-		Serve("", 1f);
+		// Team 0 serves first, flat over the net; the receiver, stick held back over it, returns
+		// the ball, which comes down on team 0's half: a point to team 1.
+		Driver.SetAxis("P2Horizontal2", -1f);
+		Driver.SetAxis("P2Vertical2", 0.2f);
+		Assert.True(Serve("", 1f, 0f));
 		Assert.True(Ball.transform.position.x < 0);
 		Touch("OnCollisionEnter");
 		Driver.Step();
@@ -111,7 +123,7 @@ public class SpaceVolleyTests
 		Driver.Press("Fire1");
 
 		// Team 1 won the point and serves, over the net onto team 0's side: the second point.
-		Serve("P2", -1f);
+		Assert.True(Serve("P2", -0.7f, 0.7f));
 		Assert.True(Ball.transform.position.x < 0);
 		Touch("OnCollisionStay");
 		Driver.Step();
@@ -135,12 +147,12 @@ public class SpaceVolleyTests
 		Driver.Step();
 		Assert.False(Manager.RoundOver());
 
-		Serve("", 1f);
+		Serve("", 1f, 0f); // unanswered, it comes down on team 1's half
 		Touch("OnCollisionEnter");
 		Touch("OnCollisionStay");
 		Touch("OnCollisionStay");
 		Driver.Step();
-		Assert.Equal("0 - 1", Manager.GetIntroText());
+		Assert.Equal("1 - 0", Manager.GetIntroText());
 	}
 
 	[Fact]
