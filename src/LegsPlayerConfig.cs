@@ -35,15 +35,15 @@ public class LegsPlayerConfig : MonoBehaviour
 
 	/// <summary>
 	/// Exchanges two IDs: the holder of PrevID gets NewID and the holder of NewID gets PrevID, for
-	/// controllers and then score labels. If no controller holds NewID, index 0 is treated as its
-	/// holder.
+	/// controllers and then score labels. If no controller holds NewID, the holder of PrevID just
+	/// takes NewID.
 	/// </summary>
 	void SwapPlayers(int NewID, int PrevID)
 	{
 		MrLegController[] players = FindObjectsOfType<MrLegController>();
 
 
-		int changeIdx = 0;
+		int changeIdx = -1;
 
 		for (int i = 0; i < players.Length; ++i) {
 			if(players[i].PlayerID == NewID)

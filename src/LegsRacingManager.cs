@@ -43,23 +43,24 @@ public class LegsRacingManager : MonoBehaviour
 
 	public void PlayerTriggeredCheckPoint(MrLegController player, LegsRaceCheckPoint checkpoint)
 	{
-		// PlayerID indexes these arrays directly, so IDs must run 0 to _Players.Length-1.
-		int nextCheckpointIdx = _PlayersNextCheckpoint[player.PlayerID];
+		// These arrays go by seat, the leg's place in _Players; its PlayerID is the pad that steers it.
+		int seat = System.Array.IndexOf(_Players, player);
+		int nextCheckpointIdx = _PlayersNextCheckpoint[seat];
 		if (_CheckPoints [nextCheckpointIdx] == checkpoint) {
 			
 			if(nextCheckpointIdx == 0)
 			{
-				_PlayerLaps[player.PlayerID]++;
+				_PlayerLaps[seat]++;
 				// The race ends once any player reaches TargetLaps; with 3 laps that is the fourth
 				// pass through checkpoint 0.
-				if(_PlayerLaps[player.PlayerID] >= TargetLaps)
+				if(_PlayerLaps[seat] >= TargetLaps)
 				{
 					Debug.Log ("raceOver override");
 					raceOver = true;
 				}
 			}
 			
-			_PlayersNextCheckpoint[player.PlayerID] = (nextCheckpointIdx+1)%_CheckPoints.Length;
+			_PlayersNextCheckpoint[seat] = (nextCheckpointIdx+1)%_CheckPoints.Length;
 		}
 	}
 

@@ -54,8 +54,8 @@ public class ShowWinningPlayer : MonoBehaviour {
 		{
 			int numPlayers = LegsRacingManager.GetNumPlayers();
             int highestPos = 1000;
-            // The lowest position value wins, 0 being first. With no players the text shows player
-            // 11.
+            // The lowest position value wins, 0 being first; positions go by seat, and seat n holds the
+            // n-th joined pad. With no players the text shows player 11.
             int playerAtPos0ID = 10;
        
             for (int n = 0; n < numPlayers; n++)
@@ -67,7 +67,7 @@ public class ShowWinningPlayer : MonoBehaviour {
                 }
             }
        
-            GetComponent<TextMesh>().text = playerText + (playerAtPos0ID + 1) + winText;
+            GetComponent<TextMesh>().text = playerText + (MultiPlayerStaticData.GetNthPlayerID(playerAtPos0ID) + 1) + winText;
 		}
 		else if (_gameType == GameType.eSpaceVolley)
 		{
@@ -101,34 +101,31 @@ public class ShowWinningPlayer : MonoBehaviour {
 		else
 		{
 			
-			// Reached by eSpaceBall or any unlisted type. A draw needs every score equal for 2, 3
-			// or 4 players; a partial tie falls through to the loop.
-			if (SpaceBallManager.GetNumPlayers() == 4 && (SpaceBallManager.scores[0] == SpaceBallManager.scores[1] && SpaceBallManager.scores[0] == SpaceBallManager.scores[2] && SpaceBallManager.scores[0] == SpaceBallManager.scores[3]))
+			// Reached by eSpaceBall or any unlisted type. Only the IDs seated in a ship count (the
+			// others have team -1). A draw needs every counted score equal; otherwise the winner is
+			// the team of the top scorer, ties there going to the lowest ID.
+			int highestScore = -1;
+			int highestPlayerID = 0;
+			bool draw = true;
+			for (int n = 0; n < SpaceBallManager.scores.Length; n++)
 			{
-				GetComponent<TextMesh>().text = drawText;
+				if (SpaceBallManager.GetPlayerTeam(n) == -1)
+					continue;
+				if (highestScore != -1 && SpaceBallManager.scores[n] != highestScore)
+					draw = false;
+				if (SpaceBallManager.scores[n] > highestScore)
+				{
+					highestScore = SpaceBallManager.scores[n];
+					highestPlayerID = n;
+				}
 			}
-			else if (SpaceBallManager.GetNumPlayers() == 3 && (SpaceBallManager.scores[0] == SpaceBallManager.scores[1] && SpaceBallManager.scores[0] == SpaceBallManager.scores[2]))
-			{
-				GetComponent<TextMesh>().text = drawText;
-			}
-			else if (SpaceBallManager.GetNumPlayers() == 2 && SpaceBallManager.scores[0] == SpaceBallManager.scores[1] )
+
+			if (draw)
 			{
 				GetComponent<TextMesh>().text = drawText;
 			}
 			else
 			{
-				int numPlayers = SpaceBallManager.GetNumPlayers();
-				int highestScore = -1;
-				int highestPlayerID = 0;
-				for (int n = 0; n < numPlayers; n++)
-				{
-					if (SpaceBallManager.scores[n] > highestScore)
-					{
-						highestScore = SpaceBallManager.scores[n];
-						highestPlayerID = n;
-					}
-				}
-				// The winner is the team of the top scorer; ties there go to the lowest index.
 				GetComponent<TextMesh>().text = teamText + (SpaceBallManager.GetPlayerTeam(highestPlayerID)+1) + winText;
 			}
 		}

@@ -44,6 +44,10 @@ public class SpaceBallManager : MonoBehaviour
 			_AvailableShips[i] = Players[i];
 		}
 
+		// A match that ran out of time left its score for the post game screen; the next one starts afresh.
+		if (gameTime <= 0f)
+			Reset();
+
 		// Ships are still reassigned every round, but scores and the match clock carry over.
 		if (scoresSetup == false)
 		{
@@ -88,6 +92,8 @@ public class SpaceBallManager : MonoBehaviour
 			}
 		}
 
+		// Only the IDs seated this round have a team; the others stay -1.
+		teamIDs = new int[] { -1, -1, -1, -1 };
 		for (int i = 0; i < Players.Length; i++)
 		{
 			// Player IDs must be 0 to 3 here, as teamIDs has four entries.

@@ -119,6 +119,27 @@ public class LegsRaceTests
 		Assert.Equal("Time: 0.58", Object.FindObjectOfType<ShowRaceTime>().GetComponent<TextMesh>().text);
 	}
 
+	// Pads 1 and 3 are an ordinary two-player game: the two-seat rig, seat 1 steered by pad 3.
+	[Fact]
+	public void PadsOneAndThreeSteerALegEachAndTheResultsNameTheWinnerAsItsMarkerDoes()
+	{
+		StartRace(new[] { true, false, true, false }, 1);
+		Assert.Equal(new[] { 0, 2 }, System.Array.ConvertAll(legs, l => l.PlayerID)); // the markers read P1 and P3
+		Driver.SetAxis("Horizontal", -1f);  // pad 1 reaches out left with its right foot
+		Driver.SetAxis("P3Horizontal", 1f); // pad 3 across to the right (it rests at -1.5)
+		Driver.Step(30);
+		Assert.True(legs[0].rFoot.transform.position.x - legs[0].body.transform.position.x < -3f);
+		Assert.True(legs[1].rFoot.transform.position.x - legs[1].body.transform.position.x > 1.5f);
+
+		Pass(0, 0);
+		Pass(1, 0, 1, 2);
+		Assert.Equal("Lap: 1/1", Label<LegsRaceLapDisplay>(0));
+		Assert.Equal("Pos: 1/2", Label<LegsRacePosDisplay>(1));
+		Pass(1, 0);
+		Driver.Step(122); // the results fade, then the results screen
+		Assert.Equal("Player 3 Wins", Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
+	}
+
 	[Fact]
 	public void OnlyTheNextCheckpointCountsAndOnlyForALeg()
 	{

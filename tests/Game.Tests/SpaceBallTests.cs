@@ -141,6 +141,39 @@ public class SpaceBallTests
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Team) + " 2 " + Loc(LocalisationManager.KeyIndexes.Wins), Text<ShowWinningPlayer>());
 	}
 
+	// Pads 1 and 3 in the 1 on 1 arena: pad 3 takes the team 1 ship as ID 2, and IDs 1 and 3 fly nothing.
+	[Fact]
+	public void WithPadsOneAndThreeTheResultsNameTheTeamThatScoredMore()
+	{
+		Fresh();
+		MultiPlayerStaticData.PlayersJoined = new[] { true, false, true, false };
+		MultiPlayerStaticData.MatchTime = 1;
+		Driver.SetScene("SpaceBallPostGame", () =>
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+		StartMatch(0, 1);
+		Assert.Equal(1, ShipOf(2).TeamID);
+		Goal(1, "OnTriggerEnter"); // pad 1 scores
+		Driver.Step(121 + 482);
+		Goal(0, "OnTriggerEnter"); // pad 3 scores twice
+		Driver.Step(121 + 482);
+		Goal(0, "OnTriggerEnter");
+		Driver.Step(121 + 482 + 60 + 121);
+		Driver.Step();
+		Assert.Equal("SpaceBallPostGame", Application.loadedLevelName);
+		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Team) + " 2 " + Loc(LocalisationManager.KeyIndexes.Wins), Text<ShowWinningPlayer>());
+
+		// The next match, pads 1 and 2, starts afresh and ends one all: a draw, whatever the first
+		// match seated.
+		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
+		StartMatch(0, 1);
+		Goal(1, "OnTriggerEnter");
+		Driver.Step(121 + 482);
+		Goal(0, "OnTriggerEnter");
+		Driver.Step(121 + 482 + 60 + 121);
+		Driver.Step();
+		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Draw), Text<ShowWinningPlayer>());
+	}
+
 	[Fact]
 	public void LevelScoresAreADrawAndTheTopScorersTeamWinsOtherwise()
 	{
