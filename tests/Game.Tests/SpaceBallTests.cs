@@ -70,6 +70,12 @@ public class SpaceBallTests
 		Driver.Step(482); // the versus intro cannot be skipped: 8 seconds
 	}
 
+	static void ResultsScreen()
+	{
+		Driver.SetScene("SpaceBallPostGame", () =>
+			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+	}
+
 	static SpaceShip ShipOf(int playerID)
 	{
 		foreach (SpaceShip s in Object.FindObjectsOfType<SpaceShip>()) if (s.PlayerID == playerID) return s;
@@ -117,8 +123,7 @@ public class SpaceBallTests
 		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, true, false, false };
 		MultiPlayerStaticData.MatchTime = 30;
-		Driver.SetScene("SpaceBallPostGame", () =>
-			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+		ResultsScreen();
 		StartMatch(0, 1);
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "29", Text<SpaceBallTimer>()); // the intro kept the clock
 		Assert.Same(ShipOf(1), System.Array.Find(Object.FindObjectsOfType<SpaceShip>(), s => s.TeamID == 1));
@@ -148,8 +153,7 @@ public class SpaceBallTests
 		Fresh();
 		MultiPlayerStaticData.PlayersJoined = new[] { true, false, true, false };
 		MultiPlayerStaticData.MatchTime = 1;
-		Driver.SetScene("SpaceBallPostGame", () =>
-			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+		ResultsScreen();
 		StartMatch(0, 1);
 		Assert.Equal(1, ShipOf(2).TeamID);
 		Goal(1, "OnTriggerEnter"); // pad 1 scores
@@ -179,8 +183,7 @@ public class SpaceBallTests
 	{
 		Fresh();
 		MultiPlayerStaticData.MatchTime = 1;
-		Driver.SetScene("SpaceBallPostGame", () =>
-			Make<TextMesh>("Winner").gameObject.AddComponent<ShowWinningPlayer>()._gameType = ShowWinningPlayer.GameType.eSpaceBall);
+		ResultsScreen();
 
 		StartMatch(0, 1, 2);
 		Driver.Step(60 + 121);
