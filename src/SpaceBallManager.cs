@@ -21,7 +21,6 @@ public class SpaceBallManager : MonoBehaviour
 	private static bool scoresSetup = false;
 	public static float gameTime = 0.0f;
 	static int[] teamIDs = { -1, -1, -1, -1 };
-	static int PlayerCount = 0;
 	private LevelLogic _Logic;
 
 	public SpaceShip[] Players;
@@ -54,7 +53,6 @@ public class SpaceBallManager : MonoBehaviour
 			scores = new int[4];
 			scoresSetup = true;
 			gameTime = MaxGameTime;
-			PlayerCount = Players.Length;
 		}
 
 		bool[] unfilledPlayers = {true,true,true,true};
@@ -141,11 +139,6 @@ public class SpaceBallManager : MonoBehaviour
 		{
 			gameTime = 0.0f;
 		}
-	}
-
-	public static int GetNumPlayers()
-	{
-		return PlayerCount;
 	}
 
 	public static int GetPlayerTeam(int player)
