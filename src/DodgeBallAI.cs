@@ -183,13 +183,12 @@ public class DodgeBallAI : BaseManAI
 		Vector3 relPos = ball.transform.position - transform.position;
 		Vector3 ballVel = ball.GetVelocity();
 
-		// exact perpendicular
-		Vector3 perp = new Vector3(-ballVel.y, ballVel.x, 0f);
+		// exact perpendicular, of unit length
+		Vector3 perp = new Vector3(-ballVel.y, ballVel.x, 0f).normalized;
 
-		// Signed distance from the ball's path, scaled by ball speed since perp is not normalized;
-		// any negative value also counts as a hit.
+		// Distance from the ball's path on either side; only a ball flying towards us counts.
 		float dist = Vector3.Dot(perp, relPos);
-		if (dist < 5f)
+		if (Mathf.Abs(dist) < 5f && Vector3.Dot(ballVel, relPos) < 0f)
 		{
 			return true;
 		}
@@ -269,8 +268,8 @@ public class DodgeBallAI : BaseManAI
 	{
 		Vector3 direction = targetPos - transform.position;
 		RaycastHit info;
-		// returns true is shot is blocked.
-		return !Physics.Raycast(transform.position, direction.normalized, out info, direction.magnitude);
+		// Clean when nothing is hit, or the first hit is the target's own collider.
+		return !Physics.Raycast(transform.position, direction.normalized, out info, direction.magnitude) || info.collider.transform.position == targetPos;
 	}
 
 	Vector3 GetThrowVector(Vector3 targetPos)

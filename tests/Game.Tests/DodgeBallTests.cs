@@ -215,6 +215,9 @@ public class DodgeBallTests
 		Assert.Same(Player(1), ball.Owner);
 		Assert.True(ball.GetVelocity().x < -50f); // at player 1
 		Assert.Equal(3, DodgeBallManager.GetNumBalls(0));
+		// It stands its ground while its own balls fly away from it, the next one above its middle.
+		Driver.Step(45);
+		Assert.Equal(15f, Player(1).transform.position.x, 0);
 	}
 
 	// Waits for the spawner to bring out a pickup of that type, then runs the player into it.
