@@ -35,8 +35,8 @@ public class LegsPlayerConfig : MonoBehaviour
 
 	/// <summary>
 	/// Exchanges two IDs: the holder of PrevID gets NewID and the holder of NewID gets PrevID, for
-	/// controllers and then score labels. If no controller holds NewID, the holder of PrevID just
-	/// takes NewID.
+	/// controllers and then score labels. If no controller (or label) holds NewID, the holder of
+	/// PrevID just takes NewID.
 	/// </summary>
 	void SwapPlayers(int NewID, int PrevID)
 	{
@@ -71,6 +71,7 @@ public class LegsPlayerConfig : MonoBehaviour
 
 
 		BalloonPopScore[] scoreLabels = FindObjectsOfType<BalloonPopScore>();
+		changeIdx = -1;
 		for (int i = 0; i < scoreLabels.Length; ++i) {
 			if(scoreLabels[i].playerID == NewID)
 			{

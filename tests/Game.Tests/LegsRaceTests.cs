@@ -140,6 +140,29 @@ public class LegsRaceTests
 		Assert.Equal("Player 3 Wins", Object.FindObjectOfType<ShowWinningPlayer>().GetComponent<TextMesh>().text);
 	}
 
+	// An arena whose AI legs hold the pads nobody joined; the rig holds a leg and a score label per seat.
+	[Fact]
+	public void WithPadsOneAndThreeOnlyTheSecondSeatsScoreLabelMovesToPadThree()
+	{
+		Fresh();
+		MultiPlayerStaticData.PlayersJoined = new[] { true, false, true, false };
+		LegRig(2, null, new Vector3(10, 0, 0));
+		LegRig(3, null, new Vector3(20, 0, 0));
+		GameObject rig = Driver.Prefab("2PlayerCamConfig");
+		for (int i = 0; i < 2; i++)
+		{
+			LegRig(i, rig.transform, new Vector3(3 * i, 0, 0));
+			Child("Score" + i, rig.transform).AddComponent<BalloonPopScore>().playerID = i;
+		}
+		GameObject configObject = new GameObject("PlayerConfig");
+		configObject.SetActive(false);
+		LegsPlayerConfig config = configObject.AddComponent<LegsPlayerConfig>();
+		config.TwoPlayerCamConfig = rig;
+		config._checkpoints = new LegsRaceCheckPoint[0];
+		configObject.SetActive(true);
+		Assert.Equal(new[] { 0, 2 }, System.Array.ConvertAll(Object.FindObjectsOfType<BalloonPopScore>(), s => s.playerID));
+	}
+
 	[Fact]
 	public void OnlyTheNextCheckpointCountsAndOnlyForALeg()
 	{
