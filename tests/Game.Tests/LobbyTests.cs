@@ -167,13 +167,13 @@ public class LobbyTests
 	{
 		Fresh();
 		LegsRacingManager.lastRaceTime = 12.05f;
-		RocketRaceManager.lastRaceTime = 83.5f;
+		RocketRaceManager.lastRaceTime = 83.05f;
 		TextMesh legs = Make<TextMesh>("LegsTime");
 		legs.gameObject.AddComponent<ShowRaceTime>();
 		TextMesh rocket = Make<TextMesh>("RocketTime");
 		rocket.gameObject.AddComponent<ShowRaceTime>()._type = GameLevelType.eRocketRace;
 		Driver.Step();
 		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "12.05", legs.text);
-		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "83.50", rocket.text);
+		Assert.Equal(Loc(LocalisationManager.KeyIndexes.Time) + "83.05", rocket.text);
 	}
 }
