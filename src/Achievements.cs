@@ -72,8 +72,8 @@ class Achievements : MonoBehaviour
     /// arrive.
     /// </summary>
     private Achievement_t[] m_Achievements = new Achievement_t[] {
-        new Achievement_t(Achievement.MOONLIFE_COMPLETE, "Perfect Moon", string.Empty),
-        new Achievement_t(Achievement.PERFECTMOON_COMPLETE, "Moon Life", string.Empty),
+        new Achievement_t(Achievement.MOONLIFE_COMPLETE, "Moon Life", string.Empty),
+        new Achievement_t(Achievement.PERFECTMOON_COMPLETE, "Perfect Moon", string.Empty),
         new Achievement_t(Achievement.STARLIGHT_COMPLETE, "Starlight", string.Empty),
         new Achievement_t(Achievement.ALL_STAR, "All-Star", string.Empty),
         new Achievement_t(Achievement.PLANET_DAMMIT, "Planet, Dammit", string.Empty),

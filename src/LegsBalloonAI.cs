@@ -164,8 +164,8 @@ public class LegsBalloonAI : MonoBehaviour
 		_controls.controlsLRight = Mathf.Sin(CycleValue * 360);
 		_controls.controlsLUp    = Mathf.Cos(CycleValue * 360);
 		
-		_controls.controlsRRight = Mathf.Sin((CycleValue * 360) + 180);
-		_controls.controlsRUp    = Mathf.Cos((CycleValue * 360) + 180);
+		_controls.controlsRRight = Mathf.Sin((CycleValue * 360) + Mathf.PI);
+		_controls.controlsRUp    = Mathf.Cos((CycleValue * 360) + Mathf.PI);
 	}
 	
 	void UpdateWalkRight()
@@ -174,7 +174,7 @@ public class LegsBalloonAI : MonoBehaviour
 		_controls.controlsLRight = Mathf.Sin(-CycleValue * 360);
 		_controls.controlsLUp    = Mathf.Cos(-CycleValue * 360);
 		
-		_controls.controlsRRight = Mathf.Sin(-((CycleValue * 360) + 180));
-		_controls.controlsRUp    = Mathf.Cos(-((CycleValue * 360) + 180));
+		_controls.controlsRRight = Mathf.Sin(-((CycleValue * 360) + Mathf.PI));
+		_controls.controlsRUp    = Mathf.Cos(-((CycleValue * 360) + Mathf.PI));
 	}
 }

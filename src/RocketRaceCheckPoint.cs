@@ -21,8 +21,12 @@ public class RocketRaceCheckPoint : MonoBehaviour
 	/// </summary>
 	void OnTriggerEnter(Collider collider)
 	{
+		// Only ship colliders count.
 		SpaceShip player = collider.GetComponent<SpaceShip>();
-		_Manager.PlayerTriggeredCheckPoint(player, this);
+		if (player)
+		{
+			_Manager.PlayerTriggeredCheckPoint(player, this);
+		}
 		
 	
 	}
