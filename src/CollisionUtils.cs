@@ -18,7 +18,7 @@ public class CollisionUtils  {
 		Quaternion rot = colObject.transform.rotation;
 		
 		// apply scale
-		Vector3 boxPos = colObject.transform.position + Vector3.Scale(colObject.transform.lossyScale, rot*colObject.center);
+		Vector3 boxPos = colObject.transform.position + rot*Vector3.Scale(colObject.transform.lossyScale, colObject.center);
 		
 		// Both capsule ends go into the box's frame, so the box can be treated as axis aligned
 		// about the origin.
@@ -165,17 +165,17 @@ public class CollisionUtils  {
 		if(ptSegDist < posADist && ptSegDist < posBDist)
 		{
 			axis = newAxis;
-			distance = Radius-ptSegDist;
+			distance = Radius+rad-ptSegDist;
 		}
 		else if(posADist < posBDist)
 		{
 			axis = diff.normalized;
-			distance = Radius-posADist;
+			distance = Radius+rad-posADist;
 		}
 		else
 		{
 			axis = diff2.normalized;
-			distance =  Radius-posBDist;
+			distance =  Radius+rad-posBDist;
 		}
 		
 		// A positive distance means penetration by that much along axis.

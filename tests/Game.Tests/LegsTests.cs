@@ -164,17 +164,27 @@ public class LegsTests
 		Assert.True(CollisionUtils.CapsuleColDetectBox(box, new Vector3(-0.5f, 1.1f, 0), new Vector3(0.5f, 1.1f, 0), 0.25f, out axis, out depth));
 		AssertNear(Vector3.up, axis);
 		Assert.Equal(0.15f, depth, 4);
+		// Turned a quarter about z with its centre offset along its own long side: it spans y 0 to 4.
+		box.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 90));
+		box.transform.localScale = new Vector3(4, 2, 2);
+		box.center = new Vector3(0.5f, 0, 0);
+		Assert.True(CollisionUtils.CapsuleColDetectBox(box, new Vector3(-0.5f, 4.1f, 0), new Vector3(0.5f, 4.1f, 0), 0.25f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.15f, depth, 4);
 
-		// Lying across the top of a ball, and with an end dipping into its side: out, away from the ball,
-		// by how far the capsule's segment lies inside it.
+		// Lying across the top of a ball, with an end dipping into its side, and only its skin touching:
+		// out, away from the ball, by how far the capsule (segment and radius) lies inside it.
 		SphereCollider ball = Make<SphereCollider>();
 		ball.radius = 1f;
 		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 0.5f, 0), new Vector3(2, 0.5f, 0), 0.25f, out axis, out depth));
 		AssertNear(Vector3.up, axis);
-		Assert.Equal(0.5f, depth, 4);
+		Assert.Equal(0.75f, depth, 4);
 		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(0.9f, 0, 0), new Vector3(4, 0, 0), 0.25f, out axis, out depth));
 		AssertNear(Vector3.right, axis);
-		Assert.Equal(0.1f, depth, 4);
+		Assert.Equal(0.35f, depth, 4);
+		Assert.True(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 1.1f, 0), new Vector3(2, 1.1f, 0), 0.25f, out axis, out depth));
+		AssertNear(Vector3.up, axis);
+		Assert.Equal(0.15f, depth, 4);
 		Assert.False(CollisionUtils.CapsuleColDetectSphere(ball, new Vector3(-2, 1.3f, 0), new Vector3(2, 1.3f, 0), 0.25f, out axis, out depth));
 	}
 }
