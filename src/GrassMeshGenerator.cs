@@ -51,7 +51,10 @@ public class GrassMeshGenerator : MonoBehaviour {
 		Ray ray;
 		RaycastHit hit;
 		
+		int cntr = 0;
 	for (int i = 0; i < maxVerts-6; i+=6) {
+			if (cntr > 1000)
+				break;
 			float grassOffset = 2;
 			Vector3 basePos = new Vector3((Random.value - .5f) * transform.localScale.x * scaleX, 
 				(Random.value - .5f) * transform.localScale.z * scaleY, 
@@ -102,10 +105,13 @@ public class GrassMeshGenerator : MonoBehaviour {
 			
 			
 			
-			// A miss sets i back so that the same slot is tried again; this loop has no retry
-			// limit, so a scene with no colliders under the sphere never finishes.
+			// A miss sets i back so that the same slot is tried again; as for plane grass, the
+			// 1001st miss stops the loop and the unfilled slots stay at the origin.
 			if (intersections < 3)
+			{
 				i -= 6;
+				cntr ++;
+			}
 			else {
 				
 				

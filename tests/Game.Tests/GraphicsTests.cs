@@ -250,6 +250,13 @@ public class GraphicsTests
 		Assert.All(mesh.vertices, p => Assert.Equal(Vector3.zero, p));
 		Assert.Equal(49, mesh.triangles[49]);
 		Assert.Equal(Vector3.one, grass.transform.localScale);
+
+		// Grass round a sphere gives up the same way.
+		GrassMeshGenerator ball = Make<MeshFilter>("Ball").gameObject.AddComponent<GrassMeshGenerator>();
+		ball.type = GrassMeshGenerator.GrassType.sphere;
+		ball.MaxGrass = 10;
+		Driver.Step();
+		Assert.All(ball.GetComponent<MeshFilter>().mesh.vertices, p => Assert.Equal(Vector3.zero, p));
 	}
 
 	[Fact]
