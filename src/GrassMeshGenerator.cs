@@ -57,7 +57,7 @@ public class GrassMeshGenerator : MonoBehaviour {
 				break;
 			float grassOffset = 2;
 			Vector3 basePos = new Vector3((Random.value - .5f) * transform.localScale.x * scaleX, 
-				(Random.value - .5f) * transform.localScale.z * scaleY, 
+				(Random.value - .5f) * transform.localScale.y * scaleY, 
 				(Random.value - .5f) * transform.localScale.z * scaleY) ;
 			
 			// The "down" direction points toward the origin, and each ray starts collisionHeight
