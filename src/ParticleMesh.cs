@@ -125,10 +125,13 @@ public class ParticleMesh : MonoBehaviour {
                 Vector3 n3 = Vector3.Cross(pos3 - pos2, pos3 - pos);
                 Vector3 n4 = Vector3.Cross(pos3 - pos2, pos3 - pos1);
 
+                Vector3 n5 = Vector3.Cross(pos1 - pos3, pos1 - pos);
+                Vector3 n6 = Vector3.Cross(pos1 - pos3, pos1 - pos2);
+
                 Vector3 normCheck = Vector3.Cross(pos1 - pos3, dir2); 
-                // A negative dot product means the point lies on the other side of edge 1-2 or
-                // edge 3-2 from the third corner.
-                if (Vector3.Dot(n1, n2) < 0 || Vector3.Dot(n3, n4) < 0)
+                // A negative dot product means the point lies on the other side of edge 1-2, edge
+                // 3-2 or edge 1-3 from the third corner.
+                if (Vector3.Dot(n1, n2) < 0 || Vector3.Dot(n3, n4) < 0 || Vector3.Dot(n5, n6) < 0)
                 {
                     j--;
                 }

@@ -291,13 +291,15 @@ public class GraphicsTests
 		Assert.Equal(30000, ball.vertices.Length);
 		Assert.All(ball.vertices, p => Assert.Equal(4f, p.magnitude, 3));
 
-		// Ten particles a unit of area, on the mesh's plane, with its normal.
+		// Ten particles a unit of area, on the mesh's plane, each inside its own triangle (the first 60
+		// below the diagonal, the rest right of x = 1), with its normal.
 		Mesh made = Shown(dust);
 		Vector3[] p0 = made.vertices;
 		Assert.Equal(360, p0.Length);
 		for (int i = 0; i < p0.Length; i += 3)
 		{
-			Assert.True(p0[i].z == 0 && p0[i].x > 0.4f && p0[i].y > 0.4f, "particle " + i / 3 + " off the mesh: " + p0[i]);
+			bool own = i < 180 ? 4 * (p0[i].x - 1) >= 3 * (p0[i].y - 1) - 1e-4f : p0[i].x >= 1 - 1e-4f;
+			Assert.True(own && p0[i].z == 0 && p0[i].x > 0.4f && p0[i].y > 0.4f, "particle " + i / 3 + " off the mesh: " + p0[i]);
 			Assert.Equal(p0[i], p0[i + 1]);
 		}
 		Assert.All(made.normals, n => Assert.Equal(-Vector3.forward, n));
