@@ -118,7 +118,7 @@ public class VerletSystem
 			
             if (m_Particles[i].PositionLock)
                 continue;
-            if (Physics.CheckSphere(m_Particles[i].m_CurrentPos, m_Particles[i].m_Radius))
+            if (Physics.CheckSphere(m_Particles[i].m_CurrentPos, m_Particles[i].m_Radius, mask))
             {
                 min = 0;
                 return min;
