@@ -563,7 +563,7 @@ public class FluidSim : MonoBehaviour
 		float  encdecInv = 1.0f/255.0f;
 		Vector4 temp = enc * v;
 		temp -= new Vector4(Mathf.Floor(temp.x), Mathf.Floor(temp.y), Mathf.Floor(temp.z),Mathf.Floor(temp.w) );
-		Vector4 vec = new Vector4(temp.z,temp.z,temp.w,temp.w);
+		Vector4 vec = new Vector4(temp.y,temp.z,temp.w,temp.w);
 		temp -= vec*(encdecInv);
 		return temp;
 	}
