@@ -53,6 +53,8 @@ public class Circulator : wobbler {
 		basePosition = (q * relPos) + GravCentre.transform.position;
 		transform.position = basePosition;
 		transform.rotation = (q * origRot);
+		oldPos = transform.position;
+		oldRot = transform.rotation;
 	}
 
 	/// <summary>

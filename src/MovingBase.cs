@@ -27,6 +27,8 @@ public class MovingBase : MonoBehaviour
 			body.mass = 9999;
 			body.useGravity = false;
 		}
+		oldPos = transform.position;
+		oldRot = transform.rotation;
 	}
 
 

@@ -26,6 +26,8 @@ public class MovingBaseFixed : MonoBehaviour
 			body.mass = 9999;
 			body.useGravity = false;
 		}
+		oldPos = transform.position;
+		oldRot = transform.rotation;
 	}
 
 	/// <summary>

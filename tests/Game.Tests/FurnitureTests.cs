@@ -320,4 +320,22 @@ public class FurnitureTests
 		Assert.True(gem.gameObject.activeSelf);
 		Assert.Equal(Vector3.one * 10f, gem.transform.localScale);
 	}
+
+	[Fact]
+	public void PiecesJustStartedReportOnlyTheirFirstStep()
+	{
+		Level(() => { });
+		MovingBase wheel = Solid<MovingBase>("Wheel", new Vector3(0, 10, 0));
+		MovingBaseFixed lift = Solid<MovingBaseFixed>("Lift", new Vector3(0, 20, 0));
+		Circulator arm = Make<Circulator>("Arm", new Vector3(0, -99990, 0));
+		arm.wobbleMag = 0f;
+		arm.reOrient = false;
+		arm.deltaAngle = 90f;
+		arm.speed = 10f;
+		arm.curve = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+		Driver.Step();
+		Assert.Equal(Vector3.zero, wheel.getDelta(Vector3.zero)); // both stand still
+		Assert.Equal(Vector3.zero, lift.getDelta(Vector3.zero));
+		Assert.Equal(0f, arm.getDelta(new Vector3(0, -100000, 0)).magnitude, 1); // its pivot stays put
+	}
 }
