@@ -46,6 +46,7 @@ public class CharacterController2D : GameCharacter
         {
             Serving = true;
             ServeTime = 0f;
+            ServeDoHit = false;
         }
     }
 

@@ -173,4 +173,23 @@ public class SpaceVolleyTests
 		Assert.False(Manager.CanHit(ball + Vector3.right * 6f, Vector3.up, server));
 		Assert.False(Manager.CanHit(ball, Vector3.up, other));
 	}
+
+	[Fact]
+	public void ASecondServeAimsWithTheStickUntilItsOwnSwing()
+	{
+		Driver.SetScene(ArenaScene, BuildArena);
+		Load(ArenaScene);
+		Driver.Press("Fire1");
+		Serve("", 1f, 0f);
+		Driver.Step(60);
+		CharacterController2D server = System.Array.Find(Object.FindObjectsOfType<CharacterController2D>(), c => c.PlayerID == 0);
+		Assert.False(server.IsServing());
+
+		server.SetServing();
+		Driver.SetAxis("Vertical2", 1f);
+		Driver.Step(10);
+		Assert.Equal(1f, server.GetThrowDir().y);
+		Driver.Step(60);
+		Assert.True(server.IsServing()); // no swing yet, so the toss waits
+	}
 }
