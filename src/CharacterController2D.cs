@@ -256,9 +256,10 @@ void ActivateRagdoll()
     {
         if (!ragdollActive)
         {
-            _SoundEffects.PlaySound(SoundEffects.SoundEffect.Die);
+            if (_SoundEffects)
+                _SoundEffects.PlaySound(SoundEffects.SoundEffect.Die);
             // The splash plays on any death in a level with water, wherever the character is.
-            if (_levelHasWater)
+            if (_levelHasWater && _SoundEffects)
                 _SoundEffects.PlaySound(SoundEffects.SoundEffect.Splosh);
 
             _Animation.enabled = false;
@@ -1489,7 +1490,7 @@ void ActivateRagdoll()
         // UpdateRagdoll then clears alive.
         if (killFloor)
         {
-            if (!_logic.IsInputLocked())        // we shouldn't die if level is complete
+            if (!_logic || !_logic.IsInputLocked())        // we shouldn't die if level is complete
                 ActivateRagdoll();
         }
 
@@ -1527,7 +1528,7 @@ void ActivateRagdoll()
         }
         if (killFloor)
         {
-            if (!_logic.IsInputLocked())        // we shouldn't die if level is complete
+            if (!_logic || !_logic.IsInputLocked())        // we shouldn't die if level is complete
                 ActivateRagdoll();
         }
 

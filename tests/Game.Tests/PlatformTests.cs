@@ -298,4 +298,24 @@ public class PlatformTests
 		Assert.False(diamond.gameObject.activeSelf);
 		Assert.True(PlatformLevel.Sound.CollectSound.isPlaying);
 	}
+
+	[Fact]
+	public void SpikesKillAlsoInASceneWithoutLevelLogicOrSounds()
+	{
+		Fresh();
+		PlatformLevel.Load("Man1", () =>
+		{
+			foreach (Component c in new Component[] { PlatformLevel.Logic, PlatformLevel.Sound, Object.FindObjectOfType<GameTimer>() })
+				c.gameObject.SetActive(false);
+			PlatformLevel.Cam.ForceEndlessSpin = true; // as a title scene's camera circles its character
+		});
+		CharacterController2D man = PlatformLevel.Man;
+		Collider spikes = Ground();
+		spikes.gameObject.AddComponent<DeathSpikes>();
+		Driver.Send(man.gameObject, "OnCollisionEnter", new Collision(spikes));
+		Driver.Send(man.gameObject, "OnCollisionStay", new Collision(spikes));
+		Driver.Step();
+		Assert.False(man.alive);
+		Assert.False(man.ragdollRoot.GetComponentInChildren<Rigidbody>().isKinematic);
+	}
 }
