@@ -225,6 +225,8 @@ public class FollowCam2D : MonoBehaviour
 	}
 	private bool freeCam = false;
 
+	private float preSkipSpeed;
+
 	private int fixedCount;
 
 	void FixedUpdate()
@@ -234,9 +236,20 @@ public class FollowCam2D : MonoBehaviour
 
 		fixedCount++;
 
-		// lerpSpeed may be forced to 1 for an intro skip; this saved value is restored after
-		// tracking.
+		// The end-of-level orbit in Update replaces the tracking here too.
+		if(_logic && _logic.IsLevelEnd())
+		{
+			return;
+		}
+
+		// lerpSpeed may be forced to 1 for an intro skip; the speed it had before the skip, or else
+		// this saved value, is restored after tracking.
 		float tmpSpeed = lerpSpeed;
+		if(preSkipSpeed > 0.0f)
+		{
+			tmpSpeed = preSkipSpeed;
+			preSkipSpeed = 0.0f;
+		}
 
 		if(!introComplete)
 		{
@@ -257,6 +270,7 @@ public class FollowCam2D : MonoBehaviour
 						// instead of easing from the intro pose.
 						if( !introComplete && _logic.IsIntroSkipped())
 						{
+							preSkipSpeed = lerpSpeed;
 							lerpSpeed = 1.0f;
 							CamCut = true;
 						}

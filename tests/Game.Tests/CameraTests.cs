@@ -145,6 +145,9 @@ public class CameraTests
 		Assert.True(PlatformLevel.Logic.IsLevelEnd());
 		Vector3 spinTo = Man + PlatformLevel.Man.transform.rotation * new Vector3(0, 0, 20);
 		float before = (cam.position - spinTo).magnitude;
+		Vector3 from = cam.position;
+		Driver.Step(); // the game stops after this frame's physics step; only the orbit moves the camera
+		Assert.Equal(0f, (cam.position - Vector3.Lerp(from, spinTo, 0.005f)).magnitude, 3);
 
 		Driver.Step(180); // the game is stopped (timeScale 0) while the end text shows
 		Assert.Equal(0f, Time.timeScale);
@@ -173,5 +176,16 @@ public class CameraTests
 		Driver.Press("P2Fire1");
 		Assert.Equal(0f, cam.GetComponent<CustomEffect3>().Distance);
 		Assert.Equal(61f, cam.GetComponent<Camera>().fieldOfView);
+	}
+
+	[Fact]
+	public void AnIntroSkipSnapsTheCameraOnceAndKeepsItsOwnSmoothing()
+	{
+		FollowCam2D cam = Level(FollowCam2D.CameraIntroMode.Normal, () => PlatformLevel.Cam.lockLerpSpeed = false);
+		Driver.Step(30);
+		PlatformLevel.SkipIntro();
+		Driver.Step(3);
+		Assert.Equal(new Vector3(0, 8, -40), cam.transform.position);
+		Assert.Equal(0.1f, cam.lerpSpeed);
 	}
 }
