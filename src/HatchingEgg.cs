@@ -125,7 +125,10 @@ public class HatchingEgg : MonoBehaviour {
         {
             _Vel *= 0.99f;
             transform.position = transform.position + _Vel;    //SET POSITION
-            // Returns to Egg after a single frame, so only one drift step is ever applied.
+        }
+        else
+        {
+            // Returns to Egg once the half second of drift is over.
             _state = EggState.eEgg;
         }
     }

@@ -192,4 +192,18 @@ public class LegsFinaleTests
 		Driver.Step();
 		Assert.True(finale.endMusic.isPlaying);
 	}
+
+	[Fact]
+	public void ABirthDriftsTheEggOutForHalfASecondThenItRests()
+	{
+		Fresh();
+		HatchingEgg idle = Make<ParticleSystem>("Egg").gameObject.AddComponent<HatchingEgg>();
+		idle.gameObject.AddComponent<MeshRenderer>();
+		Driver.Step();
+		idle.DoBirth();
+		StepSeconds(1f);
+		Assert.Equal(-1.93f, idle.transform.position.x, 1); // 30 damped steps of 0.075
+		StepSeconds(1f);
+		Assert.Equal(-1.93f, idle.transform.position.x, 1);
+	}
 }
