@@ -107,30 +107,30 @@ public class SoundEffects : MonoBehaviour {
       {
          // Clap, ball bounce, fanfare and whistle sources are not in this list, so they keep
          // playing through a pause.
-         CollectSound.UnPause();
-         FootStepSound.UnPause();
-         JumpSound.UnPause();
-         DieSound.UnPause();
-         GolfHitSound.UnPause();
-         ThrustSound.UnPause();
-			ExplodeSound.UnPause();
-			PopSound.UnPause();
-			WooshSound.UnPause();
-			SploshSound.UnPause();
+         if (CollectSound) CollectSound.UnPause();
+         if (FootStepSound) FootStepSound.UnPause();
+         if (JumpSound) JumpSound.UnPause();
+         if (DieSound) DieSound.UnPause();
+         if (GolfHitSound) GolfHitSound.UnPause();
+         if (ThrustSound) ThrustSound.UnPause();
+			if (ExplodeSound) ExplodeSound.UnPause();
+			if (PopSound) PopSound.UnPause();
+			if (WooshSound) WooshSound.UnPause();
+			if (SploshSound) SploshSound.UnPause();
          soundPaused = false;
       }
       else if (soundPaused == false && Time.deltaTime <= 0.00000001f)
       {
-         CollectSound.Pause();
-         FootStepSound.Pause();
-         JumpSound.Pause();
-         DieSound.Pause();
-         GolfHitSound.Pause();
-         ThrustSound.Pause();
-			ExplodeSound.Pause();
-			PopSound.Pause();
-			WooshSound.Pause();
-			SploshSound.Pause();
+         if (CollectSound) CollectSound.Pause();
+         if (FootStepSound) FootStepSound.Pause();
+         if (JumpSound) JumpSound.Pause();
+         if (DieSound) DieSound.Pause();
+         if (GolfHitSound) GolfHitSound.Pause();
+         if (ThrustSound) ThrustSound.Pause();
+			if (ExplodeSound) ExplodeSound.Pause();
+			if (PopSound) PopSound.Pause();
+			if (WooshSound) WooshSound.Pause();
+			if (SploshSound) SploshSound.Pause();
          soundPaused = true;
       }
 

@@ -218,6 +218,7 @@ public class LevelFlowTests
 	public void MenuPausesAndResumesPlayButNotTheIntro()
 	{
 		StartLevel();
+		sounds.ThrustSound = null; // a level without the rocket's thrust
 		Driver.Step();
 		Assert.False(logic.CanPause());
 		SkipIntro();
