@@ -96,7 +96,12 @@ public class controls {
 		if (_locked) {
 			PrevLocked = true;
 			X =0.0f;
+			Y =0.0f;
 			Jump = false;
+			Fly = false;
+			GatedJump = false;
+			GatedFly = false;
+			Throw = false;
 			return;
 		} else {
 			// After unlocking, input stays suppressed until Fire1 is released, so the press that

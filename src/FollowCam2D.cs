@@ -503,9 +503,9 @@ public class FollowCam2D : MonoBehaviour
 			pos.y = MinHeight;
 		}
 
-		if(ForceBounds && pos.magnitude>BoundsRad)
+		if(ForceBounds && (pos - BoundsOffset).magnitude>BoundsRad)
 		{
-			pos = pos.normalized*BoundsRad;
+			pos = BoundsOffset + (pos - BoundsOffset).normalized*BoundsRad;
 		}
 
 		transform.position = pos;

@@ -70,10 +70,10 @@ public class MouseInputSystem : MonoBehaviour
 
 		if(MouseInputActive == false)
 		{
-			// Only positive movement above 0.5 after sensitivity turns mouse mode on. With
+			// Movement above 0.5 either way after sensitivity turns mouse mode on. With
 			// sensitivity 0.25 the raw axis must exceed 2. While inactive the cursor is not moved
 			// at all.
-			if(MouseX > 0.5f || MouseY > 0.5f)
+			if(Mathf.Abs(MouseX) > 0.5f || Mathf.Abs(MouseY) > 0.5f)
 			{
 				SetActivity(true);
 			}
@@ -89,8 +89,8 @@ public class MouseInputSystem : MonoBehaviour
 			RightMouse = Input.GetMouseButton(1);
 
 
-			// Fire1, or a positive stick value above 0.1 on an enabled axis, hands control back to
-			// the pad.
+			// Fire1, or a stick pushed past 0.1 either way on an enabled axis, hands control back
+			// to the pad.
 			if(Input.GetButton("Fire1"))
 			{
 				SetActivity(false);
@@ -98,7 +98,7 @@ public class MouseInputSystem : MonoBehaviour
 
 			if(RightAxis)
 			{
-				if(Input.GetAxis("Horizontal2") > 0.1f || Input.GetAxis("Vertical2") > 0.1f)
+				if(Mathf.Abs(Input.GetAxis("Horizontal2")) > 0.1f || Mathf.Abs(Input.GetAxis("Vertical2")) > 0.1f)
 				{
 					SetActivity(false);
 				}
@@ -106,7 +106,7 @@ public class MouseInputSystem : MonoBehaviour
 
 			if(LeftAxis)
 			{
-				if(Input.GetAxis("Horizontal") > 0.1f || Input.GetAxis("Vertical") > 0.1f)
+				if(Mathf.Abs(Input.GetAxis("Horizontal")) > 0.1f || Mathf.Abs(Input.GetAxis("Vertical")) > 0.1f)
 				{
 					SetActivity(false);
 				}

@@ -474,7 +474,7 @@ public class MrLegController : GameCharacter
         Vector3 prevRightTarget = rightTarget;
         if (_lGrab)
         {
-            Vector3 targetDistDelta = leftTarget - leftFootTarget;
+            Vector3 targetDistDelta = leftFootTarget - leftTarget;
             leftTarget = Vector3.Lerp(leftTarget, leftFootTarget, grabStiff);
 
             // The eased step is scaled by _timeFrac and then capped at the full remaining
@@ -489,7 +489,7 @@ public class MrLegController : GameCharacter
         }
         else
         {
-            Vector3 targetDistDelta = leftTarget - leftFootTarget;
+            Vector3 targetDistDelta = leftFootTarget - leftTarget;
             leftTarget = Vector3.Lerp(leftTarget, leftFootTarget, normalStiff);
 
             // A free foot gets an extra 10% ease toward the target height, on top of the 20%
@@ -509,7 +509,7 @@ public class MrLegController : GameCharacter
 
         if (_rGrab)
         {
-            Vector3 targetDistDelta = rightTarget - rightFootTarget;
+            Vector3 targetDistDelta = rightFootTarget - rightTarget;
             rightTarget = Vector3.Lerp(rightTarget, rightFootTarget, grabStiff);
 
             Vector3 trueDelta = rightTarget - prevRightTarget;
@@ -522,7 +522,7 @@ public class MrLegController : GameCharacter
         }
         else
         {
-            Vector3 targetDistDelta = rightTarget - rightFootTarget;
+            Vector3 targetDistDelta = rightFootTarget - rightTarget;
             rightTarget = Vector3.Lerp(rightTarget, rightFootTarget, normalStiff);
 
             float ypos = (Vector3.Dot(rightFootTarget, UniversalUpDir) - Vector3.Dot(rightTarget, UniversalUpDir));

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Mouse aiming (job 21): moving the mouse right or up turns mouse mode on and shows the cursor on a
+// Mouse aiming (job 21): moving the mouse turns mouse mode on and shows the cursor on a
 // ring 5 to 10 units round the golf ball (or player one's CopyParent child); its X, Y and buttons
 // then stand in for player one's pad in GolfController and CharacterController2D, until Fire1 or a
 // stick hands control back.
@@ -115,13 +115,13 @@ public class MouseTests
 	}
 
 	[Fact]
-	public void OnlyAMoveRightOrUpStartsMouseModeAndAClickHeldThroughTheIntroIsIgnored()
+	public void OnlyAMoveOverHalfAUnitStartsMouseModeAndAClickHeldThroughTheIntroIsIgnored()
 	{
 		GolfTests.Hole hole = new GolfTests.Hole(new Vector3(100, 0, 0));
 		MouseInputSystem mouse = Mouse(out Transform cursor);
 		mouse.MouseGraphic = cursor;
 		hole.Frames(1);
-		Move(-40f, 2f, hole.Frames); // left, and up by exactly 0.5 after sensitivity
+		Move(-2f, 2f, hole.Frames); // left and up, each by exactly 0.5 after sensitivity
 		Assert.False(mouse.IsMouseActive());
 		Assert.Equal(Vector3.zero, cursor.position);
 
