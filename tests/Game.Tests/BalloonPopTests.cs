@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Balloon pop (job 18): legs pop balloons in a ring arena, labels count, the match ends at
+// Balloon pop: legs pop balloons in a ring arena, labels count, the match ends at
 // NumPopToWin and the post-game screen names the winner.
 public class BalloonPopTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 9, the game camera: FollowCam2D's intros (Normal, Alternative, Pan through a CameraPanSystem,
+// The game camera: FollowCam2D's intros (Normal, Alternative, Pan through a CameraPanSystem,
 // None), its track modes, the spin when the level ends and the debug free camera in cheat mode.
 // The character stands still (its body kinematic, as if held by a floor) unless a test moves it.
 public class CameraTests

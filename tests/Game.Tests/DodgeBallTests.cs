@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Dodgeball (job 14): characters throw balls through DodgeBallManager and the throw clip, an armed
+// Dodgeball: characters throw balls through DodgeBallManager and the throw clip, an armed
 // ball kills and scores for its thrower, balls on the ground are picked up, the AI plays empty
 // slots, pickups give power-ups, the match ends at NumPointsToWin and DodgeBallReset starts anew.
 public class DodgeBallTests

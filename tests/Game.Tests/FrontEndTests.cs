@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// The front end (jobs 2, 3, 4 and 6): menus driven by MenuSelecter, the level select of each mode,
+// The front end: menus driven by MenuSelecter, the level select of each mode,
 // the faded screen loads, the credits, new-mode badges, the hidden cheat and localised labels.
 public class FrontEndTests
 {
@@ -43,7 +43,7 @@ public class FrontEndTests
 		return plane.GetComponent<MeshRenderer>().sharedMaterial.GetColor("_LightColour0").a;
 	}
 
-	// ---- Job 2: menus ----
+	// ---- Menus ----
 
 	[Fact]
 	public void TheSelecterMovesAndPulsesTheHighlightAndFire1PressesIt()
@@ -142,7 +142,7 @@ public class FrontEndTests
 		Assert.True(Driver.QuitRequested);
 	}
 
-	// ---- Job 3: level select ----
+	// ---- Level select ----
 
 	class LevelSelectScene
 	{
@@ -299,7 +299,7 @@ public class FrontEndTests
 		Assert.True(logic.DiamondC.activeSelf);
 	}
 
-	// ---- Job 4: transitions ----
+	// ---- Transitions ----
 
 	[Fact]
 	public void ScreenLoaderFadesThePlaneInAndTheMusicOutThenLoads()
@@ -367,7 +367,7 @@ public class FrontEndTests
 		Assert.Equal(1f, effect.BlendFactor);
 	}
 
-	// ---- Job 6: credits, badges, cheat, labels ----
+	// ---- Credits, badges, cheat, labels ----
 
 	[Fact]
 	public void CreditsScrollUpThenReturnToInit()

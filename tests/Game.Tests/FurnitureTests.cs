@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Job 9, the level furniture: each piece moves or reacts as its code says, in a platform level
+// The level furniture: each piece moves or reacts as its code says, in a platform level
 // (gravity pulling down, the level logic and its intro, the character).
 public class FurnitureTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Golf course (job 19): the golf level select resets the card, the course's card scene keeps the
+// Golf course: the golf level select resets the card, the course's card scene keeps the
 // scores across its holes (GolfScoringSystem), shows them, and its continue button loads the next
 // hole; after the last hole the course's end scene fades in and gives medals against par.
 public class GolfCourseTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Golf hole (job 19): golfers aim with the stick, pick a club with the bumpers, swing on Fire1 and
+// Golf hole: golfers aim with the stick, pick a club with the bumpers, swing on Fire1 and
 // hit their ball over flat ground (gravity pulls down onto y = 0); a ball that reaches the hole is
 // holed, and once every joined player is in, the level stores the strokes and loads the card.
 // The test stands in for the physics engine's ground: a ball at or under y = 0 that is not rising

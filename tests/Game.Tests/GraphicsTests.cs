@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Graphics (job 22): the camera composite and its companions, generated meshes, the textures that
+// Graphics: the camera composite and its companions, generated meshes, the textures that
 // FluidSim and RayTracer write, and the particle bursts. Nothing is drawn: a camera's render
 // messages are delivered with Driver.Send as the renderer would, and the tests read the material,
 // transforms, mesh arrays, texture pixels and emitted particles the scripts leave.

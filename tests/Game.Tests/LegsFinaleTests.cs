@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// The legs finale (job 11): Mr Legs rides the fly board between the scrolling ravines towards the
+// The legs finale: Mr Legs rides the fly board between the scrolling ravines towards the
 // final island, lands, gives the leaves, the egg hatches, the credits roll, the campaign is saved as
 // completed and the level ends back at the legs level select.
 public class LegsFinaleTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Legs race (job 17): a racing level as its scene holds it (LevelLogic for eRace with its texts and fade
+// Legs race: a racing level as its scene holds it (LevelLogic for eRace with its texts and fade
 // plane, the game timer, the planet, sounds, the checkpoints and LegsPlayerConfig holding one camera rig
 // prefab per player count). A rig holds per seat a leg rig (feet with LegsCollisionLink), its camera with
 // the lap and position labels, and the LegsRacingManager holding the legs. Feet entering a checkpoint's

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Legs character (job 11): Mr Legs as a level holds him (body, eyes, hips, knees, two feet with
+// Legs character: Mr Legs as a level holds him (body, eyes, hips, knees, two feet with
 // LeggyPhysical), with the gravity centre, the camera, the level logic (a pickup still to get), the
 // sounds and the death particles. Each physics step the sticks place the feet about the hip through
 // the Verlet systems and the feet are written to their objects.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Level flow (job 7): a single-player level as its scene holds it (LevelLogic and its texts and fade plane,
+// Level flow: a single-player level as its scene holds it (LevelLogic and its texts and fade plane,
 // the HUD tokens, the GameTimer, a GameCharacter, two pickups, the sound effects, the music and the pause
 // menu with its buttons); the intro, the pickups collected through the trigger the physics engine would send,
 // completion and the post-game load, death and reload, pause, resume, quit and restart.

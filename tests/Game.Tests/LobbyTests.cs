@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Party lobby and options (job 13): joining slots, the match settings and their displays, the
+// Party lobby and options: joining slots, the match settings and their displays, the
 // reset, the AI toggle, per-slot objects, the intro player markers; and the results screens.
 public class LobbyTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Mouse aiming (job 21): moving the mouse turns mouse mode on and shows the cursor on a
+// Mouse aiming: moving the mouse turns mouse mode on and shows the cursor on a
 // ring 5 to 10 units round the golf ball (or player one's CopyParent child); its X, Y and buttons
 // then stand in for player one's pad in GolfController and CharacterController2D, until Fire1 or a
 // stick hands control back.

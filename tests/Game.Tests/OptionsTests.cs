@@ -3,7 +3,7 @@ using Xunit;
 using static FrontEndTests;
 using static TestGame;
 
-// The options screens (job 5): control type, resolution, and the music and sound volumes.
+// The options screens: control type, resolution, and the music and sound volumes.
 public class OptionsTests
 {
 	static TextMesh Text<T>() where T : MonoBehaviour

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Job 10, the platform campaign's finale: FinalLevelLogic's timeline (the big diamond, the
+// The platform campaign's finale: FinalLevelLogic's timeline (the big diamond, the
 // diamonds given, the robot waking and walking, the credits), the campaign saved as completed and
 // the level completed; the rolling road that respawns while the level is played and kills the
 // character it reaches.

@@ -83,7 +83,7 @@ class FloorContact : MonoBehaviour
 	}
 }
 
-// Job 9: the platform character runs, jumps from the ground, flies, swings on hooks, rides
+// The platform character runs, jumps from the ground, flies, swings on hooks, rides
 // platforms and dies into its ragdoll on spikes; its animation follows. Ground contact is the
 // report the physics engine would give (FloorContact); the stand-in has no collision response,
 // so the character sinks slowly where a floor would hold it.

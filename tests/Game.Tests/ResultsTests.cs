@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Post-level results (job 8): the "PostGame" scene as it holds it after a finished level: the run's time
+// Post-level results: the "PostGame" scene as it holds it after a finished level: the run's time
 // (LevelCompletionLogic, ShowLastLevelTime), the medals of the last run (FrontEndLogic with PostGame), the
 // next-level padlock and label (NextLevelLock) and the menu with NextLevelButton and RetryButton.
 public class ResultsTests

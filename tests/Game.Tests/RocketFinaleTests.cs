@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// The rocket finale (job 12): the finale scene as it holds it (LevelLogic with its texts, fade plane and a
+// The rocket finale: the finale scene as it holds it (LevelLogic with its texts, fade plane and a
 // diamond out of reach, the FinaleRocket with the woman aboard and the space man, the tunnel of scrolling
 // sections, the follow camera, RocketFinaleLogic with its credits, final effects and final camera spot, the
 // explosion effects); the tunnel game, the fly-out, the explosion, the saved completion, the credits and the

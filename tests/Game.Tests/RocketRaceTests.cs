@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Rocket race (job 17): a rocket race level as its scene holds it (LevelLogic for eRocketRace with its
+// Rocket race: a rocket race level as its scene holds it (LevelLogic for eRocketRace with its
 // texts and fade plane, the game timer, the planet, sounds, the explosion effect, the checkpoints, the
 // level's LevelCPList, the AI's node loop, and RocketRacePlayerConfig holding one camera rig prefab per
 // player count). Every rig holds four ships; the seats past the joined count carry RocketRaceAI, the

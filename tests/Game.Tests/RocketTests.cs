@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Rocket ship (job 12): a rocket level as its scene holds it (LevelLogic with its texts, fade plane and one
+// Rocket ship: a rocket level as its scene holds it (LevelLogic with its texts, fade plane and one
 // diamond, the planet's GravityCentre, the ship with its body, mesh, exhaust and gravity arrow, the follow
 // camera, the sound effects, the explosion effect, the ship's reflection in the water); input through the
 // driver, collisions delivered as the physics engine would.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Space ball (job 15): joined players get ships of their own and the AI flies the rest, a ball in
+// Space ball: joined players get ships of their own and the AI flies the rest, a ball in
 // a goal scores for the other side and starts a new round, the clock runs down to the results.
 public class SpaceBallTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static TestGame;
 
-// Space volley (job 16): a character serves, the ball comes down on one side of x = 0 and the team
+// Space volley: a character serves, the ball comes down on one side of x = 0 and the team
 // across the net scores; the round reloads the arena, the match ends at NumPointsToWin and the
 // post-game screen names the winning team.
 public class SpaceVolleyTests
