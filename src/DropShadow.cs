@@ -79,7 +79,7 @@ public class DropShadow : MonoBehaviour
 			transform.rotation = look;
 
 			// set alpha
-			float alpha = (((float)maxTest - info.distance)/maxTest);
+			float alpha = ((maxTest - info.distance)/maxTest);
 			ShadowMat.SetColor("_LightColour0", new Color(0f,0f,0f,alpha));
 		}
 		else

@@ -524,7 +524,7 @@ public class FluidSim : MonoBehaviour
 
 		int Xid,Yid;
 		// With both at 64, the ratio is 1: one world unit per cell, e.g. x = 0 maps to cell 32.
-		float ratio =(float) fluidResX / (float)InputScaleX;
+		float ratio =(float) fluidResX / InputScaleX;
 
 		//get velocity source location in cube mesh indices
 		GetCubeIDFromVector( VelSource.position*ratio+Vector3.one*(float)(fluidResX/2), out Xid, out Yid);

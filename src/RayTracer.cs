@@ -44,8 +44,8 @@ public class RayTracer : MonoBehaviour
             {
                 // dx and dy run from -0.5 up to just below 0.5 (e.g. x=0 gives -0.5, x=31 gives
                 // 0.46875).
-                float dx = ((float)x/(float)(backBuffer.width)  )   -   0.5f;
-                float dy = ((float)y/(float)(backBuffer.height) )   -   0.5f;
+                float dx = ((float)x/backBuffer.width  )   -   0.5f;
+                float dy = ((float)y/backBuffer.height )   -   0.5f;
 
                 Vector3 src = source;
                 Vector3 dir = camForward + camRight * dx + camUp * dy;
