@@ -214,18 +214,18 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				object v = f.GetValue(c);
-				if (v is Object o) { if (map.TryGetValue(o, out Object n)) f.SetValue(c, n); }
+				if (v is Object o) { if (map.TryGetValue(o, out Object clone)) f.SetValue(c, clone); }
 				else if (v is Array a && c is MonoBehaviour)
 				{
 					Array copy = (Array)a.Clone();
 					for (int i = 0; i < copy.Length; ++i)
-						if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object n2)) copy.SetValue(n2, i);
+						if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object elementClone)) copy.SetValue(elementClone, i);
 					f.SetValue(c, copy);
 				}
 				else if (v is IList list && v.GetType().IsGenericType && c is MonoBehaviour)
 				{
 					IList copy = (IList)Activator.CreateInstance(v.GetType());
-					foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object n3) ? n3 : e);
+					foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object itemClone) ? itemClone : e);
 					f.SetValue(c, copy);
 				}
 			}
