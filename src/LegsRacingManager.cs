@@ -75,7 +75,7 @@ public class LegsRacingManager : MonoBehaviour
 	/// </summary>
 	private float GetPlayerT(int playerID)
 	{
-		float playerT = ((float)_PlayerLaps [playerID]/(float)TargetLaps);
+		float playerT = ((float)_PlayerLaps [playerID]/TargetLaps);
 
 		int numCP = _PlayersNextCheckpoint [playerID];
 		// Next 0 means every checkpoint of the lap is behind, but laps only rise at checkpoint 0,

@@ -48,7 +48,7 @@ public class RocketRaceManager : MonoBehaviour
 			_PlayerLaps[i] = -1;
 		}
 		
-		gameTimer = FindObjectOfType<GameTimer>() as GameTimer;
+		gameTimer = FindObjectOfType<GameTimer>();
 		
 		
 	}
@@ -88,7 +88,7 @@ public class RocketRaceManager : MonoBehaviour
 	/// </summary>
 	float GetPlayerT(int playerID)
 	{
-		float baseT = (float)_PlayerLaps[playerID] / (float)TargetLaps;
+		float baseT = (float)_PlayerLaps[playerID] / TargetLaps;
 		int nextCp = _PlayersNextCheckpoint[playerID];
 		// Next checkpoint 0 means the whole lap is done, but the lap count rises only when
 		// checkpoint 0 is crossed.
@@ -97,7 +97,7 @@ public class RocketRaceManager : MonoBehaviour
 			nextCp = _CheckPoints.Length;
 		}
 		
-		baseT += ((float)nextCp / (float)(_CheckPoints.Length*TargetLaps));
+		baseT += ((float)nextCp / (_CheckPoints.Length*TargetLaps));
 		
 		float prog, dist;
 		
@@ -116,7 +116,7 @@ public class RocketRaceManager : MonoBehaviour
 
 		// The leg term goes negative when the ship is farther from the next checkpoint than the
 		// leg is long.
-		baseT += (float)(prog - dist) / ((float)_CheckPoints.Length * (float)TargetLaps * prog);
+		baseT += (prog - dist) / (_CheckPoints.Length * TargetLaps * prog);
 		
 		
 		
