@@ -99,7 +99,7 @@ public class RocketRaceManager : MonoBehaviour
 		
 		baseT += ((float)nextCp / (_CheckPoints.Length*TargetLaps));
 		
-		float prog, dist;
+		float fullDist, dist;
 		
 		dist = (_Players[playerID].transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
 
@@ -109,14 +109,14 @@ public class RocketRaceManager : MonoBehaviour
 			prevCP += _CheckPoints.Length;
 		}
 
-		prog = (_CheckPoints[prevCP].transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
+		fullDist = (_CheckPoints[prevCP].transform.position - _CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position).magnitude;
 		
 		Debug.DrawLine(_CheckPoints[prevCP].transform.position, _Players[playerID].transform.position, Color.green);
 		Debug.DrawLine(_CheckPoints[_PlayersNextCheckpoint[playerID]].transform.position, _Players[playerID].transform.position, Color.blue);
 
 		// The leg term goes negative when the ship is farther from the next checkpoint than the
 		// leg is long.
-		baseT += (prog - dist) / (_CheckPoints.Length * TargetLaps * prog);
+		baseT += (fullDist - dist) / (_CheckPoints.Length * TargetLaps * fullDist);
 		
 		
 		
