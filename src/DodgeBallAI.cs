@@ -274,8 +274,7 @@ public class DodgeBallAI : BaseManAI
 
 	Vector3 GetThrowVector(Vector3 targetPos)
 	{
-		Vector3 dir = targetPos - transform.position;
-		return dir;
+		return targetPos - transform.position;
 	}
 
 	Vector3 GetRelPosInGravDir(Vector3 targetPos)

@@ -114,8 +114,7 @@ public class RocketRaceAI : BaseShipAI
 			
 			// The difference is at least 0.5 in this branch, so thrust depends only on the angle.
 			// The change must lie within about 37 degrees of the ship's up axis (dot above 0.8).
-			bool thrust = rev && (Vector3.Dot(Difference.normalized, Direction.normalized) > 0.8f);
-			_controls.Thrust = thrust;
+			_controls.Thrust = rev && (Vector3.Dot(Difference.normalized, Direction.normalized) > 0.8f);
 		}
 	}
 	

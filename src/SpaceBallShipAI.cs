@@ -172,8 +172,7 @@ public class SpaceBallShipAI : BaseShipAI
 
 		_controls.X = Cross.z;
 		// Thrust only when the nose points within about 37 degrees of the wanted velocity change.
-		bool Thrust = DeltaWanted.magnitude > 0.1f && Vector3.Dot(DeltaWanted.normalized, ShipUp.normalized) > 0.8f;
-		_controls.Thrust = Thrust;
+		_controls.Thrust = DeltaWanted.magnitude > 0.1f && Vector3.Dot(DeltaWanted.normalized, ShipUp.normalized) > 0.8f;
 	}
 
 
