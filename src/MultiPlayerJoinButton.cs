@@ -9,10 +9,10 @@ public class MultiPlayerJoinButton : MonoBehaviour
 	public float FlashTime;
 	bool _state;
 
-	string Text1;
-	string Text2;
-	string Text3;
-	string Text4;
+	string AIText;
+	string JoinText;
+	string HumanText;
+	string OffText;
 
 	/// <summary>
 	/// Overwritten in Start with FlashTime.
@@ -24,10 +24,10 @@ public class MultiPlayerJoinButton : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		Text1 = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.AI);
-		Text2 = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.A_TO_JOIN);
-		Text3 = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Human);
-		Text4 = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Off);
+		AIText = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.AI);
+		JoinText = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.A_TO_JOIN);
+		HumanText = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Human);
+		OffText = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Off);
 
 		// Each load of the join screen starts with only player 1 joined.
 		MultiPlayerStaticData.Init();
@@ -53,7 +53,7 @@ public class MultiPlayerJoinButton : MonoBehaviour
 
 		if(MultiPlayerStaticData.PlayersJoined[PlayerID])
 		{
-			GetComponent<TextMesh>().text = Text3;	
+			GetComponent<TextMesh>().text = HumanText;	
 		}
 	}
 
@@ -89,16 +89,16 @@ public class MultiPlayerJoinButton : MonoBehaviour
 			// AutoAI picks whether an empty slot reads AI or Off.
 			if(MultiPlayerStaticData.AutoAI)
 			{
-				GetComponent<TextMesh>().text = Text1;
+				GetComponent<TextMesh>().text = AIText;
 			}
 			else
 			{
-				GetComponent<TextMesh>().text = Text4;
+				GetComponent<TextMesh>().text = OffText;
 			}
 		}
 		else
 		{
-			GetComponent<TextMesh>().text = Text2;
+			GetComponent<TextMesh>().text = JoinText;
 		}
 		_state = !_state;
 	}
