@@ -59,7 +59,7 @@ public class SpaceVolleyAI : BaseManAI
 		_controls.Throw = true;
 		_controls.Jump = false;
 		Vector3 Dir = ball-transform.position;
-		bool gotoBall = false;
+		bool leaveToTeamMate = false;
 		GameCharacter teamMate = _manager.GetTeamMate(ourPlayer);
 		if(teamMate)
 		{
@@ -69,12 +69,12 @@ public class SpaceVolleyAI : BaseManAI
 			// True when the teammate is nearer the ball, so this player stands still and leaves it
 			// to them.
 			if(dist < dist2)
-				gotoBall = true;
+				leaveToTeamMate = true;
 		}
 
 		Vector3 GravDir = GravCentre.GravDir(transform.position);
 		Vector3 posOnBall = _manager.GetBallPos() - transform.position;
-		if(gotoBall)
+		if(leaveToTeamMate)
 		{
 			_controls.X = 0;
 			_controls.Y = 0;
