@@ -14,6 +14,6 @@ public class SpaceBallTimer : MonoBehaviour
 	void Update () 
 	{
 		// Whole seconds, truncated toward zero.
-		_textMesh.text = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Time) + (int)SpaceBallManager.gameTime; ; 
+		_textMesh.text = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Time) + (int)SpaceBallManager.gameTime;
 	}
 }
