@@ -107,7 +107,7 @@ public class controls {
 			// After unlocking, input stays suppressed until Fire1 is released, so the press that
 			// ended the lock doesn't also jump.
 			if(PrevLocked){
-				if(Input.GetButton(InputMappings[PlayerID,0])) {	//LockButton
+				if(Input.GetButton(InputMappings[PlayerID,(int)eInputNames.eFire1])) {	//LockButton
 					PrevLocked = true;
 					X =0.0f;
 					Jump = false;
@@ -134,8 +134,8 @@ public class controls {
 		Y = 2*Input.GetAxis(InputMappings[PlayerID,(int)eInputNames.eVertical]);
 		Y +=2* Input.GetAxis(InputMappings[PlayerID,(int)eInputNames.ePadVertical]);
 		Y = Mathf.Clamp(Y, -1.0f, 1.0f);
-		Jump = Input.GetButton(InputMappings[PlayerID,0]) || Input.GetButton(InputMappings[PlayerID,3]);
-		Fly = Input.GetButton(InputMappings[PlayerID,1]) || Input.GetAxis(InputMappings[PlayerID,(int)eInputNames.eTrigger]) >0.5f;
+		Jump = Input.GetButton(InputMappings[PlayerID,(int)eInputNames.eFire1]) || Input.GetButton(InputMappings[PlayerID,(int)eInputNames.eLBumper]);
+		Fly = Input.GetButton(InputMappings[PlayerID,(int)eInputNames.eFire2]) || Input.GetAxis(InputMappings[PlayerID,(int)eInputNames.eTrigger]) >0.5f;
 		
 		GatedJump = false;
 		// GatedJump and GatedFly are true only on the first frame a button goes down.
@@ -150,7 +150,7 @@ public class controls {
 		}
 		prevFly = Fly;
 		
-		Throw = Input.GetButton(InputMappings[PlayerID,2]);
+		Throw = Input.GetButton(InputMappings[PlayerID,(int)eInputNames.eRBumper]);
 		
 	}
 }
