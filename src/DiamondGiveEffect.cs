@@ -35,10 +35,10 @@ public class DiamondGiveEffect : MonoBehaviour {
 				ParticleSystem system = GetComponent<ParticleSystem>();
 
 				Color32 col = new Color32(255,255,255,255);
-				Vector3 col2 = new Vector3(-1.5f,10,1.0f);
+				Vector3 vel = new Vector3(-1.5f,10,1.0f);
 
 				// The particle uses a fixed velocity, size 0.75, lifetime 2.2 and white colour.
-				system.Emit(transform.position,col2,0.75f,2.2f,col);
+				system.Emit(transform.position,vel,0.75f,2.2f,col);
 
 			}else
 			{
