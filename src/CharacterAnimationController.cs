@@ -180,16 +180,16 @@ public class CharacterAnimationController : MonoBehaviour {
 			
 				_throwPending = false;
 				
-				CharacterController2D _CC = GetComponent<CharacterController2D>();
-				Vector3 testDir = _CC.GetThrowDir();
+				CharacterController2D thrower = GetComponent<CharacterController2D>();
+				Vector3 throwDir = thrower.GetThrowDir();
 				// A near-zero aim falls back to the facing direction flattened onto the z = 0 play
 				// plane.
-				if (testDir.magnitude < 0.1f) {
-					testDir = transform.forward;
-					testDir.z = 0;
-					testDir.Normalize();
+				if (throwDir.magnitude < 0.1f) {
+					throwDir = transform.forward;
+					throwDir.z = 0;
+					throwDir.Normalize();
 				}
-				Object.FindObjectOfType<DodgeBallManager>().ThrowBall(testDir*60.0f, HandTrans.position, _CC);
+				Object.FindObjectOfType<DodgeBallManager>().ThrowBall(throwDir*60.0f, HandTrans.position, thrower);
 			}
 		} else if (_triggerThrow) {
 			AnimationState animState = AnimSystem["Throw"];
