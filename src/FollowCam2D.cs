@@ -839,9 +839,9 @@ public class FollowCam2D : MonoBehaviour
 
 	void UpdateDodgeBall()
 	{
-		DodgeBallManager vbm = FindObjectOfType<DodgeBallManager>();
+		DodgeBallManager dbm = FindObjectOfType<DodgeBallManager>();
 		
-		Vector3 centre = vbm.GetActionCentre();
+		Vector3 centre = dbm.GetActionCentre();
 		
 		// Follows 91% of the action centre at a fixed depth and always looks at the world origin.
 		Vector3 newPos = centre*0.91f;
