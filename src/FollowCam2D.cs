@@ -170,11 +170,10 @@ public class FollowCam2D : MonoBehaviour
 		Quaternion t2 =  Quaternion.Lerp( from, to, t);
 		Quaternion localStep = Quaternion.Slerp(from, t2, _Fraction);
 		
-		Quaternion result = localStep;
 		
 		
 				
-		return result;
+		return localStep;
 	}
 
 	void FixAspect()
@@ -1012,8 +1011,7 @@ public class FollowCam2D : MonoBehaviour
 
 		if(CamCut)
 		{
-			Quaternion qS = Quaternion.Slerp(transform.rotation, qf, 1.0f);
-			transform.rotation = qS;
+			transform.rotation = Quaternion.Slerp(transform.rotation, qf, 1.0f);
 
 
 			CamCut = false;
