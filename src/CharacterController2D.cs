@@ -80,7 +80,7 @@ public class CharacterController2D : GameCharacter
         _controls.PlayerID = PlayerID;
         _camera = FindObjectOfType<FollowCam2D>();
         gravCentre = FindObjectOfType< GravityCentre>();
-        starPos = transform.position;
+        startPos = transform.position;
         _levelHasWater = FindObjectOfType<Water>() != null;
         _Animation = animController.AnimSystem.GetComponent<Animation>();
         _MainCapCollider = GetComponent<CapsuleCollider>();
@@ -138,7 +138,7 @@ public class CharacterController2D : GameCharacter
 
     public override void Respawn()
     {
-        transform.position = starPos;
+        transform.position = startPos;
         DeActivateRagdoll();
         alive = true;
         _mode = CharacterMode.Run;
@@ -734,14 +734,14 @@ void ActivateRagdoll()
         if (SSControls)
             truefacingval = facingVal;
 
-        Vector3 Headwhat = Vector3.zero;
+        Vector3 inputHeading = Vector3.zero;
 
         if ((_mode == CharacterMode.Run) && (Mathf.Abs(truefacingval) > 0.1f))
         {
-            Headwhat = zAlignedFlow * truefacingval;
+            inputHeading = zAlignedFlow * truefacingval;
 
-            Headwhat.Normalize();
-            facingDir += Headwhat * 2.0f;
+            inputHeading.Normalize();
+            facingDir += inputHeading * 2.0f;
         }
 
         // This is the fallback when facing and input cancel out exactly. It uses up rotated 90° in
@@ -1619,7 +1619,7 @@ void ActivateRagdoll()
     public GameObject ragdollRoot;
     private bool ragdollActive = false;
 
-    Vector3 starPos; // we need to start at the same spot.
+    Vector3 startPos; // we need to start at the same spot.
 
     FollowCam2D _camera;
 
