@@ -345,10 +345,8 @@ void ActivateRagdoll()
             targetRotation = Quaternion.AngleAxis(45f, Vector3.forward);
         }
 
-        Vector3 MyPos = transform.position;
-
         // Crossing x = ±30 also resets y and z to 0.
-        if (MyPos.x > 30.0f)
+        if (transform.position.x > 30.0f)
             transform.position = new Vector3(30, 0, 0);
 
         if (transform.position.x < -30.0f)
@@ -616,8 +614,7 @@ void ActivateRagdoll()
 
                 HitDeltaTime -= Time.fixedDeltaTime;
 
-                Vector3 CameraTilt = GetThrowDir();
-                Vector3 ThrowDir = CameraTilt.normalized;
+                Vector3 ThrowDir = GetThrowDir().normalized;
 
                 if (GetThrowDir().sqrMagnitude > 0.1f)
                     ThrowGuide.rotation = Quaternion.LookRotation(Vector3.forward, ThrowDir);
@@ -1077,8 +1074,7 @@ void ActivateRagdoll()
             animController.SetState(CharacterState.Jump);
 
             // we are in the air
-            Vector3 gravCentreDirection = transform.forward;
-            if (Mathf.Abs(gravCentreDirection.z) < 0.95f)
+            if (Mathf.Abs(transform.forward.z) < 0.95f)
             {
                 // grabbing ladders and things
                 var localDir = transform.forward;
@@ -1174,11 +1170,9 @@ void ActivateRagdoll()
         if (Mathf.Abs(truefacingval) < 0.1f)
             jumpPressedTimer = 100.0f;// ignore joy deadzone, set to past
 
-        Vector3 debugPosition = _trueDeltaPos;
-
         // _trueDeltaPos is measured between rendered frames, so a body pressing into a wall with
         // no real movement goes idle.
-        if (_MainBody.velocity.magnitude > 0.1f && debugPosition.magnitude > 0.01f && LockMotion == false)
+        if (_MainBody.velocity.magnitude > 0.1f && _trueDeltaPos.magnitude > 0.01f && LockMotion == false)
         {
             // Animation rate follows surface speed: at the full run speed of 20 it plays at 2×.
             animController.SetSpeed(localFloorVelocity.magnitude * 0.1f);
