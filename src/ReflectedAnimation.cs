@@ -31,8 +31,7 @@ public class ReflectedAnimation : MonoBehaviour
 
 		// Bones are paired to source bones by name; a name missing from the source leaves a null
 		// entry that Update will dereference.
-		Transform[] targetChildren = this.GetComponentsInChildren<Transform>();		
-		ourChildren = targetChildren;
+		ourChildren = this.GetComponentsInChildren<Transform>();
 		souceChildren = new Transform[ourChildren.Length];
 		Transform[] sourceChildren = _SourceArmature.GetComponentsInChildren<Transform>() ;
 
