@@ -5,7 +5,7 @@ public class FrontEndButton : BaseButton
 	
 
 	// Use this for initialization
-	new void Start()
+	void Start()
 	{
 		BaseInit();
 
