@@ -17,12 +17,13 @@ public class NextLevelButton : BaseButton
 	}
 
 	/// <summary>
-	/// Valid only if names are loaded, the next index is below 29 and that level is unlocked.
+	/// Valid only if names are loaded, the next index is below maxLevels (29) and that level is
+	/// unlocked.
 	/// </summary>
 	bool IsNextLevelValid()
 	{
 		bool doesValidLevelExist =	LevelUnlockLogic.LevelNames != null 
-									&& LevelUnlockLogic.GetCurrentLevel(_levelType)+1 < 29
+									&& LevelUnlockLogic.GetCurrentLevel(_levelType)+1 < LevelUnlockLogic.maxLevels
 									&& LevelUnlockLogic.IsLevelUnlocked(LevelUnlockLogic.GetCurrentLevel(_levelType)+1, _levelType);
 
 		return doesValidLevelExist;

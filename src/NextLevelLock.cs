@@ -33,7 +33,7 @@ public class NextLevelLock : MonoBehaviour
 	bool IsNextLevelValid()
 	{
 		bool doesValidLevelExist =	LevelUnlockLogic.LevelNames != null 
-			&& LevelUnlockLogic.GetCurrentLevel(_levelType)+1 < 29
+			&& LevelUnlockLogic.GetCurrentLevel(_levelType)+1 < LevelUnlockLogic.maxLevels
 				&& LevelUnlockLogic.IsLevelUnlocked(LevelUnlockLogic.GetCurrentLevel(_levelType)+1, _levelType);
 		
 		return doesValidLevelExist;
