@@ -35,7 +35,7 @@ public class MenuSelecter : MonoBehaviour {
 	
 	bool _reset = true;
 	
-	float MenuTime = 0.0f;	
+	float _menuTime = 0.0f;	
 	
 	// Update is called once per frame
 	void Update () {
@@ -45,12 +45,12 @@ public class MenuSelecter : MonoBehaviour {
 		BaseButton oldButton = _currentButton;
 		
 		// Fixed step of one 60 fps frame, so the pulse speed follows frame rate, not time.
-		MenuTime += 0.016666668f;
+		_menuTime += MenuTime.deltaTime;
 		
 		// Wraps at 2π to keep the float small; at 7 radians per unit the pulse is not seamless at
 		// the wrap.
-		if (MenuTime > 6.2831854820251465f){
-			MenuTime = 0.0f;	
+		if (_menuTime > 6.2831854820251465f){
+			_menuTime = 0.0f;	
 		}
 		
 		
@@ -122,7 +122,7 @@ public class MenuSelecter : MonoBehaviour {
 		if (_currentButton != null)
 		{
 			// Scale swings between 1.0 and 1.2 times the original.
-			float s = 1.1f + 0.1f * Mathf.Sin(MenuTime * 7.0f);
+			float s = 1.1f + 0.1f * Mathf.Sin(_menuTime * 7.0f);
 			Vector3 scale = _currentButton.OriginalScale * s;
 			_currentButton.transform.localScale = scale;
 		}
