@@ -49,7 +49,7 @@ public class MenuSelecter : MonoBehaviour {
 		
 		// Wraps at 2π to keep the float small; at 7 radians per unit the pulse is not seamless at
 		// the wrap.
-		if (_menuTime > 6.2831854820251465f){
+		if (_menuTime > Mathf.PI * 2.0f){
 			_menuTime = 0.0f;	
 		}
 		
