@@ -32,84 +32,84 @@ public class DebugOptions : MonoBehaviour {
 
 		// Edge triggers: true only on the frame X crosses past ±0.1, so holding the stick counts
 		// once.
-		bool check11 = (_Controls.X < -0.1f && prevX > -0.1f);
-		bool check12 = (_Controls.X > 0.1f && prevX < 0.1f);
+		bool flickLeft = (_Controls.X < -0.1f && prevX > -0.1f);
+		bool flickRight = (_Controls.X > 0.1f && prevX < 0.1f);
 
 	
 
 
-		// Each step expects a left (check11) or right (check12) flick, and a wrong flick drops
+		// Each step expects a left (flickLeft) or right (flickRight) flick, and a wrong flick drops
 		// back to state 0. The sequence is L R L L R R L L L R R, then R or L picks the action.
 		switch(_State)
 		{
 		case 0:
-			if(check11)
+			if(flickLeft)
 				_State = 1;
 			break;
 		case 1:
-			if(check12)
+			if(flickRight)
 				_State = 2;
-			if(check11)
+			if(flickLeft)
 				_State = 0;
 			break;
 		case 2:
-			if( check11)
+			if( flickLeft)
 				_State = 3;
-			if( check12)
+			if( flickRight)
 				_State = 0;
 			break;
 		case 3:
-			if( check11)
+			if( flickLeft)
 				_State = 4;
-			if( check12)
+			if( flickRight)
 				_State = 0;
 			break;
 		case 4:
-			if( check12)
+			if( flickRight)
 				_State = 5;
-			if( check11)
+			if( flickLeft)
 				_State = 0;
 			break;
 		case 5:
-			if( check12)
+			if( flickRight)
 				_State = 6;
-			if( check11)
+			if( flickLeft)
 				_State = 0;
 			break;
 		case 6:
-			if( check11)
+			if( flickLeft)
 				_State = 7;
-			if( check12)
+			if( flickRight)
 				_State = 0;
 			break;
 		case 7:
-			if( check11)
+			if( flickLeft)
 				_State = 8;
-			if( check12)
+			if( flickRight)
 				_State = 0;
 			break;
 		case 8:
-			if( check11)
+			if( flickLeft)
 				_State = 9;
-			if( check12)
+			if( flickRight)
 				_State = 0;
 			break;
 		case 9:
-			if( check12)
+			if( flickRight)
 				_State = 10;
-			if( check11)
+			if( flickLeft)
 				_State = 0;
 			break;
 		case 10:
-			if( check12)
+			if( flickRight)
 				_State = 11;
-			if( check11)
+			if( flickLeft)
 				_State = 0;
 			break;
 		case 11:
-			if( check12)
+			if( flickRight)
 				_State = 12;
-			if( check11)
+			if( flickLeft)
 				_State = 13;
 			break;
 
