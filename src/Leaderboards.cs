@@ -335,21 +335,21 @@ public class LeaderBoards : MonoBehaviour
 
 	private string GetLBName(GameLevelType mode, int levelIndex)
 	{
-		string test ="bad";
+		string lbName ="bad";
 		switch (mode)
 		{
 		case GameLevelType.eLevelMan:
-			test = PMLBNames[levelIndex];
+			lbName = PMLBNames[levelIndex];
 			break;
 		case GameLevelType.eLevelLegs:
-			test = MLLBNames[levelIndex];
+			lbName = MLLBNames[levelIndex];
 			break;
 		case GameLevelType.eLevelRocket:
-			test = SLLBNames[levelIndex];
+			lbName = SLLBNames[levelIndex];
 			break;	
 		}
 
-		return test;
+		return lbName;
 	}
 	
 	private void OnFindLeaderboard( LeaderboardFindResult_t pResult, bool bIOFailure )
