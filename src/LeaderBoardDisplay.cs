@@ -333,9 +333,7 @@ public class LeaderBoardDisplay : MonoBehaviour
 		
 		int miliseconds = timeMS - seconds*1000;
 		
-		string a = seconds.ToString() +"."+miliseconds.ToString("D3");
-		
-		return a;
+		return seconds.ToString() +"."+miliseconds.ToString("D3");
 	}
 	
 	private void UpdateTextMeshes()
