@@ -17,29 +17,29 @@ public enum awardType {gold, silver, bronze};
 	// Update is called once per frame
 	void Update ()
 	{
-		float val = 0.0f;
+		float medalTime = 0.0f;
 		switch( type )
 		{
 		case awardType.gold :
-			  val = LevelUnlockLogic.GetGoldLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);			
+			  medalTime = LevelUnlockLogic.GetGoldLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);			
 			break;
 		case awardType.silver :
-			  val = LevelUnlockLogic.GetSilverLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);
+			  medalTime = LevelUnlockLogic.GetSilverLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);
 			break;
 		case awardType.bronze :
-			  val = LevelUnlockLogic.GetBronzeLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);
+			  medalTime = LevelUnlockLogic.GetBronzeLevelTime(LevelUnlockLogic.GetCurrentLevel(_levelType), _levelType);
 			break;
 		}
 
 		// Times above 990 are shown as "--" instead of a value.
-		if(val > 990.0f)
+		if(medalTime > 990.0f)
 		{
 			text.text = "--";
 		}
 		else
 		{
 			// Truncates toward zero, so 12.9 shows as 12.
-			text.text = ""+((int)val);
+			text.text = ""+((int)medalTime);
 		}
 		
 	}
