@@ -27,7 +27,7 @@ public class LocScaleSystem : MonoBehaviour {
 		
 		if (length > ReferenceLength && ReferenceLength > 0)
 		{
-			scale = (float)ReferenceLength / (float)length;
+			scale = (float)ReferenceLength / length;
 		}
 		
 		transform.localScale = _originalScale * scale;
