@@ -10,9 +10,9 @@ public class LevelUnlockLogic
 	/// Array lengths must match maxLevels, maxLegsLevels and maxRocketLevels. The loops use those
 	/// constants, while NumDiamondsSoFar uses the array Length.
 	/// </summary>
-	private static LevelInfo[] UnlockedLevels = new LevelInfo[29];
-	private static LevelInfo[] UnlockedLegsLevels = new LevelInfo[22];
-	private static LevelInfo[] UnlockedRocketLevels = new LevelInfo[22];
+	private static LevelInfo[] UnlockedLevels = new LevelInfo[maxLevels];
+	private static LevelInfo[] UnlockedLegsLevels = new LevelInfo[maxLegsLevels];
+	private static LevelInfo[] UnlockedRocketLevels = new LevelInfo[maxRocketLevels];
 
 	public static string[] LevelNames = {""};
 
