@@ -8,11 +8,11 @@ public class MPConfigDisplay : MonoBehaviour {
 
 	public enum MPOptionType { PointsToWin, NumLaps, AIToggle, MatchTime, SideForce, Pickups, PopsToWin, ShipSize };
 	public MPOptionType _Type;
-	TextMesh _testMesh;
+	TextMesh _textMesh;
 	
 	// Use this for initialization
 	void Start () {
-		_testMesh = GetComponent<TextMesh>();
+		_textMesh = GetComponent<TextMesh>();
 	}
 	
 	// Update is called once per frame
@@ -25,34 +25,34 @@ public class MPConfigDisplay : MonoBehaviour {
 		switch (_Type)
 		{
 		case MPOptionType.PointsToWin:
-			_testMesh.text = "< " + MultiPlayerStaticData.NumPointsToWin + " >";
+			_textMesh.text = "< " + MultiPlayerStaticData.NumPointsToWin + " >";
 			break;
 		
 		case MPOptionType.NumLaps:
-			_testMesh.text = "< " + MultiPlayerStaticData.NumLapsToWin + " >";
+			_textMesh.text = "< " + MultiPlayerStaticData.NumLapsToWin + " >";
 			break;
 		
 		case MPOptionType.AIToggle:
-			_testMesh.text = "< "  + ((MultiPlayerStaticData.AutoAI == false) ? OffString : OnString) + " >";
+			_textMesh.text = "< "  + ((MultiPlayerStaticData.AutoAI == false) ? OffString : OnString) + " >";
 			break;
 			
 		// MatchTime is stored in seconds, e.g. 90 shows as "< 90 Sec >" with the localised unit.
 		case MPOptionType.MatchTime:
 			
 			string TimeString = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Sec);
-			_testMesh.text = "< " + MultiPlayerStaticData.MatchTime + " " + TimeString + " >";
+			_textMesh.text = "< " + MultiPlayerStaticData.MatchTime + " " + TimeString + " >";
 			break;
 			
 		case MPOptionType.SideForce:
-			_testMesh.text = "< " + ((MultiPlayerStaticData.AddSideResistance == false) ? OffString : OnString) + " >";
+			_textMesh.text = "< " + ((MultiPlayerStaticData.AddSideResistance == false) ? OffString : OnString) + " >";
 			break;
 			
 		case MPOptionType.Pickups:
-			_testMesh.text = "< " + ((MultiPlayerStaticData.EnablePickups == false) ? OffString : OnString) + " >";
+			_textMesh.text = "< " + ((MultiPlayerStaticData.EnablePickups == false) ? OffString : OnString) + " >";
 			break;
 			
 		case MPOptionType.PopsToWin:
-			_testMesh.text = "< " + MultiPlayerStaticData.NumPopToWin + " >";
+			_textMesh.text = "< " + MultiPlayerStaticData.NumPopToWin + " >";
 			break;
 			
 		case MPOptionType.ShipSize:
@@ -61,7 +61,7 @@ public class MPConfigDisplay : MonoBehaviour {
 			string BigString = LocalisationManager.GetLOCString(LocalisationManager.KeyIndexes.Big);
 			
 			// Any nonzero BigShips counts as big.
-			_testMesh.text = "< " + ((MultiPlayerStaticData.BigShips== 0) ? NormalString : BigString) + " >";
+			_textMesh.text = "< " + ((MultiPlayerStaticData.BigShips== 0) ? NormalString : BigString) + " >";
 			break;
 		}
 	}
