@@ -91,8 +91,8 @@ public class FinaleRocket : GameCharacter {
 			Vector3 pos = transform.position-transform.up*1;
 			pos.x += ( Random.value - 0.5f)*0.75f;
 			pos.y += ( Random.value - 0.5f)*0.75f;
-			float temp =1.5f - Random.value*0.5f;
-			particles.Emit(pos,dir, temp, 0.5f, col  );
+			float size =1.5f - Random.value*0.5f;
+			particles.Emit(pos,dir, size, 0.5f, col  );
 
 		}
 	}

@@ -153,9 +153,9 @@ public class GolfBall : MonoBehaviour {
 			pos.x += Random.value * 0.75f;
 			pos.y += Random.value * 0.75f;
 
-			// Lifetime ranges 0.5 to 1 second; all five particles share one random direction.
-			float lifetime = 1f - Random.value * 0.5f;
-			sys.Emit(pos, velocity, lifetime, 0.5f, col);
+			// Size ranges 0.5 to 1; all five particles share one random direction.
+			float size = 1f - Random.value * 0.5f;
+			sys.Emit(pos, velocity, size, 0.5f, col);
 		}
 	}
 

@@ -88,8 +88,8 @@ public class HatchingEgg : MonoBehaviour {
             iv.x += (Random.value - 0.5f) * 2.5f;
             iv.y += (Random.value) * 2.5f;
 
-            float energy = (1 - Random.value*0.5f);
-            pfx.Emit(v, iv, energy, 0.5f, Color.white);
+            float size = (1 - Random.value*0.5f);
+            pfx.Emit(v, iv, size, 0.5f, Color.white);
         }
 
     }

@@ -128,19 +128,19 @@ public class LegsFlyBoard : MonoBehaviour {
 			particleSpawn.x += (Random.value-0.5f)*0.75f;
 			particleSpawn.y += (Random.value-0.5f)*0.75f;
 
-			float lifetime = 0.75f - Random.value*0.5f;
+			float size = 0.75f - Random.value*0.5f;
 
 
 
-			system.Emit (particleSpawn, particleDir3D, lifetime, 0.5f, col);
+			system.Emit (particleSpawn, particleDir3D, size, 0.5f, col);
 
 			particleSpawn = transform.position + (-transform.right*2.5f - transform.forward*5.5f);
 			particleSpawn.x += (Random.value-0.5f)*0.75f;
 			particleSpawn.y += (Random.value-0.5f)*0.75f;
 
-			lifetime = 0.75f - Random.value*0.5f;
+			size = 0.75f - Random.value*0.5f;
 
-			system.Emit (particleSpawn, particleDir3D, lifetime, 0.5f, col);
+			system.Emit (particleSpawn, particleDir3D, size, 0.5f, col);
 		}
 	}
 }

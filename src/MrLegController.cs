@@ -1416,8 +1416,8 @@ public class MrLegController : GameCharacter
         {
             pos.x += (Random.value - 0.5F) * 0.75F;
             pos.y += (Random.value - 0.5F) * 0.75F;
-            float speed = 1.0F - Random.value * 0.5F;
-            part.Emit(pos, dir, speed, 0.5F, Color.white);
+            float size = 1.0F - Random.value * 0.5F;
+            part.Emit(pos, dir, size, 0.5F, Color.white);
         }
     }
 

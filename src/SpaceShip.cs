@@ -187,10 +187,9 @@ public class SpaceShip : GameCharacter
 			Vector3 emitPos = transform.position - transform.up * 1.0f;
 			emitPos.x += Random.value * 0.75f;
 			emitPos.y += Random.value * 0.75f;
-			float emitLife = 1.0f - Random.value * 0.5f;
-			// Five particles per thrust step from just behind the ship, with lives of 0.5 to 1
-			// second.
-			particles.Emit(emitPos, ToEmit, emitLife, 0.5f, col);
+			float emitSize = 1.0f - Random.value * 0.5f;
+			// Five particles per thrust step from just behind the ship, with sizes of 0.5 to 1.
+			particles.Emit(emitPos, ToEmit, emitSize, 0.5f, col);
 
 		}
 	}
