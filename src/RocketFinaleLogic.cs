@@ -30,7 +30,7 @@ public class RocketFinaleLogic : MonoBehaviour
 	
 	public Transform FinalCamTrans;
 	
-	int twice;
+	int explodeFrames;
 	
 	// Use this for initialization
 	void Start ()
@@ -114,9 +114,9 @@ public class RocketFinaleLogic : MonoBehaviour
 		{		
 			// After 2.75 seconds the explosion fires on up to five frames, which stacks the
 			// bursts.
-			if(twice<5)
+			if(explodeFrames<5)
 			{
-				twice++;
+				explodeFrames++;
 				_character.gameObject.SetActive(false);
 				GameObject.FindObjectOfType<RocketFinaleExplode>().Trigger(_character.transform.position);
 			}
