@@ -3,11 +3,11 @@ using UnityEngine;
 public class GolfGuide : MonoBehaviour {
 
 	LineRenderer _line;
-	GravityCentre gravDir;
+	GravityCentre gravCentre;
 	// Use this for initialization
 	void Start () {
 		_line = GetComponent<LineRenderer>();
-		gravDir = FindObjectOfType<GravityCentre>();
+		gravCentre = FindObjectOfType<GravityCentre>();
 	}
 	
 	/// <summary>
@@ -35,7 +35,7 @@ public class GolfGuide : MonoBehaviour {
 					currentPos += velocity * (1f / (60f));
 					// Same per-step gravity and 0.999 damping as GolfBall, so the preview matches
 					// the shot.
-					velocity -= gravDir.GravDir(currentPos);
+					velocity -= gravCentre.GravDir(currentPos);
 					velocity *= 0.999f;
 				}
 					

@@ -14,7 +14,7 @@ public class MrLegController : GameCharacter
     public LeggyPhysical lFoot;
     public GameObject rHip;
     public GameObject lHip;
-    GravityCentre  _gravDir;
+    GravityCentre  _gravCentre;
     public FollowCam2D _Camera;   /// Holds reference to camera that's in our scene
     float LHeldUpTimer;
     float RHeldUpTimer;
@@ -75,7 +75,7 @@ public class MrLegController : GameCharacter
 
 
         Vector3 zeroOff = transform.position - new Vector3(0, 5, 0);
-        _gravDir = FindObjectOfType<GravityCentre>();
+        _gravCentre = FindObjectOfType<GravityCentre>();
         phyiscsSystem.Init(0, 3, 2);
         IKSystem.Init(0, 11, 6);
         phyiscsSystem.m_Particles[0].m_Radius = 0.9f;
@@ -890,11 +890,11 @@ public class MrLegController : GameCharacter
         // length. For example, a fixedDeltaTime of 0.02 gives 1.2 and 0.0166… gives 1.0.
         VerletParticle._timeFrac = (Time.fixedDeltaTime / 0.016666668F);
         Quaternion AngleAdjust = Quaternion.AngleAxis(90, Vector3.up);
-        Vector3 gravDir = _gravDir.GravDir(phyiscsSystem.m_Particles[0].m_CurrentPos);
+        Vector3 gravDir = _gravCentre.GravDir(phyiscsSystem.m_Particles[0].m_CurrentPos);
         // Up eases 20% per step toward the gravity direction at the hip instead of snapping, so
         // the body turns smoothly as gravity changes.
         UniversalUpDir = Vector3.Slerp(UniversalUpDir, gravDir, 0.2f).normalized;
-        UniversalRightDir = _gravDir.GravRightDirFromUpDir(UniversalUpDir);
+        UniversalRightDir = _gravCentre.GravRightDirFromUpDir(UniversalUpDir);
         Quaternion newRot = Quaternion.LookRotation(-Vector3.forward, UniversalUpDir);
         body.transform.rotation = newRot;
         transform.position = phyiscsSystem.m_Particles[0].m_CurrentPos;
