@@ -1106,7 +1106,7 @@ public class MrLegController : GameCharacter
         // ground grip slows the whole body and not just the feet.
         if (shiftHits > 0)
         {
-            PostShiftTotal /= (float)(shiftHits);
+            PostShiftTotal /= shiftHits;
             phyiscsSystem.m_Particles[1].m_CurrentPos += PostShiftTotal;
             phyiscsSystem.m_Particles[2].m_CurrentPos += PostShiftTotal;
             phyiscsSystem.m_Particles[0].m_CurrentPos += PostShiftTotal;
