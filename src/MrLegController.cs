@@ -993,10 +993,10 @@ public class MrLegController : GameCharacter
 
         if (hitRight && hitLeft)
         {
-            Vector3 t = safeKneeL - OffsetTargetKneeR;
-            Vector3 t2 = safeKneeR - OffsetTargetKneeL;
+            Vector3 kneeFixL = safeKneeL - OffsetTargetKneeR;
+            Vector3 kneeFixR = safeKneeR - OffsetTargetKneeL;
 
-            if (Vector3.Dot(t.normalized, t2.normalized) < 0.99f)
+            if (Vector3.Dot(kneeFixL.normalized, kneeFixR.normalized) < 0.99f)
             {
 
                 phyiscsSystem.m_Particles[1].m_CurrentPos = phyiscsSystem.m_Particles[1].GetSafePositionPlus(phyiscsSystem.m_Particles[1].m_CurrentPos, origRight, phyiscsSystem.m_Particles[1].m_Radius);
@@ -1004,10 +1004,10 @@ public class MrLegController : GameCharacter
                 phyiscsSystem.m_Particles[1].m_OldPos = phyiscsSystem.m_Particles[1].m_CurrentPos;
                 phyiscsSystem.m_Particles[2].m_OldPos = phyiscsSystem.m_Particles[2].m_CurrentPos;
 
-                Vector3 t3 = phyiscsSystem.m_Particles[0].m_CurrentPos - phyiscsSystem.m_Particles[2].m_CurrentPos;
-                Vector3 t4 = phyiscsSystem.m_Particles[0].m_CurrentPos - phyiscsSystem.m_Particles[1].m_CurrentPos;
-                phyiscsSystem.m_Constraints[1].m_Length = t3.magnitude;
-                phyiscsSystem.m_Constraints[0].m_Length = t4.magnitude;
+                Vector3 leftLeg = phyiscsSystem.m_Particles[0].m_CurrentPos - phyiscsSystem.m_Particles[2].m_CurrentPos;
+                Vector3 rightLeg = phyiscsSystem.m_Particles[0].m_CurrentPos - phyiscsSystem.m_Particles[1].m_CurrentPos;
+                phyiscsSystem.m_Constraints[1].m_Length = leftLeg.magnitude;
+                phyiscsSystem.m_Constraints[0].m_Length = rightLeg.magnitude;
             }
         }
     }
