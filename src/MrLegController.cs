@@ -431,18 +431,18 @@ public class MrLegController : GameCharacter
 
         // Targets closer than 1 unit to the hip are pushed out to 1 unit. The test uses the plain
         // length.
-        float minFootDistSqr = 1.0F;
+        float minFootDist = 1.0F;
         Vector3 trimFoot = leftFootTarget;
-        if (trimFoot.magnitude < minFootDistSqr)
+        if (trimFoot.magnitude < minFootDist)
         {
             trimFoot.Normalize();
-            leftFootTarget = trimFoot * minFootDistSqr;
+            leftFootTarget = trimFoot * minFootDist;
         }
         trimFoot = rightFootTarget;
-        if (trimFoot.magnitude < minFootDistSqr)
+        if (trimFoot.magnitude < minFootDist)
         {
             trimFoot.Normalize();
-            rightFootTarget = trimFoot * minFootDistSqr;
+            rightFootTarget = trimFoot * minFootDist;
         }
         Vector3 hipOffsetL = cameraUp * 0.275f - cameraRight * 1.0f;
         Vector3 hipOffsetR = cameraUp * 0.275f + cameraRight * 1.0f;
