@@ -271,14 +271,14 @@ public class VerletParticle
 	
 
 	public void Update(){
-		Vector3 temp = new Vector3();
+		Vector3 velocity = new Vector3();
 		// The simulation runs in the XY plane; depth is reset before velocity is taken.
 		m_CurrentPos.z = 0;
-		temp = m_CurrentPos - m_OldPos;
+		velocity = m_CurrentPos - m_OldPos;
 		// Damping is applied in proportion to the step scale; at _timeFrac 1 the velocity is
 		// multiplied by m_Damping, at 0 it is left unchanged.
-		temp = Vector3.Lerp(temp, temp * m_Damping, Mathf.Clamp01(_timeFrac * 1));
-		temp /= _prevTimeFrac;
+		velocity = Vector3.Lerp(velocity, velocity * m_Damping, Mathf.Clamp01(_timeFrac * 1));
+		velocity /= _prevTimeFrac;
 		m_OldPos = m_CurrentPos;
 
 		m_SafeOldPos = m_OldPos;
@@ -286,12 +286,12 @@ public class VerletParticle
 		float maxSpeed = 1;
 		// Speed is capped at one unit per step so a large correction cannot fling the point
 		// through geometry.
-		if(temp.magnitude > maxSpeed){
-			temp.Normalize();
-			temp *= maxSpeed;
+		if(velocity.magnitude > maxSpeed){
+			velocity.Normalize();
+			velocity *= maxSpeed;
 		}
 
-		m_CurrentPos = m_CurrentPos + temp * _timeFrac;
+		m_CurrentPos = m_CurrentPos + velocity * _timeFrac;
 	}
 
 	public void AddForces(Vector3 GravDir){
