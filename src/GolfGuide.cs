@@ -39,15 +39,15 @@ public class GolfGuide : MonoBehaviour {
 					velocity *= 0.999f;
 				}
 					
-				Vector3 normVel = currentPos - prevPos;
+				Vector3 stepDelta = currentPos - prevPos;
 					
-				Ray raytracer = new Ray(prevPos, normVel.normalized);
+				Ray raytracer = new Ray(prevPos, stepDelta.normalized);
 				RaycastHit hitLocation;
 				int layerMask = ~(1 << LayerMask.NameToLayer("GolfBall"));
 					
 				// Radius 0.225 stands for the ball; ball layers are skipped so the ball cannot
 				// block its own preview.
-				if (Physics.SphereCast(raytracer, 0.225f, out hitLocation, normVel.magnitude, layerMask))
+				if (Physics.SphereCast(raytracer, 0.225f, out hitLocation, stepDelta.magnitude, layerMask))
 				{
 					currentPos = hitLocation.point;
 					hit = true;
