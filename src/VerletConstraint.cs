@@ -21,17 +21,17 @@ public class VerletConstraint
 		Vector3 Disp = new Vector3();
 		Disp = m_ParticleA.m_CurrentPos - m_ParticleB.m_CurrentPos;
 
-		Vector3 Dist = new Vector3();
-		Dist = Disp;
+		Vector3 Dir = new Vector3();
+		Dir = Disp;
 		// If both points coincide, normalizing gives zero, so no correction is applied that step.
-		Dist.Normalize();
+		Dir.Normalize();
 
 
 		float DispMag = Disp.magnitude;
 		float LinkOffset = m_Length - DispMag;
 		
 		Vector3 trueOffset = new Vector3();
-		trueOffset = Dist * LinkOffset;
+		trueOffset = Dir * LinkOffset;
 		
 		float ratioP = m_ParticleB.m_Mass / (m_ParticleA.m_Mass + m_ParticleB.m_Mass);
 		float ratioP2 = m_ParticleA.m_Mass / (m_ParticleA.m_Mass + m_ParticleB.m_Mass);
